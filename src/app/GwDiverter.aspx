@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="_GwDiverter" CodeFile="~/GwDiverter.aspx.cs"
+%>
