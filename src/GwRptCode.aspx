@@ -1,17 +1,17 @@
-&lt;%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwRptCode.aspx.cs" Inherits="GwRptCode" %&gt;
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwRptCode.aspx.cs" Inherits="GwRptCode" %>
 
-&lt;!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd"&gt;
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
 
-&lt;html xmlns="http://www.w3.org/1999/xhtml"&gt;
-&lt;head id="Head1" runat="server"&gt;
-    &lt;title&gt;无标题页&lt;/title&gt;
-    &lt;script src="Res/js/jquery.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/common.js"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/Check.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;link rel="stylesheet" href="Res/theme/hplus/bootstrap.min.css" /&gt;
-    &lt;link rel="stylesheet" href="Res/css/scc.css" /&gt;
-    &lt;script src="res/js/scc.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;style type="text/css"&gt;
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>无标题页</title>
+    <script src="Res/js/jquery.js" type="text/javascript"></script>
+    <script src="Res/plugins/common.js"></script>
+    <script src="Res/plugins/Check.js" type="text/javascript"></script>
+    <link rel="stylesheet" href="Res/theme/hplus/bootstrap.min.css" />
+    <link rel="stylesheet" href="Res/css/scc.css" />
+    <script src="res/js/scc.js" type="text/javascript"></script>
+    <style type="text/css">
         *{padding:0;margin:0;}
         .time
         {
@@ -55,42 +55,42 @@
         {
                 border:1px solid #eaeaec;
         }
-     &lt;/style&gt;
-&lt;/head&gt;
-&lt;body&gt;
-       &lt;div style="width:1200px;margin-top:10px;margin-left:10px;" id="dem"&gt;
+     </style>
+</head>
+<body>
+       <div style="width:1200px;margin-top:10px;margin-left:10px;" id="dem">
 
-         &lt;div style="width:99px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;"&gt;
-            &lt;span class="scc_itempanel_title_left"&gt;码号详情查询&lt;/span&gt;
-         &lt;/div&gt;
-         &lt;div style="width:100px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短IVR&lt;/span&gt;
-         &lt;/div&gt;
-         &lt;div style="width:95px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短VMN&lt;/span&gt;
-         &lt;/div&gt;
-         &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短NBR&lt;/span&gt;
-         &lt;/div&gt;
-             &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短CBR&lt;/span&gt;
-         &lt;/div&gt;
-             &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短CSR&lt;/span&gt;
-         &lt;/div&gt;
-             &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短SAR&lt;/span&gt;
-         &lt;/div&gt;
-             &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短MPS&lt;/span&gt;
-         &lt;/div&gt;
-             &lt;div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;"&gt;
-            &lt;span class="scc_itempanel_title_right"&gt;长短HNY&lt;/span&gt;
-         &lt;/div&gt;
-      &lt;%=ViewState["list"] %&gt;
-     &lt;/div&gt;
-      &lt;div style="width:100%;margin-top:10px;margin-left:10px;"&gt;
-                    &lt;span style="color:#a09898;font-size:12px;"&gt;注：勾选的码号将进行透传处理&lt;/span&gt;
-                &lt;/div&gt;
-&lt;/body&gt;
-&lt;/html&gt;
+         <div style="width:99px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;">
+            <span class="scc_itempanel_title_left">码号详情查询</span>
+         </div>
+         <div style="width:100px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短IVR</span>
+         </div>
+         <div style="width:95px;height:30px;margin-top:40px;float:left;;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短VMN</span>
+         </div>
+         <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短NBR</span>
+         </div>
+             <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短CBR</span>
+         </div>
+             <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短CSR</span>
+         </div>
+             <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短SAR</span>
+         </div>
+             <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短MPS</span>
+         </div>
+             <div style="width:95px;height:30px;margin-top:40px;float:left;border:1px solid #eaeaec;border-left:none;">
+            <span class="scc_itempanel_title_right">长短HNY</span>
+         </div>
+      <%=ViewState["list"] %>
+     </div>
+      <div style="width:100%;margin-top:10px;margin-left:10px;">
+                    <span style="color:#a09898;font-size:12px;">注：勾选的码号将进行透传处理</span>
+                </div>
+</body>
+</html>
