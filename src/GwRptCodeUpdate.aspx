@@ -1,6 +1,6 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwRptCodeUpdate.aspx.cs"
-    Inherits="GwRptCodeUpdate" Culture="auto" meta:resourcekey="PageResource1"  UICulture="auto"%>
-<form id="form1">
+    Inherits="GwRptCodeUpdate" Culture="auto" UICulture="auto" ContentType="text/html; charset=utf-8"%>
+<form id="form1" method="post" action="GwRptCodeUpdate.aspx">
     
     <%if(Action=="edit"){ %>
     <input type="hidden" name="action" value="editDeal" id="action" />
@@ -42,5 +42,5 @@
         </div>          
         <div class="modal-footer">
             <button type="button" class="btn btn-sm btn-default" data-dismiss="modal"><i class="fa fa-ban"></i>&nbsp;关闭</button>
-            <button type="button" class="btn btn-sm btn-primary btn-save-Code-UpdateDeal"><i class="fa fa-save"></i>&nbsp;提交</button>
+            <button type="submit" class="btn btn-sm btn-primary btn-save-Code-UpdateDeal"><i class="fa fa-save"></i>&nbsp;提交</button>
         </div></div> 
