@@ -17,10 +17,9 @@ namespace Dao
             get
             {
                 if (_connection == null)
-                {
                     _connection = new NpgsqlConnection(Environment.GetEnvironmentVariable("SMSGW_DB") ?? ConfigurationManager.ConnectionStrings["SmsGw"].ConnectionString);
+                if (_connection.State != ConnectionState.Open)
                     _connection.Open();
-                }
                 return _connection;
             }
         }
@@ -33,12 +32,24 @@ namespace Dao
             return cmd;
         }
 
+        /// <summary>
+        /// 每次操作后把连接交还连接池（处理程序以字段持有的 Dao 不会被释放）
+        /// </summary>
+        private T Run<T>(Func<T> work)
+        {
+            try { return work(); }
+            finally { if (_connection != null) _connection.Close(); }
+        }
+
         protected DataTable Query(string sql, params object[] args)
         {
-            DataTable table = new DataTable();
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(Command(sql, args)))
-                adapter.Fill(table);
-            return table;
+            return Run(() =>
+            {
+                DataTable table = new DataTable();
+                using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(Command(sql, args)))
+                    adapter.Fill(table);
+                return table;
+            });
         }
 
         /// <summary>
@@ -52,17 +63,23 @@ namespace Dao
 
         protected int Execute(string sql, params object[] args)
         {
-            using (NpgsqlCommand cmd = Command(sql, args))
-                return cmd.ExecuteNonQuery();
+            return Run(() =>
+            {
+                using (NpgsqlCommand cmd = Command(sql, args))
+                    return cmd.ExecuteNonQuery();
+            });
         }
 
         protected object Scalar(string sql, params object[] args)
         {
-            using (NpgsqlCommand cmd = Command(sql, args))
+            return Run(() =>
             {
-                object value = cmd.ExecuteScalar();
-                return value == DBNull.Value ? null : value;
-            }
+                using (NpgsqlCommand cmd = Command(sql, args))
+                {
+                    object value = cmd.ExecuteScalar();
+                    return value == DBNull.Value ? null : value;
+                }
+            });
         }
 
         public void Dispose()
