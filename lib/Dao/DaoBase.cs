@@ -35,10 +35,13 @@ namespace Dao
 
         protected DataTable Query(string sql, params object[] args)
         {
-            DataTable table = new DataTable();
-            using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(Command(sql, args)))
-                adapter.Fill(table);
-            return table;
+            return Once(() =>
+            {
+                DataTable table = new DataTable();
+                using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(Command(sql, args)))
+                    adapter.Fill(table);
+                return table;
+            });
         }
 
         /// <summary>
@@ -52,17 +55,33 @@ namespace Dao
 
         protected int Execute(string sql, params object[] args)
         {
-            using (NpgsqlCommand cmd = Command(sql, args))
-                return cmd.ExecuteNonQuery();
+            return Once(() =>
+            {
+                using (NpgsqlCommand cmd = Command(sql, args))
+                    return cmd.ExecuteNonQuery();
+            });
         }
 
         protected object Scalar(string sql, params object[] args)
         {
-            using (NpgsqlCommand cmd = Command(sql, args))
+            return Once(() =>
             {
-                object value = cmd.ExecuteScalar();
-                return value == DBNull.Value ? null : value;
-            }
+                using (NpgsqlCommand cmd = Command(sql, args))
+                {
+                    object value = cmd.ExecuteScalar();
+                    return value == DBNull.Value ? null : value;
+                }
+            });
+        }
+
+        /// <summary>
+        /// 连接只在一次调用内打开并归还连接池（处理程序的 Dao 字段从不释放）；调用方已打开连接（如事务）时保持打开
+        /// </summary>
+        private TResult Once<TResult>(Func<TResult> work)
+        {
+            bool opened = _connection == null;
+            try { return work(); }
+            finally { if (opened) Dispose(); }
         }
 
         public void Dispose()
