@@ -75,5 +75,74 @@ namespace Dao
                 menus[row["MENU_ID"].ToString()] = row["MENU_NAME"] as string;
             return menus;
         }
+
+        /// <summary>
+        /// 用户分页列表，按编号排序，pageIndex 从 1 开始
+        /// </summary>
+        public List<SysUser> LoadInfoList(out int total, int pageSize, int pageIndex)
+        {
+            List<SysUser> list = new List<SysUser>();
+            foreach (DataRow row in QueryPage("SELECT " + Columns + " FROM SYS_USER", "USER_ID", pageSize, pageIndex, out total).Rows)
+                list.Add(Fill(row, new SysUser()));
+            return list;
+        }
+
+        public void Add(SysUser user)
+        {
+            Execute("INSERT INTO SYS_USER (ACCOUNT, PASSWORD, EMAIL, MOBILE, EMAIL_FLAG, MOBILE_FLAG, IS_VERIFICATION, CLIENT_IP, IS_ENCRYPTION, CREATE_TIME) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9)",
+                user.Account, user.Password, user.Email, user.Mobile, user.EmailFlag, user.MobileFlag, user.IsVerification, user.ClientIp, user.IsEncryption, user.CreateTime);
+        }
+
+        /// <summary>
+        /// 修改用户（创建时间不变）
+        /// </summary>
+        public void Update(SysUser user)
+        {
+            Execute("UPDATE SYS_USER SET ACCOUNT = @p1, PASSWORD = @p2, EMAIL = @p3, MOBILE = @p4, EMAIL_FLAG = @p5, MOBILE_FLAG = @p6, IS_VERIFICATION = @p7, CLIENT_IP = @p8, IS_ENCRYPTION = @p9 WHERE USER_ID = @p0",
+                user.UserID, user.Account, user.Password, user.Email, user.Mobile, user.EmailFlag, user.MobileFlag, user.IsVerification, user.ClientIp, user.IsEncryption);
+        }
+
+        /// <summary>
+        /// 删除用户（其权限随之删除）
+        /// </summary>
+        public void Delete(int userId)
+        {
+            Execute("DELETE FROM SYS_USER WHERE USER_ID = @p0", userId);
+        }
+
+        public bool Exists(string account)
+        {
+            return Scalar("SELECT 1 FROM SYS_USER WHERE ACCOUNT = @p0", account) != null;
+        }
+
+        /// <summary>
+        /// 用户的权限改为恰好这些菜单编号
+        /// </summary>
+        public void UpdatePermission(int userId, string[] menuIDs)
+        {
+            Execute("DELETE FROM SYS_USER_MENU WHERE USER_ID = @p0; INSERT INTO SYS_USER_MENU (USER_ID, MENU_ID) SELECT DISTINCT @p0, unnest(@p1)",
+                userId, Array.ConvertAll(menuIDs, int.Parse));
+        }
+
+        /// <summary>
+        /// 按编号取菜单；没有该菜单时名称为空串
+        /// </summary>
+        public SysMenu GetMenuID(int menuId)
+        {
+            return new SysMenu { MenuID = menuId, MenuName = Scalar("SELECT MENU_NAME FROM SYS_MENU WHERE MENU_ID = @p0", menuId) as string ?? "" };
+        }
+
+        /// <summary>
+        /// parentId 之下 levels 层内的菜单，按编号排序
+        /// </summary>
+        public List<SysMenu> LoadSysMenuIDList(int parentId, int levels)
+        {
+            List<SysMenu> list = new List<SysMenu>();
+            foreach (DataRow row in Query("WITH RECURSIVE m AS (SELECT MENU_ID, MENU_NAME, 1 AS LV FROM SYS_MENU WHERE PARENT_ID = @p0"
+                + " UNION ALL SELECT s.MENU_ID, s.MENU_NAME, m.LV + 1 FROM SYS_MENU s JOIN m ON s.PARENT_ID = m.MENU_ID WHERE m.LV < @p1)"
+                + " SELECT MENU_ID, MENU_NAME FROM m ORDER BY MENU_ID", parentId, levels).Rows)
+                list.Add(new SysMenu { MenuID = Convert.ToInt32(row["MENU_ID"]), MenuName = row["MENU_NAME"] as string });
+            return list;
+        }
     }
 }
