@@ -7,6 +7,7 @@ namespace Dao
 {
     /// <summary>
     /// 数据访问基类：一个连接，参数按位置写作 @p0、@p1 …
+    /// 每次操作后即把连接还给连接池（using (this)），调用方多不释放 DAO
     /// </summary>
     public abstract class DaoBase : IDisposable
     {
@@ -36,6 +37,7 @@ namespace Dao
         protected DataTable Query(string sql, params object[] args)
         {
             DataTable table = new DataTable();
+            using (this)
             using (NpgsqlDataAdapter adapter = new NpgsqlDataAdapter(Command(sql, args)))
                 adapter.Fill(table);
             return table;
@@ -52,12 +54,14 @@ namespace Dao
 
         protected int Execute(string sql, params object[] args)
         {
+            using (this)
             using (NpgsqlCommand cmd = Command(sql, args))
                 return cmd.ExecuteNonQuery();
         }
 
         protected object Scalar(string sql, params object[] args)
         {
+            using (this)
             using (NpgsqlCommand cmd = Command(sql, args))
             {
                 object value = cmd.ExecuteScalar();
