@@ -11,6 +11,6 @@ public partial class GwRmResend : PageBase<SysUser>
 {
     protected void Page_Load(object sender, EventArgs e)
     {
-       
+        Response.Charset = "utf-8";
     }
 }
