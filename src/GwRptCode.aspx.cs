@@ -10,7 +10,6 @@ public partial class GwRptCode : PageBase<Model.SysUser>
 {
     protected void Page_Load(object sender, EventArgs e)
     {
-        Response.Charset = "utf-8"; // Mono 仅在设置 Charset 后于 Content-Type 写出 charset
         StringBuilder sb = new StringBuilder();
         sb.Append("<form method='post' action='GwRptCodeUpdate.aspx'><input type='hidden' name='action' value='delSelect' />");
         sb.Append("<table><tr><th></th><th>旧代码</th><th>新代码</th><th>备注</th><th>操作</th></tr>");

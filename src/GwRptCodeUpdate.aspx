@@ -1,5 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwRptCodeUpdate.aspx.cs"
-    Inherits="GwRptCodeUpdate" Culture="auto" UICulture="auto" ContentType="text/html; charset=utf-8"%>
+    Inherits="GwRptCodeUpdate" Culture="auto" UICulture="auto"%>
 <form id="form1" method="post" action="GwRptCodeUpdate.aspx">
     
     <%if(Action=="edit"){ %>
