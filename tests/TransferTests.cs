@@ -1,0 +1,30 @@
+using System;
+using System.Text.Json;
+using Xunit;
+
+public class TransferTests
+{
+    readonly Client c = new Client();
+
+    JsonElement Transfer(bool ok, params string[] f) => c.Expect(ok, "GwTransfer.ashx", f);
+    static string Mobile() => "139" + new Random().Next(10000000, 99999999);
+
+    [Fact]
+    public void Number_is_saved_listed_and_deleted()
+    {
+        string m = Mobile();
+        Transfer(true, "action", "save", "telphone", m, "selectId", "联通");
+        Assert.Contains("<td>" + m + "</td><td>联通</td>", Transfer(true, "action", "loadGwTransfer", "mobile", m).GetProperty("jsonString").GetString());
+        string id = Site.Scalar("SELECT ID FROM GW_TRANSFER WHERE MOBILE = @p0", m).ToString();
+        Transfer(true, "action", "deleteMobile", "mobileId", id);
+        Assert.Equal(0, Transfer(true, "action", "loadGwTransfer", "mobile", m).GetProperty("totalRec").GetInt32());
+    }
+
+    [Fact]
+    public void A_number_saved_twice_is_refused()
+    {
+        string m = Mobile();
+        Transfer(true, "action", "save", "telphone", m, "selectId", "电信");
+        Assert.Equal("手机号码已存在！", Transfer(false, "action", "save", "telphone", m, "selectId", "移动").GetString());
+    }
+}
