@@ -17,26 +17,4 @@ public partial class GwMobileArea : PageBase<SysUser>,IRequiresSessionState
         CheckRight("109", FailedOperation.Stop);
     }
 
-    /// <summary>
-    /// 在ascx中使用Profile属性
-    /// </summary>
-    protected new System.Web.Profile.DefaultProfile Profile
-    {
-        get
-        {
-            return (System.Web.Profile.DefaultProfile)Context.Profile;
-        }
-    }
-
-    /// <summary>
-    /// 使用HttpContext.ApplicationInstance属性获取当前上下文所在的HttpApplication.获取全局实例信息
-    /// </summary>
-    protected HttpApplication ApplicationInstance
-    {
-        get
-        {
-            return Context.ApplicationInstance;
-        }
-    }
-
 }

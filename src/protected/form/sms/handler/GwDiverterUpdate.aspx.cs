@@ -17,14 +17,6 @@ using System.Web.UI.HtmlControls;
 public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
 {
     #region 页面控件属性
-    protected new DefaultProfile Profile
-    {
-        get { return (DefaultProfile)base.Context.Profile; }
-    }
-    protected new HttpApplication ApplicationInstance
-    {
-        get { return base.Context.ApplicationInstance; }
-    }
     public GwDiverter Diverter { get; set; }
 
     public string DataDiverterItem { set; get; }
@@ -68,6 +60,7 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
                     {
                         Mode = item.Mode,
                         Keywords = item.Keywords,
+                        SmMinLength = item.SmMinLength,
                         SmMaxLength = item.SmMaxLength,
                         Segments = item.Segments,
                         ExtNoMode = item.ExtNoMode,
