@@ -1,26 +1,26 @@
-&lt;%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwStatisV3.aspx.cs" Inherits="_GwStatisV3" %&gt;
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwStatisV3.aspx.cs" Inherits="_GwStatisV3" %>
 
-&lt;!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd"&gt;
+<!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
 
-&lt;html xmlns="http://www.w3.org/1999/xhtml"&gt;
-&lt;head id="Head1" runat="server"&gt;
-    &lt;title&gt;无标题页&lt;/title&gt;
-    &lt;script src="Res/js/jquery.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/common.js"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/dataformat.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/Page.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/Check.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/jquery.datetimepicker.min.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/plugins/iCheck/icheck.min.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/js/statisv3.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;link rel="stylesheet" href="Res/plugins/jquery.datetimepicker.css" /&gt;
-    &lt;link rel="stylesheet" href="Res/theme/hplus/bootstrap.min.css" /&gt;
-    &lt;link rel="stylesheet" href="Res/plugins/iCheck/custom.css" /&gt;
-    &lt;link rel="stylesheet" href="Res/plugins/chosen/chosen.css" /&gt;
-    &lt;link rel="stylesheet" href="Res/css/scc.css" /&gt;
-    &lt;script src="Res/js/GwOperation.js" type="text/javascript"&gt;&lt;/script&gt;
-    &lt;script src="Res/js/plugins/chosen/chosen.jquery.js"&gt;&lt;/script&gt;
-    &lt;style type="text/css"&gt;
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head id="Head1" runat="server">
+    <title>无标题页</title>
+    <script src="Res/js/jquery.js" type="text/javascript"></script>
+    <script src="Res/plugins/common.js"></script>
+    <script src="Res/plugins/dataformat.js" type="text/javascript"></script>
+    <script src="Res/plugins/Page.js" type="text/javascript"></script>
+    <script src="Res/plugins/Check.js" type="text/javascript"></script>
+    <script src="Res/plugins/jquery.datetimepicker.min.js" type="text/javascript"></script>
+    <script src="Res/plugins/iCheck/icheck.min.js" type="text/javascript"></script>
+    <script src="Res/js/statisv3.js" type="text/javascript"></script>
+    <link rel="stylesheet" href="Res/plugins/jquery.datetimepicker.css" />
+    <link rel="stylesheet" href="Res/theme/hplus/bootstrap.min.css" />
+    <link rel="stylesheet" href="Res/plugins/iCheck/custom.css" />
+    <link rel="stylesheet" href="Res/plugins/chosen/chosen.css" />
+    <link rel="stylesheet" href="Res/css/scc.css" />
+    <script src="Res/js/GwOperation.js" type="text/javascript"></script>
+    <script src="Res/js/plugins/chosen/chosen.jquery.js"></script>
+    <style type="text/css">
         .statussection div
         {
             padding: 2px;
@@ -28,109 +28,109 @@
             width: 100px;
             float: left;
         }
-    &lt;/style&gt;
-&lt;/head&gt;
-&lt;body&gt;
-    &lt;div style="width: 850px;margin-left: 10px;height:100px;"&gt;
-        &lt;div class="form-group "&gt;
-            &lt;div class="input-group m-b"&gt;
-                &lt;span class="input-group-addon" style="width:100px;"&gt;选择时间&lt;/span&gt;
-                &lt;input type="text" class="querytime form-control" data-options="dayOfWeekStart:0,lang:'ch'" data-mask="
-                                     1980-05-17 00:00:00" name="begintime" id="begintime" value="&lt;%=StartTime.ToString("yyyy-MM-dd") %&gt;"
-                    readonly="readonly" /&gt;
-                &lt;span class="input-group-addon" style="background-color:#fff;border:none;"&gt;~&lt;/span&gt;
-                &lt;input type="text" class="querytime form-control" data-options="dayOfWeekStart:0,lang:'ch'" data-mask="
-                                     1980-05-17 00:00:00" name="endtime" id="endtime" value="&lt;%=EndTime.ToString("yyyy-MM-dd") %&gt;"
-                    readonly="readonly" /&gt;
-            &lt;/div&gt;
-        &lt;/div&gt;
-        &lt;div class="form-group "&gt;
-            &lt;div class="input-group m-b"&gt;
-                    &lt;span class="input-group-addon" style="width:100px;"&gt;
-                        统计类型&lt;/span&gt;
+    </style>
+</head>
+<body>
+    <div style="width: 850px;margin-left: 10px;height:100px;">
+        <div class="form-group ">
+            <div class="input-group m-b">
+                <span class="input-group-addon" style="width:100px;">选择时间</span>
+                <input type="text" class="querytime form-control" data-options="dayOfWeekStart:0,lang:'ch'" data-mask="
+                                     1980-05-17 00:00:00" name="begintime" id="begintime" value="<%=StartTime.ToString("yyyy-MM-dd") %>"
+                    readonly="readonly" />
+                <span class="input-group-addon" style="background-color:#fff;border:none;">~</span>
+                <input type="text" class="querytime form-control" data-options="dayOfWeekStart:0,lang:'ch'" data-mask="
+                                     1980-05-17 00:00:00" name="endtime" id="endtime" value="<%=EndTime.ToString("yyyy-MM-dd") %>"
+                    readonly="readonly" />
+            </div>
+        </div>
+        <div class="form-group ">
+            <div class="input-group m-b">
+                    <span class="input-group-addon" style="width:100px;">
+                        统计类型</span>
                 
-                  &lt;select name="statistype" id="statistype" data-placeholder="请选择" class="chosen-select"&gt;
-                    &lt;option value='YYYY"年"MM"月"DD"日"' &lt;%=StatisType== "YYYY\"年\"MM\"月\"DD\"日\""?"selected":"" %&gt;&gt;
+                  <select name="statistype" id="statistype" data-placeholder="请选择" class="chosen-select">
+                    <option value='YYYY"年"MM"月"DD"日"' <%=StatisType== "YYYY\"年\"MM\"月\"DD\"日\""?"selected":"" %>>
                      日报表
-                    &lt;/option&gt;
-                    &lt;option value='YYYY"年"MM"月"' &lt;%=StatisType== "YYYY\"年\"MM\"月\"" ?"selected":"" %&gt;&gt;
+                    </option>
+                    <option value='YYYY"年"MM"月"' <%=StatisType== "YYYY\"年\"MM\"月\"" ?"selected":"" %>>
                     月报表
-                    &lt;/option&gt;
-                    &lt;option value='YYYY"年第"WW"周"' &lt;%=StatisType== "YYYY\"年第\"WW\"周\"" ?"selected":"" %&gt;&gt;
+                    </option>
+                    <option value='YYYY"年第"WW"周"' <%=StatisType== "YYYY\"年第\"WW\"周\"" ?"selected":"" %>>
                   周报表
-                    &lt;/option&gt;
-                 &lt;/select&gt;
-                &lt;/div&gt;
-            &lt;/div&gt;
-            &lt;div class="form-group "&gt;
-                    &lt;div class="input-group m-b"&gt;
+                    </option>
+                 </select>
+                </div>
+            </div>
+            <div class="form-group ">
+                    <div class="input-group m-b">
                     
                         
-                 &lt;input type="checkbox" class="statusoption icheck-me" data-color="blue" data-skin="minimal"
-  name="StatisOption" value="2" &lt;%=((SelectedOptions &amp; StatisOption.FilterByOPID)==StatisOption.FilterByOPID)?"checked":"" %&gt; /&gt;
+                 <input type="checkbox" class="statusoption icheck-me" data-color="blue" data-skin="minimal"
+  name="StatisOption" value="2" <%=((SelectedOptions & StatisOption.FilterByOPID)==StatisOption.FilterByOPID)?"checked":"" %> />
    通道
-  &lt;input type="checkbox" class="statusoption icheck-me" data-color="blue" data-skin="minimal"
-  name="StatisOption" value="4" &lt;%=((SelectedOptions &amp; StatisOption.FilterBySpID)==StatisOption.FilterBySpID)?"checked":"" %&gt; /&gt;
+  <input type="checkbox" class="statusoption icheck-me" data-color="blue" data-skin="minimal"
+  name="StatisOption" value="4" <%=((SelectedOptions & StatisOption.FilterBySpID)==StatisOption.FilterBySpID)?"checked":"" %> />
    账号
    
-   &lt;/div&gt;
+   </div>
 
-                &lt;/div&gt;
-            &lt;/div&gt;
-            &lt;div class="form-group "&gt;
-                &lt;div class="input-group m-b"&gt;
-                    &lt;span class="input-group-addon" style="width:100px;"&gt;
-                        接入点&lt;/span&gt;
+                </div>
+            </div>
+            <div class="form-group ">
+                <div class="input-group m-b">
+                    <span class="input-group-addon" style="width:100px;">
+                        接入点</span>
                    
-                  &lt;select name="apid" id="apid" data-placeholder="请选择" class="chosen-select"&gt;
-                    &lt;option value="" &gt;
+                  <select name="apid" id="apid" data-placeholder="请选择" class="chosen-select">
+                    <option value="" >
                     全部接入点
-                    &lt;/option&gt;
-                    &lt;%=GenerateAPIDOptions() %&gt;
-                &lt;/select&gt;
-                 &lt;/div&gt;
-            &lt;/div&gt;
+                    </option>
+                    <%=GenerateAPIDOptions() %>
+                </select>
+                 </div>
+            </div>
            
-             &lt;div class="form-group "&gt;
-                &lt;div class="input-group m-b"&gt;
-                    &lt;span class="input-group-addon" style="width:100px;"&gt;
-                        通道&lt;/span&gt;
+             <div class="form-group ">
+                <div class="input-group m-b">
+                    <span class="input-group-addon" style="width:100px;">
+                        通道</span>
                 
                    
-                  &lt;select name="opid" id="opid" data-placeholder="请选择" class="chosen-select"&gt;
-                    &lt;option value="" &gt;
+                  <select name="opid" id="opid" data-placeholder="请选择" class="chosen-select">
+                    <option value="" >
                     全部通道
-                    &lt;/option&gt;
-                    &lt;%=GenerateOPIDOptions() %&gt;
-                &lt;/select&gt;
-                 &lt;/div&gt;
-            &lt;/div&gt;
-             &lt;div class="form-group "&gt;
-                &lt;div class="input-group m-b"&gt;
-                    &lt;span class="input-group-addon" style="width:100px;"&gt;
-                        ISMG号&lt;/span&gt;
+                    </option>
+                    <%=GenerateOPIDOptions() %>
+                </select>
+                 </div>
+            </div>
+             <div class="form-group ">
+                <div class="input-group m-b">
+                    <span class="input-group-addon" style="width:100px;">
+                        ISMG号</span>
                 
-                        &lt;select name="SpID" id="SpID" data-placeholder="请选择" class="chosen-select"&gt;
-                    &lt;option value="" &gt;
+                        <select name="SpID" id="SpID" data-placeholder="请选择" class="chosen-select">
+                    <option value="" >
                     全部ISMG账号
-                    &lt;/option&gt;
-                    &lt;%=GenerateSpIDOptions() %&gt;
-                &lt;/select&gt;
-                &lt;/div&gt;
-            &lt;/div&gt;
-            &lt;div class="form-group "&gt;
-                &lt;div class="input-group m-b"&gt;
-                    &lt;span class="input-group-addon" style="width:100px;"&gt;
-                        客户号&lt;/span&gt;
+                    </option>
+                    <%=GenerateSpIDOptions() %>
+                </select>
+                </div>
+            </div>
+            <div class="form-group ">
+                <div class="input-group m-b">
+                    <span class="input-group-addon" style="width:100px;">
+                        客户号</span>
                    
-                  &lt;select name="clientid" id="clientid" data-placeholder="请选择" class="chosen-select"&gt;
-                    &lt;option value="" &gt;
+                  <select name="clientid" id="clientid" data-placeholder="请选择" class="chosen-select">
+                    <option value="" >
                     全部客户
-                    &lt;/option&gt;
-                    &lt;%=GenerateClientIDOptions() %&gt;
-                &lt;/select&gt;
-                 &lt;/div&gt;
-            &lt;/div&gt;
-    &lt;/div&gt;
-&lt;/body&gt;
-&lt;/html&gt;
+                    </option>
+                    <%=GenerateClientIDOptions() %>
+                </select>
+                 </div>
+            </div>
+    </div>
+</body>
+</html>
