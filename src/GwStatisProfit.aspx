@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwStatisProfit.aspx.cs" Inherits="_GwStatisProfit" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/webroot/_GwStatisProfit.aspx.cs" Inherits="_GwStatisProfit" %>
 
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
 
@@ -93,5 +93,21 @@
             </div>
         </div>
     </div>
+    <input type="button" id="btnQuery" value="查询" />
+    <table id="tbStatis"></table>
+    <script type="text/javascript">
+        // 日期控件缺失：日期可直接输入
+        $(".querytime").prop("readonly", false);
+        $("#btnQuery").click(function () {
+            var option = 0;
+            $("input[name=StatisOption]:checked").each(function () { option += parseInt(this.value, 10); });
+            $.post("GwStatisProfitHandler.ashx", {
+                action: "loadStatisProfit", begintime: $("#begintime").val(), endtime: $("#endtime").val(),
+                statistype: $("#statistype").val(), statisoption: option, opid: $("#OPID").val(), spid: $("#SpID").val()
+            }, function (result) {
+                if (result.Success) $("#tbStatis").html(result.Data); else alert(result.Data);
+            }, "json");
+        });
+    </script>
 </body>
 </html>

@@ -132,5 +132,7 @@
                  </div>
             </div>
     </div>
+    <input type="button" id="btnQuery" value="查询" />
+    <table id="tbStatis"></table>
 </body>
 </html>
