@@ -30,14 +30,6 @@ public partial class _GwStatisProfit : PageBase<SysUser>, IRequiresSessionState
     public string SelectedOPID { get; set; }
 
 
-    protected new DefaultProfile Profile
-    {
-        get { return (DefaultProfile)base.Context.Profile; }
-    }
-    protected new HttpApplication ApplicationInstance
-    {
-        get { return base.Context.ApplicationInstance; }
-    }
     #endregion
 
     #region 重载父类方法
