@@ -144,11 +144,11 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
                 if (r.Title == "合计")
                 {
                     html.AppendFormat("<td>{0}</td>", v_fund);
-                    html.AppendFormat("@<td>{0}</td>", v_H3);
+                    html.AppendFormat("<td>{0}</td>", v_H3);
                     html.AppendFormat("<td>{0}</td>", v_H0);
-                    html.AppendFormat("@<td>{0}</td>", v_H2);
-                    html.AppendFormat("@<td></td>");
-                    html.AppendFormat("@<td></td>");
+                    html.AppendFormat("<td>{0}</td>", v_H2);
+                    html.AppendFormat("<td></td>");
+                    html.AppendFormat("<td></td>");
                 }
                 else
                 {
