@@ -1,2 +1,0 @@
-<%@ Page Language="C#" Inherits="_GwDiverter" CodeFile="~/GwDiverter.aspx.cs"
-%>
