@@ -65,8 +65,8 @@ public class StatisticsTests
         Assert.Single(V3(Month, 0, "opid", opX.ToString()));
         var byAp = V3(Month, 1, "opid", opX.ToString());
         Assert.Equal(new[] { "230000-HTTP接入点", "230001-CMPP接入点" }, byAp.Select(r => r[1]));
-        Assert.Equal(new[] { s1, s2 }, V3(Month, 4, "opid", opX.ToString()).Select(r => r[1]).OrderBy(s => s));
-        Assert.Equal(new[] { "c" + s1, "c" + s2 }, V3(Month, 8, "opid", opX.ToString()).Select(r => r[1]).OrderBy(s => s));
+        Assert.Equal(new[] { s1, s2 }.OrderBy(s => s), V3(Month, 4, "opid", opX.ToString()).Select(r => r[1]).OrderBy(s => s));
+        Assert.Equal(new[] { "c" + s1, "c" + s2 }.OrderBy(s => s), V3(Month, 8, "opid", opX.ToString()).Select(r => r[1]).OrderBy(s => s));
         Assert.Single(V3(Month, 0, "spid", s1));
         Assert.Equal(2, V3(Month, 2, "spid", s1).Length);
     }
