@@ -128,6 +128,7 @@ public class StatisticsTests
             "title", "2026年03月", "spid", spid, "aptotal", "13", "refund", "0", "txtfund", n, "price", price).GetString();
         Assert.Equal("本次返还数量大于总返还量", Return(false, sp, "14", "0.05"));
         Assert.Equal("请核对" + free + "帐户及单价", Return(false, free, "1", "0"));
+        Site.Exec("DELETE FROM GW_SP WHERE SP_ID = @p0", free); // an account priced 0 only a test makes; the account list divides by price
         Assert.Equal("操作成功", Return(true, sp, "5", "0.05"));
         var rows = Refunds(sp);
         Assert.Equal(new[] { "5", "8" }, new[] { rows[0][5], rows[0][9] });
