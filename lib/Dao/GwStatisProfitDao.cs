@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 using Common;
 using Model;
 
@@ -12,11 +11,6 @@ namespace Dao
     /// </summary>
     public class GwStatisProfitDao : DaoBase
     {
-        private static string Sums(string prefix)
-        {
-            return string.Join(", ", Enumerable.Range(0, 6).Select(i => "SUM(" + prefix + i + ") AS " + prefix + i));
-        }
-
         /// <summary>
         /// 按 statisType（to_char 格式）的时段汇总费用，按通道、账号分行（opt）；空串的条件不过滤，时间为 [beginTime, endTime)
         /// </summary>
@@ -25,7 +19,7 @@ namespace Dao
             string sql = "SELECT to_char(STATIS_TIME, @p4) AS TITLE, "
                 + ((opt & StatisOption.ByOp) == StatisOption.ByOp ? "OP_ID" : "0") + " AS OP_ID, "
                 + ((opt & StatisOption.BySp) == StatisOption.BySp ? "SP_ID" : "''") + " AS SP_ID, "
-                + Sums("AP_FEE") + ", " + Sums("OP_FEE")
+                + GwStatisV3Dao.Sums("AP_FEE") + ", " + GwStatisV3Dao.Sums("OP_FEE")
                 + " FROM GW_STATIS_V3 WHERE STATIS_TIME >= @p0 AND STATIS_TIME < @p1 AND (@p2 = '' OR SP_ID = @p2) AND (@p3 = '' OR OP_ID::text = @p3)"
                 + " GROUP BY 1, 2, 3 ORDER BY 1, 2, 3";
             List<GwStatisProfitItem> list = new List<GwStatisProfitItem>();

@@ -12,7 +12,7 @@ namespace Dao
     /// </summary>
     public class GwStatisV3Dao : DaoBase
     {
-        private static string Sums(string prefix)
+        internal static string Sums(string prefix)
         {
             return string.Join(", ", Enumerable.Range(0, 6).Select(i => "SUM(" + prefix + i + ") AS " + prefix + i));
         }
