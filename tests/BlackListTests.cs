@@ -123,6 +123,15 @@ public class BlackListTests
     }
 
     [Fact]
+    public void Import_takes_a_txt_file_over_4_MB()
+    {
+        long first = 13900000000 + new Random().Next(0, 99000000);
+        var text = new StringBuilder();
+        for (long m = first; m < first + 340000; m++) text.Append(m).Append("\r\n");
+        Assert.StartsWith("数量：340000个", Import(true, NewPool(out _), "big.txt", Encoding.UTF8.GetBytes(text.ToString())).GetProperty("html").GetString());
+    }
+
+    [Fact]
     public void Import_refuses_a_wrong_file_type()
     {
         Assert.Equal("导入文件格式不正确，只允许导入zip或txt文件!", Import(false, NewPool(out _), "a.csv", Encoding.UTF8.GetBytes(Mobile())).GetString());
