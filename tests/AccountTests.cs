@@ -165,10 +165,11 @@ public class AccountTests
         string client = NewClient(), sp = NewSp(client, out _);
         string Filing(string text) => Convert.ToString(Site.Scalar("INSERT INTO GW_SP_PREPATTERN (CLIENT_ID, SP_ID, PATTERN_CONTENT) VALUES (@p0, @p1, @p2) RETURNING PATTERN_ID", client, sp, text));
         string yes = Filing("通过的报备"), no = Filing("拒绝的报备");
-        Assert.Contains("待审核", admin.Expect(true, S, "action", "loadPrePatternList", "spID", sp).GetProperty("Item1").GetString());
+        Assert.Contains("待审核</span></td>   <td></td>", admin.Expect(true, S, "action", "loadPrePatternList", "spID", sp).GetProperty("Item1").GetString());
         admin.Expect(true, S, "action", "updatePrePatternStatus", "idArray", $"[\"{yes}\"]", "auditStatus", "1", "auditRemark", "好");
         admin.Expect(true, S, "action", "updatePrePatternStatus", "idArray", $"[\"{no}\"]", "auditStatus", "2", "auditRemark", "不行");
         Assert.Equal("验证码\r\n通过的报备", admin.Expect(true, S, "action", "getPatternInfo", "spid", sp).GetProperty("Pattern").GetString());
+        Assert.Matches(@"已通过</span></td>   <td>\d{4}/\d{1,2}/\d{1,2} \d{1,2}:\d{2}:\d{2}</td>", admin.Expect(true, S, "action", "loadPrePatternList", "spID", sp).GetProperty("Item1").GetString());
         var refused = admin.Expect(true, S, "action", "getPrePattern", "patternID", no);
         Assert.Equal((2, "admin"), (refused.GetProperty("AuditStatus").GetInt32(), refused.GetProperty("OperateAccount").GetString()));
     }

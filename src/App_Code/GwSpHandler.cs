@@ -945,7 +945,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 htmlBui.Append(@"   <td>" + item.PatternContent + "</td>");
                 htmlBui.AppendFormat(@"   <td>" + item.CreateTime + "</td>");
                 htmlBui.AppendFormat(@"   <td><span class='label " + _className + "'>" + _statusName + "</span></td>");
-                htmlBui.AppendFormat(@"   <td>" + (item.AuditTime == DateTime.MinValue ? "" : item.AuditTime.ToString()) + "</td>");
+                htmlBui.AppendFormat(@"   <td>" + (item.AuditTime.ToString() == "0001/1/1 0:00:00" ? "" : item.AuditTime.ToString()) + "</td>");
                 htmlBui.Append(@"   <td>" + item.AuditRemark + "</td>");
                 htmlBui.AppendFormat(@"   <td>" + item.OperateAccount + "</td>");
                 htmlBui.AppendFormat(@"   <td>");
