@@ -60,7 +60,7 @@ public class MessageTests
     {
         string sp = Tag(); var now = DateTime.Now;
         bool midnightHour = now.AddHours(-1).Date != now.Date;
-        foreach (var (name, time) in new[] { ("old", now.AddHours(-2)), ("recent", now.AddMinutes(-5)), ("dawn", now.Date), ("late", now.Date.AddSeconds(86399)) })
+        foreach (var (name, time) in new[] { ("old", now.AddHours(-2)), ("recent", now.AddMinutes(-5)), ("dawn", now.Date), ("late", now.Date.AddSeconds(86399.4)) })
         {
             Sm(sp + name, sp, time);
             Rm(sp + name, sp, time);

@@ -37,7 +37,7 @@ namespace Dao
         {
             return new SqlWhere()
                 .And("SUBMIT_TIME >= {0}", DateTime.Parse(queryDate + " " + starttime))
-                .And("SUBMIT_TIME <= {0}", DateTime.Parse(queryDate + " " + endtime))
+                .And("SUBMIT_TIME < {0}", DateTime.Parse(queryDate + " " + endtime).AddSeconds(1))
                 .And("CAST(AP_ID AS VARCHAR) = {0}", apid)
                 .And("CAST(OP_ID AS VARCHAR) = {0}", opid)
                 .And("SP_ID = {0}", spid)

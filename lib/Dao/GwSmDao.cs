@@ -18,7 +18,7 @@ namespace Dao
         {
             SqlWhere where = new SqlWhere()
                 .And("SUBMIT_TIME >= {0}", DateTime.Parse(date + " " + beginTime))
-                .And("SUBMIT_TIME <= {0}", DateTime.Parse(date + " " + endTime))
+                .And("SUBMIT_TIME < {0}", DateTime.Parse(date + " " + endTime).AddSeconds(1))
                 .And("AP_MID = {0}", apmid)
                 .And("OP_NAME = {0}", opname)
                 .And("CLIENT_ID = {0}", clientid)
