@@ -35,6 +35,9 @@ public class MoRouteTests
         return RouteID(op, code);
     }
 
+    // A route that refresh generated (IS_MANUAL = 0): update and delete change it all the same.
+    static int SystemRoute(int op) => Convert.ToInt32(Site.Scalar("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0) RETURNING ROUTE_ID", op, Digits(), "S" + Uid()));
+
     JsonElement Get(int id) => c.Expect(true, H, "action", "getGwMoRoute", "routeID", id.ToString());
 
     string List(int op) => c.Expect(true, H, "action", "loadGwMoRoutePageList", "opID", op.ToString(), "spID", "", "accessCode", "").GetProperty("Html").GetString();
@@ -67,10 +70,10 @@ public class MoRouteTests
     }
 
     [Fact]
-    public void Update_changes_a_manual_route()
+    public void Update_changes_the_route_it_is_given()
     {
         int op = NewOp(), other = NewOp();
-        int id = Save(op, "S" + Uid(), Digits());
+        int id = SystemRoute(op);
         string code = Digits(), sp = "S" + Uid();
         Assert.Equal("修改上行路由成功！", c.Expect(true, H, "action", "update", "routeID", id.ToString(), "opID", other.ToString(), "spID", sp, "accessCode", code, "priority", "1").GetString());
         var r = Get(id);
@@ -80,9 +83,9 @@ public class MoRouteTests
     }
 
     [Fact]
-    public void Delete_removes_a_manual_route()
+    public void Delete_removes_the_route_it_is_given()
     {
-        int id = Save(NewOp(), "S" + Uid(), Digits());
+        int id = SystemRoute(NewOp());
         Assert.Equal("删除上行路由成功！", c.Expect(true, H, "action", "delete", "routeID", id.ToString()).GetString());
         Assert.Equal(JsonValueKind.Null, Get(id).ValueKind);
     }

@@ -48,20 +48,20 @@ namespace Dao
         }
 
         /// <summary>
-        /// 修改手工路由（系统生成的路由无法更改）
+        /// 修改上行路由
         /// </summary>
         public void Update(GwMoRoute route)
         {
-            Execute("UPDATE GW_MO_ROUTE SET OP_ID = @p1, ACCESS_CODE = @p2, PRIORITY = @p3, SP_ID = @p4 WHERE ROUTE_ID = @p0 AND IS_MANUAL = 1",
+            Execute("UPDATE GW_MO_ROUTE SET OP_ID = @p1, ACCESS_CODE = @p2, PRIORITY = @p3, SP_ID = @p4 WHERE ROUTE_ID = @p0",
                 route.RouteID, route.OpID, route.AccessCode, route.Priority, route.SpID);
         }
 
         /// <summary>
-        /// 删除手工路由（系统生成的路由无法更改）
+        /// 删除上行路由
         /// </summary>
         public void Delete(int routeID)
         {
-            Execute("DELETE FROM GW_MO_ROUTE WHERE ROUTE_ID = @p0 AND IS_MANUAL = 1", routeID);
+            Execute("DELETE FROM GW_MO_ROUTE WHERE ROUTE_ID = @p0", routeID);
         }
 
         /// <summary>
