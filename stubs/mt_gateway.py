@@ -34,10 +34,7 @@ class Handler(BaseHTTPRequestHandler):
         self.reply(200, {"result": 0, "desc": "success", "msgid": str(counter)})
 
     def do_GET(self):
-        url = urlsplit(self.path)
-        if url.path == "/mt":
-            return self.submit(url.query)
-        if url.path == "/messages":
+        if urlsplit(self.path).path == "/messages":
             msgs = []
             if os.path.exists(LOG):
                 with open(LOG, encoding="utf-8") as f:

@@ -19,7 +19,7 @@ namespace Dao
         {
             bool byAccount = (option & StatisOption.Account) == StatisOption.Account;
             string sql = "SELECT to_char(STATIS_TIME, 'YYYY\"年\"MM\"月\"') AS TITLE, " + (byAccount ? "SP_ID, CLIENT_ID" : "@p2 AS SP_ID, '' AS CLIENT_ID")
-                + ", SUM(AP_STATUS0) AS AP_STATUS0, SUM(AP_STATUS1) AS AP_STATUS1, SUM(AP_STATUS2) AS AP_STATUS2, SUM(AP_STATUS3) AS AP_STATUS3, SUM(AP_STATUS4) AS AP_STATUS4, SUM(AP_STATUS5) AS AP_STATUS5"
+                + ", " + GwStatisV3Dao.Sums("AP_STATUS")
                 + " FROM GW_STATIS_V3 WHERE STATIS_TIME >= @p0 AND STATIS_TIME < @p1 AND (@p2 = '' OR SP_ID = @p2) GROUP BY 1, 2, 3 ORDER BY 1, 2, 3";
             List<GwStatisRefundItem> list = new List<GwStatisRefundItem>();
             GwStatisRefundItem total = new GwStatisRefundItem { Title = "合计", SpID = "", ClientID = "" };
