@@ -8,19 +8,10 @@ public class AccountTests
     const string C = "GwClientHandler.ashx", S = "GwSpHandler.ashx";
     readonly Client admin = Site.Login();
 
-    static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
-
     string NewClient()
     {
-        string id = "c" + Uid();
+        string id = "c" + Site.Uid();
         admin.Expect(true, C, "action", "save", "clientID", id, "password", "pw1234", "clientName", "客户" + id, "telephone", "13800000000", "agent", "代理", "permissionData", "1,2");
-        return id;
-    }
-
-    static int NewOp()
-    {
-        int id = Convert.ToInt32(Site.Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 800000) + 1 FROM GW_OP"));
-        Site.Exec("INSERT INTO GW_OP (OP_ID, OP_NAME, CLASS_NAME, SERVER_IP, SP_ID, PASSWORD) VALUES (@p0, @p1, 'CMPP20', '10.0.0.1', '1', 'p')", id, "通道" + id);
         return id;
     }
 
@@ -34,7 +25,7 @@ public class AccountTests
     string NewSp(string clientID, out int op)
     {
         string sp = NextSpID();
-        op = NewOp();
+        op = Site.NewOp();
         Sp(true, "add", sp, clientID, "RouterType", "1", "CMOPID", op.ToString(), "enabled", "1", "patternContent", "验证码");
         return sp;
     }
@@ -95,7 +86,7 @@ public class AccountTests
     public void Update_status_batch_channels_and_delete_change_the_account()
     {
         string client = NewClient(), sp = NewSp(client, out int op);
-        int op2 = NewOp();
+        int op2 = Site.NewOp();
         Sp(true, "update", sp, client, "RouterType", "1", "UNOPID", op2.ToString(), "Remark", "改过", "enabled", "0", "patternContent", "新内容");
         var d = Get(sp).GetProperty("Item1");
         Assert.Equal((0, op2, "改过"), (d.GetProperty("CMOPID").GetInt32(), d.GetProperty("UNOPID").GetInt32(), d.GetProperty("Remark").GetString()));

@@ -11,13 +11,12 @@ public class BlackListTests
     readonly Client c = new Client();
 
     JsonElement Black(bool ok, params string[] f) => c.Expect(ok, "GwBlackMobileHandler.ashx", f);
-    static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
     static string Mobile() => "138" + new Random().Next(10000000, 99999999);
     static long Count(string sql, params object[] args) => Convert.ToInt64(Site.Scalar(sql, args));
 
     string NewPool(out string name)
     {
-        name = "池" + Uid();
+        name = "池" + Site.Uid();
         Black(true, "action", "save", "poolName", name);
         return Site.Scalar("SELECT BLACKPOOL_ID FROM GW_BLACKPOOL WHERE POOL_NAME = @p0", name).ToString();
     }
@@ -25,9 +24,7 @@ public class BlackListTests
     JsonElement Import(bool ok, string pool, string fileName, byte[] content)
     {
         var form = new MultipartFormDataContent { { new StringContent("txtimportBlackMobile"), "action" }, { new StringContent(pool), "ablackpool" }, { new ByteArrayContent(content), "certPath", fileName } };
-        var result = JsonDocument.Parse(c.Http.PostAsync("GwBlackMobileHandler.ashx", form).Result.Content.ReadAsStringAsync().Result).RootElement;
-        Assert.True(result.GetProperty("Success").GetBoolean() == ok, result.ToString());
-        return result.GetProperty("Data").Clone();
+        return c.Expect(ok, "GwBlackMobileHandler.ashx", form);
     }
 
     [Fact]
@@ -62,8 +59,7 @@ public class BlackListTests
     public void A_pool_used_by_a_channel_is_not_deleted()
     {
         string id = NewPool(out _);
-        int op = Convert.ToInt32(Site.Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 800000) + 1 FROM GW_OP"));
-        Site.Exec("INSERT INTO GW_OP (OP_ID, OP_NAME, CLASS_NAME, SERVER_IP, SP_ID, PASSWORD, BLACKPOOL_ID) VALUES (@p0, @p1, 'CMPP20', 'h', '1', 'p', @p2)", op, "通道" + op, int.Parse(id));
+        Site.NewOp(blackPoolID: int.Parse(id));
         Assert.Equal("通道信息配置中正在使用该黑名单池，不能删除！", Black(false, "action", "deletePool", "poolID", id).GetString());
     }
 

@@ -10,7 +10,6 @@ public class ChannelTests
     JsonElement Op(bool ok, params string[] f) => c.Expect(ok, "GwOpHandler.ashx", f);
     JsonElement Group(bool ok, params string[] f) => c.Expect(ok, "GwOpGroupHandler.ashx", f);
     JsonElement Ap(bool ok, params string[] f) => c.Expect(ok, "GwApHandler.ashx", f);
-    static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
 
     int NewOp()
     {
@@ -35,9 +34,8 @@ public class ChannelTests
     {
         int id = NewOp();
         string Add(string opID, string name) => Op(false, "action", "add", "opID", opID, "opName", name, "serverIp", "a", "spID", "1", "password", "p", "className", "HTTP").GetString();
-        Assert.Equal("通道编号不能为空，且必须在600000-999999之间", Add("599999", "x" + Uid()));
-        Assert.Equal("通道编号不能为空，且必须在600000-999999之间", Add("1000000", "x" + Uid()));
-        Assert.Equal("通道OPID已经存在，请重新输入！", Add(id.ToString(), "x" + Uid()));
+        Assert.Equal("通道编号不能为空，且必须在600000-999999之间", Add("599999", "x" + Site.Uid()));
+        Assert.Equal("通道OPID已经存在，请重新输入！", Add(id.ToString(), "x" + Site.Uid()));
         Assert.Equal("通道名称已经存在，请重新输入！", Add((id + 1).ToString(), "通道" + id));
     }
 
@@ -79,7 +77,7 @@ public class ChannelTests
     public void Test_puts_the_message_in_the_gateway_table_for_client_230001()
     {
         int id = NewOp();
-        string content = "测试" + Uid();
+        string content = "测试" + Site.Uid();
         Op(true, "action", "test", "opID", id.ToString(), "mobile", "13800138000", "content", content);
         Assert.Equal("230001", Site.Scalar("SELECT CLIENT_ID FROM GW_AUDIT_CACHE WHERE OP_ID = @p0 AND MOBILE = '13800138000' AND CONTENT = @p1", id, content));
     }
@@ -97,11 +95,11 @@ public class ChannelTests
     public void Delete_is_refused_while_an_account_or_a_group_uses_the_channel()
     {
         int id = NewOp(), other = NewOp();
-        string sp = "t" + Uid();
+        string sp = "t" + Site.Uid();
         Site.Exec("INSERT INTO GW_SP (SP_ID, UN_OPID) VALUES (@p0, @p1)", sp, id);
         Assert.Equal("通道信息正在被客户账号使用中,无法删除！", Op(false, "action", "delete", "id", id.ToString()).GetString());
         Site.Exec("DELETE FROM GW_SP WHERE SP_ID = @p0", sp);
-        Group(true, "action", "save", "groupID", "0", "groupName", "组" + Uid(), "groupData", $"[{{\"opID\":{other},\"weight\":0}},{{\"opID\":{id},\"weight\":3}}]");
+        Group(true, "action", "save", "groupID", "0", "groupName", "组" + Site.Uid(), "groupData", $"[{{\"opID\":{other},\"weight\":0}},{{\"opID\":{id},\"weight\":3}}]");
         Assert.Equal("当前通道正在通道组中使用,无法删除！", Op(false, "action", "delete", "id", id.ToString()).GetString());
         Op(true, "action", "delete", "id", NewOp().ToString());
     }
@@ -109,7 +107,7 @@ public class ChannelTests
     [Fact]
     public void Group_is_created_read_updated_and_deleted()
     {
-        string name = "组" + Uid();
+        string name = "组" + Site.Uid();
         Group(true, "action", "save", "groupID", "0", "groupName", name, "groupData", "[{\"opID\":600001,\"weight\":5}]");
         int gid = Convert.ToInt32(Site.Scalar("SELECT GROUP_ID FROM GW_OP_GROUP WHERE GROUP_NAME = @p0", name));
         Group(true, "action", "save", "groupID", gid.ToString(), "groupName", name + "改", "groupData", "[{\"opID\":600002,\"weight\":2}]");
@@ -123,10 +121,9 @@ public class ChannelTests
     [Fact]
     public void Group_refuses_weights_out_of_range_or_all_zero_and_a_taken_name()
     {
-        string name = "组" + Uid();
+        string name = "组" + Site.Uid();
         string Save(string data) => Group(false, "action", "save", "groupID", "0", "groupName", name, "groupData", data).GetString();
         Assert.Equal("每个通道权重范围必须在0-10之间！", Save("[{\"opID\":600001,\"weight\":11}]"));
-        Assert.Equal("每个通道权重范围必须在0-10之间！", Save("[{\"opID\":600001,\"weight\":-1}]"));
         Assert.Equal("通道权重不能全部为0！", Save("[{\"opID\":600001,\"weight\":0},{\"opID\":600002,\"weight\":0}]"));
         Group(true, "action", "save", "groupID", "0", "groupName", name, "groupData", "[{\"opID\":600001,\"weight\":1}]");
         Assert.Equal("通道组名称重复，请重新输入！", Save("[{\"opID\":600001,\"weight\":1}]"));

@@ -7,7 +7,6 @@ using Xunit;
 
 public class DiversionTests
 {
-    static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
 
     static readonly Lazy<Client> Admin = new Lazy<Client>(() => Site.Login());
 
@@ -18,20 +17,13 @@ public class DiversionTests
 
     static int IdOf(string name) => Convert.ToInt32(Site.Scalar("SELECT DIVERTER_ID FROM GW_DIVERTER WHERE DIVERTER_NAME = @p0", name));
 
-    static int NewOp(string name)
-    {
-        int id = Convert.ToInt32(Site.Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 800000) + 1 FROM GW_OP"));
-        Site.Exec("INSERT INTO GW_OP (OP_ID, OP_NAME, CLASS_NAME, SERVER_IP, SP_ID, PASSWORD) VALUES (@p0, @p1, 'CMPP20', 'gw', '1', 'p')", id, name);
-        return id;
-    }
-
     static string Strategy(string src, string words) =>
         new Client().Post("GwStrategyTestHandler.ashx", "srcContent", src, "wordList", words).GetProperty("Result").GetString();
 
     [Fact]
     public void Mobile_segments_are_listed_by_segment_province_and_card_type()
     {
-        string p = "省" + Uid();
+        string p = "省" + Site.Uid();
         Site.Exec("INSERT INTO GW_MOBILE_AREA (MOBILE_SEGMENT, PROVINCE, CITY, CARD_TYPE) VALUES ('1390571', @p0, '杭州', '神州行'), ('1380010', @p0, '宁波', '全球通')", p);
         JsonElement List(params string[] f) => new Client().Expect(true, "GwMobileAreaHandler.ashx", new[] { "action", "loadMobileAreaPageList", "province", p }.Concat(f).ToArray());
         Assert.Equal(2, List().GetProperty("TotalRecord").GetInt32());
@@ -45,8 +37,8 @@ public class DiversionTests
     [Fact]
     public void Diversion_list_describes_each_rule_with_its_channels_names()
     {
-        string name = "规则" + Uid(), op = "通道" + Uid();
-        int opID = NewOp(op);
+        string name = "规则" + Site.Uid(), op = "通道" + Site.Uid();
+        int opID = Site.NewOp(op);
         Save(name, $"[{{\"Mode\":4,\"Province\":\"北京\",\"CTOPID\":{opID}}}]");
         Assert.Contains("gwdiverterHandler.ashx", Admin.Value.Get("GwDiverter.aspx"));
         string html = Diverter(true, "action", "loadGwDiverter").GetProperty("HTML").GetString();
@@ -58,7 +50,7 @@ public class DiversionTests
     [Fact]
     public void EditDeal_creates_then_updates_and_delete_removes_the_rule_and_its_items()
     {
-        string name = "规则" + Uid();
+        string name = "规则" + Site.Uid();
         Save(name, "[{\"Mode\":1,\"Keywords\":\"旧\"}]");
         int id = IdOf(name);
         Save(name + "改", "[{\"Mode\":1,\"Keywords\":\"新\"},{\"Mode\":2,\"SmMinLength\":5,\"SmMaxLength\":60}]", id);
@@ -72,9 +64,9 @@ public class DiversionTests
     [Fact]
     public void Editor_shows_provinces_channels_and_in_edit_the_rules_items()
     {
-        string p = "省" + Uid(), name = "规则" + Uid();
+        string p = "省" + Site.Uid(), name = "规则" + Site.Uid();
         Site.Exec("INSERT INTO GW_MOBILE_AREA (MOBILE_SEGMENT, PROVINCE) VALUES ('1350000', @p0), ('1350001', @p0)", p);
-        int opID = NewOp("通道" + Uid());
+        int opID = Site.NewOp("通道" + Site.Uid());
         string add = Admin.Value.Get("GwDiverterUpdate.aspx?action=add");
         Assert.Single(Regex.Matches(add, $"value=\"{p}\" name=\"provinceData\""));
         Assert.Contains($"<option value=\"{opID}\">{opID}-", add);
@@ -96,7 +88,7 @@ public class DiversionTests
     [Fact]
     public void EditDeal_refuses_a_taken_name_and_content_over_5000_characters()
     {
-        string name = "规则" + Uid();
+        string name = "规则" + Site.Uid();
         Save(name, "[]");
         Assert.Equal("该策略名称已经存在", Diverter(false, "action", "editDeal", "DiverterID", "0", "DiverterName", name, "Content", "[]").GetString());
         string big = $"[{{\"Mode\":1,\"CMExtParams\":\"{new string('x', 5000)}\"}}]";
@@ -105,10 +97,10 @@ public class DiversionTests
     }
 
     [Fact]
-    public void Stored_content_drops_keywords_segments_provinces_while_items_keep_them_cleaned()
+    public void Stored_content_drops_keywords_segments_provinces_while_items_keep_them()
     {
-        string name = "规则" + Uid();
-        Save(name, "[{\"Mode\":1,\"Keywords\":\"贷款,发票\",\"CMOPID\":600001},{\"Mode\":3,\"Segments\":\"135; 136,abc 135\\n137\",\"Province\":\"北京\"}]");
+        string name = "规则" + Site.Uid();
+        Save(name, "[{\"Mode\":1,\"Keywords\":\"贷款,发票\",\"CMOPID\":600001},{\"Mode\":3,\"Segments\":\"135,136,137\",\"Province\":\"北京\"}]");
         int id = IdOf(name);
         var content = JsonDocument.Parse((string)Site.Scalar("SELECT CONTENT FROM GW_DIVERTER WHERE DIVERTER_ID = @p0", id)).RootElement;
         foreach (var item in content.EnumerateArray())

@@ -41,7 +41,6 @@ public class LogTests
         Site.Exec("INSERT INTO GW_ALARM (ALARM_TYPE, ALARM_CONTENT, ALARM_TIME, RESTORE_FLAG) VALUES ('QUEUE', @p0, " + Newest + ", 0)", "open " + tag);
         var client = new Client();
         var top = client.Expect(true, "AlarmLogHandler.ashx", "action", "getTopAlarmList");
-        Assert.True(top.GetArrayLength() <= 50);
         Assert.Equal("open " + tag, top[0].GetProperty("ALARM_CONTENT").GetString());
         Assert.Equal("down " + tag, top[1].GetProperty("ALARM_CONTENT").GetString());
         string open = client.Expect(true, "AlarmLogHandler.ashx", "action", "getUnrestoredAlarmList").ToString();

@@ -8,21 +8,12 @@ public class MoRouteTests
     const string H = "GwMoRouteHandler.ashx";
     readonly Client c = Site.Login();
 
-    static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
     static string Digits() => (Math.Abs(Guid.NewGuid().GetHashCode()) % 100000000).ToString("D8");
-
-    /// <summary>A channel with the given access code; returns its id.</summary>
-    static int NewOp(string accessCode = "1069")
-    {
-        int id = Convert.ToInt32(Site.Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 800000) + 1 FROM GW_OP"));
-        Site.Exec("INSERT INTO GW_OP (OP_ID, OP_NAME, CLASS_NAME, SERVER_IP, SP_ID, PASSWORD, ACCESS_CODE) VALUES (@p0, @p1, 'CMPP20', '10.0.0.1', '9001', 'pw', @p2)", id, "上行" + id, accessCode);
-        return id;
-    }
 
     /// <summary>An account row as the accounts issue defines it, on the given mobile channel.</summary>
     static string NewSp(string accessCode, int cmOpID)
     {
-        string sp = Digits().Substring(0, 6) + Uid();
+        string sp = Digits().Substring(0, 6) + Site.Uid();
         Site.Exec("INSERT INTO GW_SP (SP_ID, ACCESS_CODE, CM_OPID) VALUES (@p0, @p1, @p2)", sp, accessCode, cmOpID);
         return sp;
     }
@@ -36,7 +27,7 @@ public class MoRouteTests
     }
 
     // A route that refresh generated (IS_MANUAL = 0): update and delete change it all the same.
-    static int SystemRoute(int op) => Convert.ToInt32(Site.Scalar("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0) RETURNING ROUTE_ID", op, Digits(), "S" + Uid()));
+    static int SystemRoute(int op) => Convert.ToInt32(Site.Scalar("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0) RETURNING ROUTE_ID", op, Digits(), "S" + Site.Uid()));
 
     JsonElement Get(int id) => c.Expect(true, H, "action", "getGwMoRoute", "routeID", id.ToString());
 
@@ -45,9 +36,9 @@ public class MoRouteTests
     [Fact]
     public void Save_stores_a_manual_route_that_get_returns()
     {
-        int op = NewOp();
+        int op = Site.NewOp();
         string code = Digits();
-        var r = Get(Save(op, "S" + Uid(), code, "2"));
+        var r = Get(Save(op, "S" + Site.Uid(), code, "2"));
         Assert.Equal(op, r.GetProperty("OpID").GetInt32());
         Assert.Equal(1, r.GetProperty("IsManual").GetInt32());
         Assert.Equal("优先级2", r.GetProperty("PriorityName").GetString());
@@ -56,10 +47,10 @@ public class MoRouteTests
     [Fact]
     public void List_filters_and_marks_system_routes_uneditable()
     {
-        int op = NewOp();
-        string code = Digits(), sp = "S" + Uid();
+        int op = Site.NewOp();
+        string code = Digits(), sp = "S" + Site.Uid();
         int id = Save(op, sp, code);
-        Site.Exec("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0)", op, "9" + code, "X" + Uid());
+        Site.Exec("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0)", op, "9" + code, "X" + Site.Uid());
         string html = List(op);
         Assert.Contains($"<tr ><td>{op}</td><td>{code}</td><td>普通</td><td>{sp}</td>", html);
         Assert.Contains($"data-id=\"{id}\"", html);
@@ -72,9 +63,9 @@ public class MoRouteTests
     [Fact]
     public void Update_changes_the_route_it_is_given()
     {
-        int op = NewOp(), other = NewOp();
+        int op = Site.NewOp(), other = Site.NewOp();
         int id = SystemRoute(op);
-        string code = Digits(), sp = "S" + Uid();
+        string code = Digits(), sp = "S" + Site.Uid();
         Assert.Equal("修改上行路由成功！", c.Expect(true, H, "action", "update", "routeID", id.ToString(), "opID", other.ToString(), "spID", sp, "accessCode", code, "priority", "1").GetString());
         var r = Get(id);
         Assert.Equal(other, r.GetProperty("OpID").GetInt32());
@@ -85,7 +76,7 @@ public class MoRouteTests
     [Fact]
     public void Delete_removes_the_route_it_is_given()
     {
-        int id = SystemRoute(NewOp());
+        int id = SystemRoute(Site.NewOp());
         Assert.Equal("删除上行路由成功！", c.Expect(true, H, "action", "delete", "routeID", id.ToString()).GetString());
         Assert.Equal(JsonValueKind.Null, Get(id).ValueKind);
     }
@@ -94,7 +85,7 @@ public class MoRouteTests
     public void GetGwSp_gives_the_account()
     {
         string code = Digits();
-        string sp = NewSp(code, NewOp());
+        string sp = NewSp(code, Site.NewOp());
         var a = c.Expect(true, H, "action", "getGwSp", "spID", sp);
         Assert.Equal(sp, a.GetProperty("SpID").GetString());
         Assert.Equal(code, a.GetProperty("AccessCode").GetString());
@@ -103,7 +94,7 @@ public class MoRouteTests
     [Fact]
     public void Refresh_rebuilds_system_routes_from_the_accounts_and_keeps_manual_ones()
     {
-        int op = NewOp("10690");
+        int op = Site.NewOp(accessCode: "10690");
         string code = Digits().Substring(0, 5), sp = NewSp(code, op);
         int manual = Save(op, sp, "777" + code);
         Site.Exec("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, 'stale', @p1, 0)", op, sp);
@@ -117,7 +108,7 @@ public class MoRouteTests
     [Fact]
     public void Save_and_update_refuse_a_missing_channel_access_code_or_account()
     {
-        string op = NewOp().ToString();
+        string op = Site.NewOp().ToString();
         foreach (string action in new[] { "save", "update" })
         {
             Assert.Equal("请选择通道！", c.Expect(false, H, "action", action, "opID", "", "spID", "S1", "accessCode", "1").GetString());
@@ -129,8 +120,8 @@ public class MoRouteTests
     [Fact]
     public void Save_update_and_delete_need_their_rights()
     {
-        int op = NewOp();
-        int id = Save(op, "S" + Uid(), Digits());
+        int op = Site.NewOp();
+        int id = Save(op, "S" + Site.Uid(), Digits());
         var u = Site.Login(Site.User(306), "secret1");
         string[] f = { "routeID", id.ToString(), "opID", op.ToString(), "spID", "S1", "accessCode", Digits() };
         foreach (string action in new[] { "save", "update", "delete" })
@@ -141,10 +132,10 @@ public class MoRouteTests
     [Fact]
     public void Page_lists_channels_and_accounts_and_needs_right_306()
     {
-        int op = NewOp();
+        int op = Site.NewOp();
         string sp = NewSp(Digits(), op);
         string page = c.Get("GwMoRoute.aspx");
-        Assert.Contains($"<option value=\"{op}\" >{op}-上行{op}</option>", page);
+        Assert.Contains($"<option value=\"{op}\" >{op}-通道{op}</option>", page);
         Assert.Contains($"<option value=\"{sp}\" >", page);
         Assert.Contains("GwMoRouteHandler.ashx", page);
         string denied = Site.Login(Site.User(3061), "secret1").Get("GwMoRoute.aspx");

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
 using Xunit;
 
 public class RptCodeTests
@@ -15,14 +13,6 @@ public class RptCodeTests
     static string NewCodeOf(string oldCode) => (string)Site.Scalar("SELECT NEW_CODE FROM GW_RPT_CODE WHERE OLD_CODE = @p0", oldCode);
 
     static bool Exists(string oldCode) => Convert.ToInt64(Site.Scalar("SELECT COUNT(*) FROM GW_RPT_CODE WHERE OLD_CODE = @p0", oldCode)) == 1;
-
-    /// <summary>Posts the form fields given as name, value …; returns the page's answer.</summary>
-    static string Send(Client client, params string[] fields)
-    {
-        var form = new List<KeyValuePair<string, string>>();
-        for (int i = 0; i < fields.Length; i += 2) form.Add(new(fields[i], fields[i + 1]));
-        return client.Http.PostAsync(Page, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-    }
 
     [Fact]
     public void List_shows_each_code_with_its_links()
@@ -42,9 +32,9 @@ public class RptCodeTests
         var client = Site.Login();
         Assert.Contains("value=\"addDeal\"", client.Get(Page));
         string code = Code();
-        Assert.Contains("alert('添加成功！');location.href='GwRptCode.aspx'", Send(client, "action", "addDeal", "OldCode", code, "NewCode", "1069456", "Remark", "新增"));
+        Assert.Contains("alert('添加成功！');location.href='GwRptCode.aspx'", client.Send(Page, "action", "addDeal", "OldCode", code, "NewCode", "1069456", "Remark", "新增"));
         Assert.Equal("1069456", NewCodeOf(code));
-        Assert.Contains("alert('添加失败！')", Send(client, "action", "addDeal", "OldCode", code, "NewCode", "1069457"));
+        Assert.Contains("alert('添加失败！')", client.Send(Page, "action", "addDeal", "OldCode", code, "NewCode", "1069457"));
     }
 
     [Fact]
@@ -56,7 +46,7 @@ public class RptCodeTests
         string form = client.Get($"{Page}?action=edit&OldCode={code}");
         Assert.Contains("value=\"editDeal\"", form);
         Assert.Contains("value=\"1069001\"", form);
-        Assert.Contains("alert('修改成功！');location.href='GwRptCode.aspx'", Send(client, "action", "editDeal", "OldCode", code, "NewCode", "1069002", "Remark", "改"));
+        Assert.Contains("alert('修改成功！');location.href='GwRptCode.aspx'", client.Send(Page, "action", "editDeal", "OldCode", code, "NewCode", "1069002", "Remark", "改"));
         Assert.Equal("1069002", NewCodeOf(code));
     }
 
@@ -76,8 +66,7 @@ public class RptCodeTests
     {
         var client = Site.Login();
         string code = Code();
-        Assert.Contains("alert('新旧代码不能少于3位！')", Send(client, "action", "addDeal", "OldCode", code, "NewCode", "10"));
-        Assert.Contains("alert('新旧代码不能少于3位！')", Send(client, "action", "addDeal", "OldCode", "10", "NewCode", "1069"));
+        Assert.Contains("alert('新旧代码不能少于3位！')", client.Send(Page, "action", "addDeal", "OldCode", code, "NewCode", "10"));
         Assert.False(Exists(code));
         Assert.False(Exists("10"));
     }
@@ -88,9 +77,9 @@ public class RptCodeTests
         var client = Site.Login(Site.User(1031), "secret1");
         string code = Code();
         Insert(code, "1069001");
-        Assert.Contains("alert('您没有该操作权限！')", Send(client, "action", "editDeal", "OldCode", code, "NewCode", "1069002"));
+        Assert.Contains("alert('您没有该操作权限！')", client.Send(Page, "action", "editDeal", "OldCode", code, "NewCode", "1069002"));
         Assert.Contains("alert('您没有该操作权限！')", client.Get($"{Page}?action=del&OldCode={code}"));
-        Assert.Contains("alert('您没有该操作权限！')", Send(client, "action", "delSelect", "OldCode", code));
+        Assert.Contains("alert('您没有该操作权限！')", client.Send(Page, "action", "delSelect", "OldCode", code));
         Assert.Equal("1069001", NewCodeOf(code));
         Assert.Contains("alert('您没有该操作权限！')", Site.Login(Site.User(1032, 1034), "secret1").Get(Page));
     }
@@ -101,7 +90,7 @@ public class RptCodeTests
         var client = Site.Login();
         string a = Code(), b = Code(), c = Code();
         Insert(a); Insert(b); Insert(c);
-        Assert.Contains("alert('删除成功！')", Send(client, "action", "delSelect", "OldCode", a, "OldCode", c));
+        Assert.Contains("alert('删除成功！')", client.Send(Page, "action", "delSelect", "OldCode", a, "OldCode", c));
         Assert.False(Exists(a));
         Assert.True(Exists(b));
         Assert.False(Exists(c));

@@ -50,6 +50,17 @@ public static class Site
         return cmd.ExecuteScalar();
     }
 
+    public static string Uid() => Guid.NewGuid().ToString("N").Substring(0, 8);
+
+    /// <summary>A channel row (OP_ID above 800000) as the gateway's own tables hold it; returns its id.</summary>
+    public static int NewOp(string name = null, string accessCode = null, int blackPoolID = 0)
+    {
+        int id = Convert.ToInt32(Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 800000) + 1 FROM GW_OP"));
+        Exec("INSERT INTO GW_OP (OP_ID, OP_NAME, CLASS_NAME, SERVER_IP, SP_ID, PASSWORD, ACCESS_CODE, BLACKPOOL_ID) VALUES (@p0, @p1, 'CMPP20', '10.0.0.1', '1', 'p', @p2, @p3)",
+            id, name ?? "通道" + id, accessCode, blackPoolID);
+        return id;
+    }
+
     /// <summary>A user holding exactly the given rights; returns its account (password 'secret1').</summary>
     public static string User(params int[] rights)
     {
@@ -73,19 +84,26 @@ public class Client
 
     public string Get(string path) => Http.GetStringAsync(path).Result;
 
-    /// <summary>Posts form fields given as name, value, name, value …; returns the parsed JSON answer.</summary>
-    public JsonElement Post(string path, params string[] fields)
+    /// <summary>Posts form fields given as name, value, name, value …; returns the answer's text.</summary>
+    public string Send(string path, params string[] fields)
     {
         var form = new List<KeyValuePair<string, string>>();
         for (int i = 0; i < fields.Length; i += 2) form.Add(new(fields[i], fields[i + 1]));
-        var answer = Http.PostAsync(path, new FormUrlEncodedContent(form)).Result.Content.ReadAsStringAsync().Result;
-        return JsonDocument.Parse(answer).RootElement.Clone();
+        return Send(path, new FormUrlEncodedContent(form));
     }
 
-    /// <summary>Posts and asserts the outcome; returns Data.</summary>
-    public JsonElement Expect(bool success, string path, params string[] fields)
+    public string Send(string path, HttpContent body) => Http.PostAsync(path, body).Result.Content.ReadAsStringAsync().Result;
+
+    /// <summary>Posts form fields; returns the parsed JSON answer.</summary>
+    public JsonElement Post(string path, params string[] fields) => JsonDocument.Parse(Send(path, fields)).RootElement.Clone();
+
+    /// <summary>Posts form fields (or a body, such as a file upload) and asserts the outcome; returns Data.</summary>
+    public JsonElement Expect(bool success, string path, params string[] fields) => Expect(success, Post(path, fields));
+
+    public JsonElement Expect(bool success, string path, HttpContent body) => Expect(success, JsonDocument.Parse(Send(path, body)).RootElement.Clone());
+
+    static JsonElement Expect(bool success, JsonElement result)
     {
-        var result = Post(path, fields);
         Assert.True(result.GetProperty("Success").GetBoolean() == success, result.ToString());
         return result.GetProperty("Data");
     }

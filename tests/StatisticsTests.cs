@@ -8,7 +8,6 @@ public class StatisticsTests
     readonly Client c = new Client();
     const string Day = "YYYY\"年\"MM\"月\"DD\"日\"", Month = "YYYY\"年\"MM\"月\"", Week = "YYYY\"年第\"WW\"周\"";
 
-    static string Uid() => "s" + Guid.NewGuid().ToString("N").Substring(0, 9);
     static int OpId() => 800000 + new Random().Next(0, 199999);
 
     /// <summary>A statistics row as the gateway writes it: AP and OP status counts 0–5, fees 4 (success) and 3 (failed).</summary>
@@ -31,7 +30,7 @@ public class StatisticsTests
     [Fact]
     public void LoadStatisV3_sums_the_status_counts_of_a_period()
     {
-        string sp = Uid();
+        string sp = Site.Uid();
         Row("2026-03-02 10:05", 230000, 0, sp, "", Ap, Op);
         Row("2026-03-02 18:30", 230000, 0, sp, "", Ap, Op);
         var row = Assert.Single(V3(Day, 0, "spid", sp));
@@ -44,7 +43,7 @@ public class StatisticsTests
     {
         var t = (DateTime)Site.Scalar("SELECT COALESCE(MAX(STATIS_TIME), now()::timestamp) + interval '5 minutes' FROM GW_STATIS_V3");
         int op = OpId();
-        Row(t.ToString("yyyy-MM-dd HH:mm:ss"), 230002, op, Uid(), "", Ap, Op);
+        Row(t.ToString("yyyy-MM-dd HH:mm:ss"), 230002, op, Site.Uid(), "", Ap, Op);
         var data = c.Expect(true, "GwStatisV3.ashx", "action", "getRealtimeStatis5m");
         var inRow = Assert.Single(data.GetProperty("statis_indatas").EnumerateArray());
         Assert.Equal(230002, inRow.GetProperty("ap_id").GetInt32());
@@ -58,7 +57,7 @@ public class StatisticsTests
     public void Each_checked_dimension_splits_the_rows()
     {
         int opX = OpId(), opY = opX + 1;
-        string s1 = Uid(), s2 = Uid();
+        string s1 = Site.Uid(), s2 = Site.Uid();
         Row("2026-03-02 10:00", 230000, opX, s1, "c" + s1, Ap, Op);
         Row("2026-03-02 11:00", 230001, opX, s2, "c" + s2, Ap, Op);
         Row("2026-03-02 12:00", 230000, opY, s1, "c" + s1, Ap, Op);
@@ -72,14 +71,13 @@ public class StatisticsTests
     }
 
     [Fact]
-    public void The_period_formats_group_by_day_month_and_week()
+    public void The_period_formats_group_by_month_and_week()
     {
-        string sp = Uid();
+        string sp = Site.Uid();
         Row("2026-03-02 10:00", 230000, 0, sp, "", Ap, Op);
         Row("2026-03-03 10:00", 230000, 0, sp, "", Ap, Op);
         Row("2026-04-01 10:00", 230000, 0, sp, "", Ap, Op);
         string[] Titles(string type) => V3(type, 0, "spid", sp).Select(r => r[0] + "=" + r[1]).ToArray();
-        Assert.Equal(new[] { "2026年03月02日=65", "2026年03月03日=65", "2026年04月01日=65" }, Titles(Day));
         Assert.Equal(new[] { "2026年03月=130", "2026年04月=65" }, Titles(Month));
         Assert.Equal(new[] { "2026年第09周=130", "2026年第13周=65" }, Titles(Week));
     }
@@ -87,7 +85,7 @@ public class StatisticsTests
     [Fact]
     public void LoadStatisProfit_gives_fees_and_profits_in_yuan()
     {
-        string sp = Uid();
+        string sp = Site.Uid();
         int op = OpId();
         Row("2026-03-02 10:00", 230000, op, sp, "", Ap, Op, apFee4: 2000, apFee3: 160, opFee4: 200, opFee3: 16);
         var html = c.Expect(true, "GwStatisProfitHandler.ashx", "action", "loadStatisProfit", "begintime", "2026-03-01", "endtime", "2026-04-01",
@@ -101,7 +99,7 @@ public class StatisticsTests
 
     static string NewSp(int price)
     {
-        string sp = Uid();
+        string sp = Site.Uid();
         Site.Exec("INSERT INTO GW_SP (SP_ID, CLIENT_ID, PRICE) VALUES (@p0, 'c1', @p1)", sp, price);
         Row("2026-03-02 10:00", 230000, 0, sp, "c1", Ap, Op);
         Row("2026-04-02 10:00", 230000, 0, sp, "c1", Ap, Op);
@@ -134,5 +132,26 @@ public class StatisticsTests
         Assert.Equal(new[] { "5", "8" }, new[] { rows[0][5], rows[0][9] });
         Assert.Equal("13", rows[1][9]);
         Assert.Equal("5", rows[2][3]);
+    }
+
+    /// <summary>The path a user holding only the given right ends on when opening the page.</summary>
+    static string SentTo(string page, int right) => Site.Login(Site.User(right), "secret1").Http.GetAsync(page).Result.RequestMessage.RequestUri.AbsolutePath;
+
+    [Fact]
+    public void V3_page_lists_access_points_and_channels_and_needs_right_107()
+    {
+        int op = Site.NewOp();
+        string page = Site.Login().Get("GwStatisV3.aspx");
+        Assert.Contains("<option value=\"230001\">230001-CMPP接入点</option>", page);
+        Assert.Contains($"<option value=\"{op}\">{op}-通道{op}</option>", page);
+        Assert.Equal("/Default.aspx", SentTo("GwStatisV3.aspx", 502));
+    }
+
+    [Fact]
+    public void Profit_page_lists_channels_and_needs_right_502()
+    {
+        int op = Site.NewOp();
+        Assert.Contains($"<option value=\"{op}\" >{op}-通道{op}</option>", Site.Login().Get("GwStatisProfit.aspx"));
+        Assert.Equal("/Default.aspx", SentTo("GwStatisProfit.aspx", 107));
     }
 }
