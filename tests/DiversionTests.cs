@@ -7,7 +7,6 @@ using Xunit;
 
 public class DiversionTests
 {
-
     static readonly Lazy<Client> Admin = new Lazy<Client>(() => Site.Login());
 
     static JsonElement Diverter(bool ok, params string[] f) => Admin.Value.Expect(ok, "gwdiverterHandler.ashx", f);

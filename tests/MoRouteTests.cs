@@ -50,7 +50,7 @@ public class MoRouteTests
         int op = Site.NewOp();
         string code = Digits(), sp = "S" + Site.Uid();
         int id = Save(op, sp, code);
-        Site.Exec("INSERT INTO GW_MO_ROUTE (OP_ID, ACCESS_CODE, SP_ID, IS_MANUAL) VALUES (@p0, @p1, @p2, 0)", op, "9" + code, "X" + Site.Uid());
+        SystemRoute(op);
         string html = List(op);
         Assert.Contains($"<tr ><td>{op}</td><td>{code}</td><td>普通</td><td>{sp}</td>", html);
         Assert.Contains($"data-id=\"{id}\"", html);

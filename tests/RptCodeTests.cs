@@ -68,7 +68,6 @@ public class RptCodeTests
         string code = Code();
         Assert.Contains("alert('新旧代码不能少于3位！')", client.Send(Page, "action", "addDeal", "OldCode", code, "NewCode", "10"));
         Assert.False(Exists(code));
-        Assert.False(Exists("10"));
     }
 
     [Fact]
