@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Submit (GW_SM), deliver (GW_DM) and report (GW_RM) records, written by the gateway, and the report re-push.</summary>
 public class MessageTests
 {
-    static string Tag() => "t" + Guid.NewGuid().ToString("N").Substring(0, 8);
+    static string Tag() => "t" + Site.Uid();
     // A day of its own (numbered by a sequence of the database), so that a day's list holds only this test's rows.
     static DateTime Day() => new DateTime(1900, 1, 1).AddDays(Convert.ToInt64(Site.Scalar("SELECT nextval('gw_rm_rm_id_seq')")));
     static string D(DateTime day) => day.ToString("yyyy-MM-dd");

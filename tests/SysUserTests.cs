@@ -20,7 +20,7 @@ public class SysUserTests
     public void Users_are_added_listed_loaded_given_rights_and_deleted()
     {
         var admin = Site.Login();
-        string account = "n" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        string account = "n" + Site.Uid();
         admin.Expect(true, H, "action", "saveUser", "account", account, "password", "first123", "email", "a@b.com", "mobile", "13800000001");
         var list = admin.Expect(true, H, "action", "loadUserList", "pageSize", "1000", "pageIndex", "1");
         var row = list.GetProperty("dataList").EnumerateArray().Single(u => u.GetProperty("Account").GetString() == account);
@@ -40,7 +40,7 @@ public class SysUserTests
     {
         var client = Site.Login(Site.User(104, 1041), "secret1");
         client.Expect(true, H, "action", "loadUserList");
-        string account = "m" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        string account = "m" + Site.Uid();
         int id = Add(client, account);
         foreach (var fields in new[] {
             new[] { "action", "saveUser", "userid", id.ToString(), "account", account, "password", "other123" },
@@ -63,7 +63,7 @@ public class SysUserTests
     public void An_unchanged_password_is_kept_and_a_new_one_hashed()
     {
         var admin = Site.Login();
-        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        string account = "p" + Site.Uid();
         string id = Add(admin, account).ToString();
         string stored = admin.Expect(true, H, "action", "loadUserInfo", "userid", id).GetProperty("Password").GetString();
         admin.Expect(true, H, "action", "saveUser", "userid", id, "account", account, "password", stored, "mobile", "13800000002");
@@ -77,7 +77,7 @@ public class SysUserTests
     public void UpdatePermission_replaces_the_rights()
     {
         var admin = Site.Login();
-        int id = Add(admin, "r" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        int id = Add(admin, "r" + Site.Uid());
         admin.Expect(true, H, "action", "updatePermission", "userid", id.ToString(), "menuIDArray", "[\"104\",\"1041\"]");
         admin.Expect(true, H, "action", "updatePermission", "userid", id.ToString(), "menuIDArray", "[\"404\"]");
         Assert.Equal(new[] { "404" }, Menus(admin, id));
