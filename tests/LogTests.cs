@@ -7,13 +7,13 @@ public class LogTests
     public void Operation_log_lists_newest_first_with_menu_names_and_filters()
     {
         string tag = Guid.NewGuid().ToString("N");
-        Site.Exec("INSERT INTO SYS_OPERATION_LOG (USER_ID, USER_NAME, REF_ID, MENU_ID, RAMARK, IP, CREATE_TIME) VALUES (1, 'admin', 104, 1042, @p0, '10.1.1.1', now() - interval '1 hour')", "old " + tag);
+        Site.Exec("INSERT INTO SYS_OPERATION_LOG (USER_ID, USER_NAME, REF_ID, MENU_ID, RAMARK, IP, CREATE_TIME) VALUES (1, 'admin', 104, 1042, @p0, '10.1.1.1', now() - interval '1 hour')", "old " + tag + " <1>");
         Site.Exec("INSERT INTO SYS_OPERATION_LOG (USER_ID, USER_NAME, REF_ID, MENU_ID, RAMARK, IP, CREATE_TIME) VALUES (1, 'admin', 104, 1041, @p0, '10.1.1.1', now())", "new " + tag);
         var admin = Site.Login();
         var data = admin.Expect(true, "SysOperationLogHandler.ashx", "action", "loadLogPageList", "refid", "104", "ramark", tag, "userName", "admin");
         Assert.Equal(2, data.GetProperty("Item2").GetInt32());
         string html = data.GetProperty("Item1").GetString();
-        Assert.True(html.IndexOf("new " + tag) < html.IndexOf("old " + tag));
+        Assert.True(html.IndexOf("new " + tag) < html.IndexOf("old " + tag + " &lt;1&gt;"));
         Assert.Contains("用户管理<div style=\"color:#9f9f9f;\">修改用户</div>", html);
 
         string account = Site.User();

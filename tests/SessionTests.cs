@@ -19,9 +19,11 @@ public class SessionTests
     public void Login_refuses_a_wrong_code_or_password()
     {
         var client = new Client();
+        string Login(string password, string code) => Message(client.Expect(false, "Session.ashx", "action", "login", "account", "admin", "password", password, "code", code));
+        Assert.Equal("验证码错误，请重新输入！", Login("admin123", client.Captcha() + "X"));
         string code = client.Captcha();
-        Assert.Equal("验证码错误，请重新输入！", Message(client.Expect(false, "Session.ashx", "action", "login", "account", "admin", "password", "admin123", "code", code + "X")));
-        Assert.Equal("用户名或密码错误！", Message(client.Expect(false, "Session.ashx", "action", "login", "account", "admin", "password", "wrong", "code", code)));
+        Assert.Equal("用户名或密码错误！", Login("wrong", code));
+        Assert.Equal("验证码错误，请重新输入！", Login("admin123", code)); // a code serves one attempt
     }
 
     [Fact]
@@ -54,13 +56,24 @@ public class SessionTests
         var client = new Client();
         var data = client.Expect(false, "Session.ashx", "action", "login", "account", account, "password", "secret1", "code", client.Captcha());
         Assert.Equal(1, data.GetProperty("HelpCode").GetInt32());
+        string ChangePassword() => client.Expect(false, "Session.ashx", "action", "changePassword", "oldpassword", "x", "password1", "abcdef", "password2", "abcdef").GetString();
+        Assert.Equal("登录已失效，请重新登录！", ChangePassword());
         Assert.Equal("与账号绑定手机号码不符合！", client.Expect(false, "Session.ashx", "action", "mobileCode", "mobile", "13900139000").GetString());
-        client.Expect(true, "Session.ashx", "action", "mobileCode", "mobile", "13800138000");
-        var sent = JsonDocument.Parse(new Client().Http.GetStringAsync(Site.Stub + "messages").Result).RootElement.EnumerateArray().Last();
-        Assert.Equal("13800138000", sent.GetProperty("mobile").GetString());
-        string code = sent.GetProperty("content").GetString();
-        Assert.Equal("验证码有误,请重新输入！", client.Expect(false, "Session.ashx", "action", "mobileLogin", "mobile", "13800138000", "smscode", code == "100000" ? "100001" : "100000").GetString());
-        Assert.Equal("验证成功！", client.Expect(true, "Session.ashx", "action", "mobileLogin", "mobile", "13800138000", "smscode", code).GetString());
+        string Code()
+        {
+            client.Expect(true, "Session.ashx", "action", "mobileCode", "mobile", "13800138000");
+            var sent = JsonDocument.Parse(new Client().Http.GetStringAsync(Site.Stub + "messages").Result).RootElement.EnumerateArray().Last();
+            Assert.Equal("13800138000", sent.GetProperty("mobile").GetString());
+            return sent.GetProperty("content").GetString();
+        }
+        string MobileLogin(bool ok, string smscode) => client.Expect(ok, "Session.ashx", "action", "mobileLogin", "mobile", "13800138000", "smscode", smscode).GetString();
+        string code = Code(), wrong = "000000"; // codes are 100000–999999
+        for (int i = 0; i < 5; i++) Assert.Equal("验证码有误,请重新输入！", MobileLogin(false, wrong));
+        Assert.Equal("尚未获取验证码,请获取验证码！", MobileLogin(false, code));
+        code = Code();
+        Assert.Equal("验证码有误,请重新输入！", MobileLogin(false, wrong));
+        Assert.Equal("验证成功！", MobileLogin(true, code));
+        Assert.Equal("原始密码不正确，请重新输入！", ChangePassword());
     }
 
     [Fact]

@@ -65,8 +65,10 @@ public class SysUserTests
         var admin = Site.Login();
         string account = "p" + Site.Uid();
         string id = Add(admin, account).ToString();
-        string stored = admin.Expect(true, H, "action", "loadUserInfo", "userid", id).GetProperty("Password").GetString();
-        admin.Expect(true, H, "action", "saveUser", "userid", id, "account", account, "password", stored, "mobile", "13800000002");
+        object stored = Site.Scalar("SELECT PASSWORD FROM SYS_USER WHERE USER_ID = @p0", int.Parse(id));
+        Assert.NotEqual(Site.Scalar("SELECT md5('first123')"), stored);
+        Assert.Equal("", admin.Expect(true, H, "action", "loadUserInfo", "userid", id).GetProperty("Password").GetString());
+        admin.Expect(true, H, "action", "saveUser", "userid", id, "account", account, "password", "", "mobile", "13800000002");
         Assert.Equal(stored, Site.Scalar("SELECT PASSWORD FROM SYS_USER WHERE USER_ID = @p0", int.Parse(id)));
         Site.Login(account, "first123");
         admin.Expect(true, H, "action", "saveUser", "userid", id, "account", account, "password", "second123");

@@ -43,14 +43,14 @@ namespace Dao
         }
 
         /// <summary>
-        /// 校验账号密码（IS_ENCRYPTION=1 存 MD5，否则明文），成功时填充 user 并记录登录日志
+        /// 校验账号密码（IS_ENCRYPTION=2 存加盐散列，1 存 MD5，否则明文），成功时填充 user 并记录登录日志
         /// </summary>
         public bool CheckLogin(string account, string password, SysUser user)
         {
             DataTable dt = Query("SELECT " + Columns + " FROM SYS_USER WHERE ACCOUNT = @p0", account);
             if (dt.Rows.Count == 0) return false;
             Fill(dt.Rows[0], user);
-            if (user.Password != (user.IsEncryption == 1 ? DataHelper.MD5Hex(password) : password))
+            if (!DataHelper.CheckPassword(password, user.Password, user.IsEncryption))
                 return false;
             Execute("INSERT INTO SYS_OPERATION_LOG (USER_ID, USER_NAME, REF_ID, MENU_ID, RAMARK, IP, CREATE_TIME) VALUES (@p0, @p1, 10001, 10001, @p2, @p3, now())",
                 user.UserID, user.Account, "用户登录成功", HttpContext.Current == null ? "" : HttpContext.Current.Request.UserHostAddress);
@@ -58,11 +58,11 @@ namespace Dao
         }
 
         /// <summary>
-        /// 原密码相符时更新密码（存 MD5）
+        /// 原密码相符时更新密码（存加盐散列）
         /// </summary>
         public bool UpdatePassword(int userId, string oldPassword, string newPassword)
         {
-            return Execute("UPDATE SYS_USER SET PASSWORD = @p2, IS_ENCRYPTION = 1 WHERE USER_ID = @p0 AND PASSWORD = @p1", userId, oldPassword, newPassword) > 0;
+            return Execute("UPDATE SYS_USER SET PASSWORD = @p2, IS_ENCRYPTION = 2 WHERE USER_ID = @p0 AND PASSWORD = @p1", userId, oldPassword, newPassword) > 0;
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ public class Session : PageHandler<SysUser>
             throw new ArgumentException("手机号码无效，请重新输入！");
         }
 
-        string account = context.SessionObject.Account;
+        string account = (context.Session["SmsUser"] as SysUser ?? context.SessionObject).Account;
 
         if (string.IsNullOrEmpty(account))
         {
@@ -64,7 +64,7 @@ public class Session : PageHandler<SysUser>
         {
             JObject json = JsonConvert.DeserializeObject<JObject>(settingDao.GetCurrentSetting().SmsProfile);
 
-            urlAddress = json.GetValue("MTURL").ToString();
+            urlAddress = json.GetValue("MTURL")?.ToString();
         }
 
         if (string.IsNullOrEmpty(urlAddress))
@@ -77,6 +77,7 @@ public class Session : PageHandler<SysUser>
         context.Session.Add("SmsCode", cade);
         context.Session.Add("SmsMobile", mobile);
         context.Session.Add("SmsStatus", 1);
+        context.Session.Add("SmsTries", 0);
 
         return new JsonPageResult(true,"验证码已经下发,请注意查收！");
 
@@ -117,11 +118,19 @@ public class Session : PageHandler<SysUser>
 
         if (!smscode.Equals(context.Session["SmsCode"].ToString()))
         {
+            //同一验证码最多输错5次，之后须重新获取
+            context.Session["SmsTries"] = (int)context.Session["SmsTries"] + 1;
+            if ((int)context.Session["SmsTries"] >= 5)
+            {
+                context.Session.Remove("SmsStatus");
+            }
             throw new ArgumentException("验证码有误,请重新输入！");
         }
 
         context.Session.Remove("SmsCode");
         context.Session.Remove("SmsStatus");
+        context.SessionObject = context.Session["SmsUser"] as SysUser ?? context.SessionObject;
+        context.Session.Remove("SmsUser");
 
         return new JsonPageResult(true, "验证成功！");
     }
@@ -153,16 +162,21 @@ public class Session : PageHandler<SysUser>
 
         SysUser user = dao.GetUserInfo(context.SessionObject.UserID);
 
-        string temp = user.Password == DataHelper.MD5Hex(oldpassword) ? user.Password : oldpassword;
+        string temp = DataHelper.CheckPassword(oldpassword, user.Password, user.IsEncryption) ? user.Password : null;
 
         if (!string.Equals(context.SessionObject.Password, temp))
         {
             throw new ArgumentException("原始密码不正确，请重新输入！");
         }
 
-        if (dao.UpdatePassword(context.SessionObject.UserID, temp, DataHelper.MD5Hex(password1)))
+        string newPassword = DataHelper.HashPassword(password1);
+        if (dao.UpdatePassword(context.SessionObject.UserID, temp, newPassword))
         {
-            context.SessionObject.Password = DataHelper.MD5Hex(password1);
+            context.SessionObject.Password = newPassword;
+        }
+        else
+        {
+            throw new Exception("密码更新失败，请重新输入！");
         }
 
         return new JsonPageResult(true, "密码更新成功！");
@@ -192,6 +206,7 @@ public class Session : PageHandler<SysUser>
     private JsonPageResult Login(PageContext<SysUser> context)
     {
         string RealCode = context.Session["Code"] as string;
+        context.Session.Remove("Code");
         string realcode = context.GetString("code");
         string emp_ID = context.GetString("account"); ;
         string pwd_Key = context.GetString("password"); ;
@@ -218,14 +233,16 @@ public class Session : PageHandler<SysUser>
             return new JsonPageResult(false, new { Message = "用户名或密码错误！", HelpCode = HelpCode });
         }
 
-        context.SessionObject = user;
-
         string ClientIPCN = user.ClientIp;
 
         if (user.IsVerification == 1 && !context.ClientIP.Equals(ClientIPCN))
         {
+            //短信验证通过后才登录
+            context.Session["SmsUser"] = user;
             return new JsonPageResult(false, new { Message = "你登录的IP异常,请短信验证登录！", HelpCode = 1 });
         }
+
+        context.SessionObject = user;
 
         return new JsonPageResult(true, new { Message = message, HelpCode = HelpCode });
 

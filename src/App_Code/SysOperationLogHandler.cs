@@ -44,9 +44,9 @@ public class SysOperationLogHandler : PageHandler<SysUser>
                     DataRowReader readerdt = new DataRowReader(dr);
                     builder.Append("<tr>");
                     builder.AppendFormat("<td>{0}</td>", readerdt.GetDateTime("CREATE_TIME").ToString("yy-MM-dd HH:mm:ss"));
-                    builder.AppendFormat("<td>{0}</td>", readerdt.GetString("USER_NAME"));
+                    builder.AppendFormat("<td>{0}</td>", System.Web.HttpUtility.HtmlEncode(readerdt.GetString("USER_NAME")));
                     builder.AppendFormat("<td>{0}<div style=\"color:#9f9f9f;\">{1}</div></td>", strMenuName(readerdt.GetInt("REF_ID")), strMenuName(readerdt.GetInt("MENU_ID")));
-                    builder.AppendFormat("<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">{0}</td>", readerdt.GetString("RAMARK"));
+                    builder.AppendFormat("<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">{0}</td>", System.Web.HttpUtility.HtmlEncode(readerdt.GetString("RAMARK")));
                     builder.AppendFormat("<td>{0}</td>", readerdt.GetString("IP"));
                     builder.Append("</tr>");
                 }

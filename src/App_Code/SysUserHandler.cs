@@ -89,7 +89,9 @@ public class SysUserHandler : PageHandler<SysUser>
     private JsonPageResult LoadUserInfo(PageContext<SysUser> context)
     {
         context.CheckRight("104");
-        return new JsonPageResult(true, _Dao.GetUserInfo(context.GetInt("userid")));
+        SysUser user = _Dao.GetUserInfo(context.GetInt("userid"));
+        if (user != null) user.Password = "";//清空密码串，修改时密码留空则不修改
+        return new JsonPageResult(true, user);
     }
 
     //加载用户已选择菜单信息
@@ -118,7 +120,7 @@ public class SysUserHandler : PageHandler<SysUser>
             throw new ArgumentException("账户至少3位可见字符，请重新输入！");
         }
 
-        if (string.IsNullOrEmpty(password) || password.Length < 6)
+        if ((userId == 0 || password != "") && password.Length < 6)
         {
             throw new ArgumentException("账户密码至少6位，请重新输入！");
         }
@@ -133,7 +135,7 @@ public class SysUserHandler : PageHandler<SysUser>
             {
                 throw new ArgumentException("IP地址不能为空，请输入！");
             }
-            if (string.IsNullOrEmpty(mobile.ToString()) || !Regex.IsMatch(mobile, @"1\d{10}"))
+            if (string.IsNullOrEmpty(mobile.ToString()) || !Regex.IsMatch(mobile, @"^1\d{10}$"))
             {
                 throw new ArgumentException("手机号码无效，请重新输入！");
             }
@@ -141,7 +143,7 @@ public class SysUserHandler : PageHandler<SysUser>
 
         if (string.IsNullOrEmpty(mobile.ToString()) == false)
         {
-            if (Regex.IsMatch(mobile, @"1\d{10}") == false)
+            if (Regex.IsMatch(mobile, @"^1\d{10}$") == false)
             {
                 throw new ArgumentException("手机号码无效，请重新输入！");
             }
@@ -158,7 +160,7 @@ public class SysUserHandler : PageHandler<SysUser>
         }
         if (mobile_flag == 1 || mobile_flag == 2 || mobile_flag == 3 || mobile_flag == 4 || mobile_flag == 5)
         {
-            if (Regex.IsMatch(mobile, @"1\d{10}") == false)
+            if (Regex.IsMatch(mobile, @"^1\d{10}$") == false)
             {
                 throw new ArgumentException("手机号码无效，请重新输入！");
             }
@@ -179,25 +181,25 @@ public class SysUserHandler : PageHandler<SysUser>
             CreateTime = DateTime.Now,
 
         };
-        if (userId > 0)//关联修改密码，如果密码一致则不修改保存加密后的密码
+        if (userId > 0)//关联修改密码，如果密码留空或一致则不修改保存加密后的密码
         {
             var oldUser = _Dao.GetUserInfo(userId);
-            if (oldUser.Password == password)
+            if (password == "" || oldUser.Password == password)
             {
                 user.Password = oldUser.Password;
                 user.IsEncryption = oldUser.IsEncryption;
             }
             else
             {
-                user.Password = DataHelper.MD5Hex(password); //如果密码不一致，则重新加密
-                user.IsEncryption = 1;
+                user.Password = DataHelper.HashPassword(password); //如果密码不一致，则重新加密
+                user.IsEncryption = 2;
             }
 
         }
         else//新增加密
         {
-            user.Password = DataHelper.MD5Hex(password);//用户密码
-            user.IsEncryption = 1;
+            user.Password = DataHelper.HashPassword(password);//用户密码
+            user.IsEncryption = 2;
         }
 
         user.Email = email;
