@@ -75,7 +75,7 @@ public partial class _GwMoRoute : PageBase<SysUser>
             {
                 if (this.AppContext.ContainsTargetID("306", op.OpID.ToString()))
                 {
-                    options.AppendFormat("<option value=\"{0}\" {2}>{0}-{1}</option>", op.OpID, op.OpName, op.OpID.ToString() == SelectedOPID ? "selected" : "");
+                    options.AppendFormat("<option value=\"{0}\" {2}>{0}-{1}</option>", op.OpID, System.Web.HttpUtility.HtmlEncode(op.OpName), op.OpID.ToString() == SelectedOPID ? "selected" : "");
                 }
             }
         }

@@ -123,7 +123,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
 
         foreach (Dao.GwDiverter item in DiverterList)
         {
-            sbText.AppendFormat("<option value='{0}' {2}>{1}</option>", item.DiverterID, item.DiverterName, (item.DiverterID == diverterID ? "selected" : ""));
+            sbText.AppendFormat("<option value='{0}' {2}>{1}</option>", item.DiverterID, HttpUtility.HtmlEncode(item.DiverterName), (item.DiverterID == diverterID ? "selected" : ""));
         }
         return sbText.ToString();
     }
@@ -195,12 +195,12 @@ public partial class _GwSpUpdate : PageBase<SysUser>
                 if (opId == opItem.OpID)
                 {
                     sbText.AppendFormat("<option value=\"{0}\" selected>{0}-{1}</option>",
-                    opItem.OpID, opItem.OpName);
+                    opItem.OpID, HttpUtility.HtmlEncode(opItem.OpName));
                 }
                 else
                 {
                     sbText.AppendFormat("<option value=\"{0}\">{0}-{1}</option>",
-                    opItem.OpID, opItem.OpName);
+                    opItem.OpID, HttpUtility.HtmlEncode(opItem.OpName));
                 }
             }
 
@@ -264,12 +264,12 @@ public partial class _GwSpUpdate : PageBase<SysUser>
                     if (clientId == item.ClientID)
                     {
                         jsonString +=
-                     string.Format("<option value=\"{0}\" selected>{0}-{1}</option>", item.ClientID, item.ClientName);
+                     string.Format("<option value=\"{0}\" selected>{0}-{1}</option>", HttpUtility.HtmlEncode(item.ClientID), HttpUtility.HtmlEncode(item.ClientName));
                     }
                     else
                     {
                         jsonString +=
-                     string.Format("<option value=\"{0}\">{0}-{1}</option>", item.ClientID, item.ClientName);
+                     string.Format("<option value=\"{0}\">{0}-{1}</option>", HttpUtility.HtmlEncode(item.ClientID), HttpUtility.HtmlEncode(item.ClientName));
                     }
                 }
             }

@@ -11,7 +11,7 @@ public class AccountTests
     string NewClient()
     {
         string id = "c" + Site.Uid();
-        admin.Expect(true, C, "action", "save", "clientID", id, "password", "pw1234", "clientName", "客户" + id, "telephone", "13800000000", "agent", "代理", "permissionData", "1,2");
+        admin.Expect(true, C, "action", "save", "clientID", id, "password", "pw1234", "clientName", "客户&" + id, "telephone", "13800000000", "agent", "代理", "permissionData", "1,2");
         return id;
     }
 
@@ -40,7 +40,8 @@ public class AccountTests
         var client = admin.Expect(true, C, "action", "get", "clientID", id);
         Assert.Equal("admin", client.GetProperty("ParentId").GetString());
         string list = admin.Expect(true, C, "action", "loadGwClientPageList", "ClientID", id).GetProperty("dataList").GetString();
-        Assert.Contains($"http://127.0.0.1:8080/Attachedlogin.aspx?action=Attachedlogin&account={id}&password=pw1234", list);
+        Assert.Contains($"http://127.0.0.1:8080/Attachedlogin.aspx?action=Attachedlogin&amp;account={id}&amp;password=pw1234", list);
+        Assert.Contains($"<td>{id}</td><td>客户&amp;{id}</td>", list);
         admin.Expect(true, C, "action", "update", "id", client.GetProperty("Id").ToString(), "clientID", id, "password", "pw5678", "clientName", "改名", "telephone", "139");
         Assert.Equal("改名", admin.Expect(true, C, "action", "get", "clientID", id).GetProperty("ClientName").GetString());
         admin.Expect(true, C, "action", "updateWhite", "clientID", id, "mobileData", "13800000001\n13800000002");
@@ -72,6 +73,18 @@ public class AccountTests
     }
 
     [Fact]
+    public void Add_keeps_empty_limits_as_0_and_the_alarm_and_access_modes()
+    {
+        string sp = NextSpID();
+        admin.Expect(true, S, "action", "add", "SpID", sp, "ClientID", NewClient(), "Password", "123456", "CMOPID", Site.NewOp().ToString(), "MCPM4", "10",
+            "AlarmMobile", "13800000000", "BalanceThreshold", "5", "accessCodeMode", "1", "extnoExtensionMode", "1");
+        var d = Get(sp);
+        Assert.Equal("10条/半小时;", d.GetProperty("Item2").GetString());
+        var i = d.GetProperty("Item1");
+        Assert.Equal(("13800000000", 5000, 1, 1), (i.GetProperty("AlarmMobile").GetString(), i.GetProperty("BalanceThreshold").GetInt32(), i.GetProperty("AccessCodeMode").GetInt32(), i.GetProperty("ExtnoExtensionMode").GetInt32()));
+    }
+
+    [Fact]
     public void Add_and_update_refuse_a_bad_SpID_a_missing_channel_and_a_taken_SpID()
     {
         string client = NewClient(), sp = NewSp(client, out int op);
@@ -80,6 +93,7 @@ public class AccountTests
         Assert.Equal("至少为账号指定一个通道！", Sp(false, "add", NextSpID(), client, "RouterType", "1").GetString());
         Assert.Equal("至少为账号指定一个通道组！", Sp(false, "update", sp, client, "RouterType", "3", "CMOPID", op.ToString()).GetString());
         Assert.Equal("SPID已经存在，请重新填写！", Sp(false, "add", sp, client, "CMOPID", op.ToString()).GetString());
+        Assert.Equal("告警号码格式不正确！", Sp(false, "add", NextSpID(), client, "CMOPID", op.ToString(), "AlarmMobile", "12345").GetString());
     }
 
     [Fact]
@@ -155,8 +169,10 @@ public class AccountTests
     {
         string client = NewClient(), sp = NewSp(client, out _);
         string Filing(string text) => Convert.ToString(Site.Scalar("INSERT INTO GW_SP_PREPATTERN (CLIENT_ID, SP_ID, PATTERN_CONTENT) VALUES (@p0, @p1, @p2) RETURNING PATTERN_ID", client, sp, text));
-        string yes = Filing("通过的报备"), no = Filing("拒绝的报备");
-        Assert.Contains("待审核</span></td>   <td></td>", admin.Expect(true, S, "action", "loadPrePatternList", "spID", sp).GetProperty("Item1").GetString());
+        string yes = Filing("通过的报备"), no = Filing("拒绝<的>报备");
+        string pending = admin.Expect(true, S, "action", "loadPrePatternList", "spID", sp).GetProperty("Item1").GetString();
+        Assert.Contains("待审核</span></td>   <td></td>", pending);
+        Assert.Contains("<td>拒绝&lt;的&gt;报备</td>", pending);
         admin.Expect(true, S, "action", "updatePrePatternStatus", "idArray", $"[\"{yes}\"]", "auditStatus", "1", "auditRemark", "好");
         admin.Expect(true, S, "action", "updatePrePatternStatus", "idArray", $"[\"{no}\"]", "auditStatus", "2", "auditRemark", "不行");
         Assert.Equal("验证码\r\n通过的报备", admin.Expect(true, S, "action", "getPatternInfo", "spid", sp).GetProperty("Pattern").GetString());

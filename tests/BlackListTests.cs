@@ -16,7 +16,7 @@ public class BlackListTests
 
     string NewPool(out string name)
     {
-        name = "池" + Site.Uid();
+        name = "池&" + Site.Uid();
         Black(true, "action", "save", "poolName", name);
         return Site.Scalar("SELECT BLACKPOOL_ID FROM GW_BLACKPOOL WHERE POOL_NAME = @p0", name).ToString();
     }
@@ -31,7 +31,9 @@ public class BlackListTests
     public void Pool_is_created_listed_renamed_and_deleted()
     {
         string id = NewPool(out string name);
-        Assert.Contains("<td>" + name + "</td><td>" + id + "</td>", Black(true, "action", "loadGwBlackPool", "poolName", name).GetProperty("Item1").GetString());
+        string html = Black(true, "action", "loadGwBlackPool", "poolName", name).GetProperty("Item1").GetString();
+        Assert.Contains("<td>" + name.Replace("&", "&amp;") + "</td><td>" + id + "</td>", html);
+        Assert.Contains("data-name=\"" + name.Replace("&", "&amp;") + "\"", html);
         Black(true, "action", "update", "poolID", id, "poolName", name + "改");
         Assert.Equal(name + "改", Black(true, "action", "getGwBlackPool", "poolID", id).GetProperty("PoolName").GetString());
         Black(true, "action", "deletePool", "poolID", id);
@@ -76,7 +78,7 @@ public class BlackListTests
     {
         string id = NewPool(out string name), m = Mobile();
         Black(true, "action", "addGwBlackMobile", "blackpool", id, "mobile", m);
-        Assert.Contains("<td>" + m + "</td><td>" + name + "</td>", Black(true, "action", "loadGwBlackMobile", "blackpool", id, "mobile", m).GetProperty("html").GetString());
+        Assert.Contains("<td>" + m + "</td><td>" + name.Replace("&", "&amp;") + "</td>", Black(true, "action", "loadGwBlackMobile", "blackpool", id, "mobile", m).GetProperty("html").GetString());
         Black(true, "action", "deleteMobile", "poolID", id, "mobile", m);
         Assert.Contains("暂无信息", Black(true, "action", "loadGwBlackMobile", "blackpool", id, "mobile", m).GetProperty("html").GetString());
     }

@@ -14,7 +14,7 @@ public class ChannelTests
     int NewOp()
     {
         int id = Convert.ToInt32(Site.Scalar("SELECT GREATEST(COALESCE(MAX(OP_ID), 0), 700000) + 1 FROM GW_OP"));
-        Op(true, "action", "add", "opID", id.ToString(), "opName", "通道" + id, "serverIp", "10.0.0.1", "spID", "9001", "password", "pw", "className", "CMPP20", "price", "0.035");
+        Op(true, "action", "add", "opID", id.ToString(), "opName", "通道&" + id, "serverIp", "10.0.0.1", "spID", "9001", "password", "pw", "className", "CMPP20", "price", "0.035");
         return id;
     }
 
@@ -36,7 +36,7 @@ public class ChannelTests
         string Add(string opID, string name) => Op(false, "action", "add", "opID", opID, "opName", name, "serverIp", "a", "spID", "1", "password", "p", "className", "HTTP").GetString();
         Assert.Equal("通道编号不能为空，且必须在600000-999999之间", Add("599999", "x" + Site.Uid()));
         Assert.Equal("通道OPID已经存在，请重新输入！", Add(id.ToString(), "x" + Site.Uid()));
-        Assert.Equal("通道名称已经存在，请重新输入！", Add((id + 1).ToString(), "通道" + id));
+        Assert.Equal("通道名称已经存在，请重新输入！", Add((id + 1).ToString(), "通道&" + id));
     }
 
     [Fact]
@@ -55,6 +55,7 @@ public class ChannelTests
     {
         int id = NewOp();
         string List(string action, string status) => Op(true, "action", action, "opID", id.ToString(), "opstatus", status).GetProperty("html").GetString();
+        Assert.Contains($"<td>通道&amp;{id}</td>", List("loadToGwOpPageList", "1"));
         Assert.Contains("CMPP2.0", List("loadToGwOpPageList", "1"));
         Assert.Contains("暂无信息", List("loadToGwOpPageListStop", "0"));
         Op(true, "action", "status", "id", id.ToString(), "status", "0");

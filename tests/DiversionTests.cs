@@ -36,14 +36,14 @@ public class DiversionTests
     [Fact]
     public void Diversion_list_describes_each_rule_with_its_channels_names()
     {
-        string name = "规则" + Site.Uid(), op = "通道" + Site.Uid();
+        string name = "规则&" + Site.Uid(), op = "通道&" + Site.Uid();
         int opID = Site.NewOp(op);
         Save(name, $"[{{\"Mode\":4,\"Province\":\"北京\",\"CTOPID\":{opID}}}]");
         Assert.Contains("gwdiverterHandler.ashx", Admin.Value.Get("GwDiverter.aspx"));
         string html = Diverter(true, "action", "loadGwDiverter").GetProperty("HTML").GetString();
-        Assert.Contains($"<td>{IdOf(name)}</td><td>{name}</td>", html);
+        Assert.Contains($"<td>{IdOf(name)}</td><td>{name.Replace("&", "&amp;")}</td>", html);
         Assert.Contains("当短信号码匹配 “省份” 时", html);
-        Assert.Contains($"{opID}-{op}", html);
+        Assert.Contains($"{opID}-{op.Replace("&", "&amp;")}", html);
     }
 
     [Fact]

@@ -33,12 +33,13 @@ public class MessageTests
         string sp = Tag(); var day = Day();
         Sm(sp + "a", sp, day.AddHours(9), mobile: "13900000001", content: "验证码1234");
         Sm(sp + "b", sp, day.AddHours(10), mobile: "13900000001", content: "其他", tstatus: 1);
-        Sm(sp + "c", sp, day.AddHours(11), mobile: "13900000002", content: "验证码5678");
+        Sm(sp + "c", sp, day.AddHours(11), mobile: "13900000002", content: "验证码<5678>");
         string Page(int count, string begin, params string[] f) => Html(Data("GwSm.ashx", new[] { "action", "loadGwSmPageList", "SelectedSpID", sp, "SelectedDate", D(day), "BeginTime", begin, "EndTime", "23:59:59" }.Concat(f).ToArray()), "Html", "Count", count);
         Assert.Contains(sp + "a", Page(1, "00:00:00", "SelectedDestnationID", "13900000001", "SelectedContent", "验证码", "SelectedApMID", sp + "a", "SelectedOpName", "移动通道", "SelectedClientID", "C1", "SelectedOpStat", "DELIVRD"));
         Assert.Contains(sp + "b", Page(1, "00:00:00", "TStatus", "1"));
         Assert.DoesNotContain(sp + "a", Page(2, "09:30:00"));
         Assert.Contains(sp + "a", Page(3, "00:00:00", "pageSize", "2", "pageIndex", "2"));
+        Assert.Contains("验证码&lt;5678&gt;", Page(3, "00:00:00"));
     }
 
     [Fact]
@@ -81,7 +82,7 @@ public class MessageTests
     {
         string sp = Tag(); var day = Day();
         void Add(string name, int ap, int op, string mobile, DateTime time) => Site.Exec("INSERT INTO GW_DM (OP_MID, CLIENT_ID, SP_ID, AP_ID, OP_ID, MOBILE, ACCESS_CODE, MSG_CONTENT, DELIVER_TIME) " +
-            "VALUES (@p0, 'C1', @p1, @p2, @p3, @p4, '10690', 'TD', @p5)", sp + name, sp, ap, op, mobile, time);
+            "VALUES (@p0, 'C1', @p1, @p2, @p3, @p4, '10690', 'T<D>', @p5)", sp + name, sp, ap, op, mobile, time);
         Add("a", 230001, 11, "13700000001", day.AddHours(8));
         Add("b", 230002, 11, "13700000001", day.AddHours(9));
         Add("c", 230001, 12, "13700000001", day.AddHours(10));
@@ -90,6 +91,7 @@ public class MessageTests
         string Page(int count, params string[] f) => Html(Data("GwDm.ashx", new[] { "action", "loadGwDmPageList", "SelectedSpID", sp }.Concat(f).ToArray()), "htmlContent", "totalCount", count);
         Assert.Contains(sp + "a", Page(1, "SelectedApID", "230001", "SelectedOpID", "11", "SelectedDestnationID", "13700000001", "SelectedDate", D(day)));
         Assert.Contains(sp + "a", Page(5, "pageSize", "1", "pageIndex", "5"));
+        Assert.Contains("T&lt;D&gt;", Page(5));
     }
 
     [Fact]
@@ -129,9 +131,9 @@ public class MessageTests
         Rm(sp + "c", sp, day.AddHours(10.5), mobile: "13500000002");
         Rm(sp + "d", sp, day.AddHours(12), mobile: "13500000001");
         Rm(sp + "e", Tag(), day.AddHours(10), mobile: "13500000001");
-        string Push(string mobile) => Data("GwRm.ashx", "action", "gwRmPushList", "SelectedDate", D(day), "beginTime", "09:00:00", "endTime", "11:00:00", "SelectedSpID", sp, "SelectedDestnationID", mobile).GetString();
-        Assert.Equal("重推2个报告成功！", Push("13500000001"));
-        Assert.Equal("重推报告失败", Push("13500000009"));
+        string Push(bool ok, string mobile) => new Client().Expect(ok, "GwRm.ashx", "action", "gwRmPushList", "SelectedDate", D(day), "beginTime", "09:00:00", "endTime", "11:00:00", "SelectedSpID", sp, "SelectedDestnationID", mobile).GetString();
+        Assert.Equal("重推2个报告成功！", Push(true, "13500000001"));
+        Assert.Equal("重推报告失败", Push(false, "13500000009"));
         var html = Html(Data("GwRm.ashx", "action", "loadGwRmSendPageList", "SelectedDate", D(day)), "html", "count", 2);
         Assert.Contains(sp + "a", html); Assert.Contains(sp + "b", html); Assert.Contains("正在处理...", html);
     }

@@ -48,11 +48,11 @@ public class MoRouteTests
     public void List_filters_and_marks_system_routes_uneditable()
     {
         int op = Site.NewOp();
-        string code = Digits(), sp = "S" + Site.Uid();
+        string code = Digits(), sp = "S&" + Site.Uid();
         int id = Save(op, sp, code);
         SystemRoute(op);
         string html = List(op);
-        Assert.Contains($"<tr ><td>{op}</td><td>{code}</td><td>普通</td><td>{sp}</td>", html);
+        Assert.Contains($"<tr ><td>{op}</td><td>{code}</td><td>普通</td><td>{sp.Replace("&", "&amp;")}</td>", html);
         Assert.Contains($"data-id=\"{id}\"", html);
         Assert.Contains("系统生成，无法更改", html);
         var data = c.Expect(true, H, "action", "loadGwMoRoutePageList", "opID", op.ToString(), "spID", sp, "accessCode", code.Substring(0, 4));

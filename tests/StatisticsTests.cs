@@ -122,12 +122,15 @@ public class StatisticsTests
     {
         string sp = NewSp(50), free = NewSp(0);
         var admin = Site.Login();
-        string Return(bool ok, string spid, string n, string price) => admin.Expect(ok, "GwStatisRefundHandler.ashx", "action", "statisReturn",
-            "title", "2026年03月", "spid", spid, "aptotal", "13", "refund", "0", "txtfund", n, "price", price).GetString();
-        Assert.Equal("本次返还数量大于总返还量", Return(false, sp, "14", "0.05"));
-        Assert.Equal("请核对" + free + "帐户及单价", Return(false, free, "1", "0"));
+        // the posted total, refunded count and price are the page's copies: the database's figures count
+        string Return(bool ok, string title, string spid, string n, string price) => admin.Expect(ok, "GwStatisRefundHandler.ashx", "action", "statisReturn",
+            "title", title, "spid", spid, "aptotal", "1000", "refund", "0", "txtfund", n, "price", price).GetString();
+        Assert.Equal("本次返还数量大于总返还量", Return(false, "2026年03月", sp, "14", "0.05"));
+        Assert.Equal("请核对" + free + "帐户及单价", Return(false, "2026年03月", free, "1", "5"));
         Site.Exec("DELETE FROM GW_SP WHERE SP_ID = @p0", free); // an account priced 0 only a test makes; the account list divides by price
-        Assert.Equal("操作成功", Return(true, sp, "5", "0.05"));
+        Assert.Equal("本次返还数量大于总返还量", Return(false, "2026年03月,2026年04月", sp + "," + sp, "5,14", "0.05,0.05"));
+        Assert.Equal("操作成功", Return(true, "2026年03月", sp, "5", "9.99"));
+        Assert.Equal(50, Convert.ToInt32(Site.Scalar("SELECT PRICE FROM GW_STATIS_REFUND WHERE SP_ID = @p0", sp)));
         var rows = Refunds(sp);
         Assert.Equal(new[] { "5", "8" }, new[] { rows[0][5], rows[0][9] });
         Assert.Equal("13", rows[1][9]);

@@ -106,13 +106,13 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             {
                 foreach (GwBlackPool infoVo in list)
                 {
-                    responseHtml += "<tr ><td>" + infoVo.PoolName + "</td><td>" + infoVo.BlackPoolID + "</td>";
+                    responseHtml += "<tr ><td>" + HttpUtility.HtmlEncode(infoVo.PoolName) + "</td><td>" + infoVo.BlackPoolID + "</td>";
                     responseHtml += "<td>";
                     responseHtml += string.Format("<a class=\"btn btn-xs btn-primary btn-poolmobile\" href=\"javascript:;\" data-id=\"{0}\">", infoVo.PoolID);
                     responseHtml += "&nbsp;查询</a>&nbsp;";
                     responseHtml += string.Format("<a class=\"btn btn-xs btn-primary btn-mobile-segment\" href=\"javascript:;\" data-id=\"{0}\">", infoVo.PoolID);
                     responseHtml += "<i class=\"fa fa-edit\"></i>&nbsp;黑名单号段</a>&nbsp;";
-                    responseHtml += string.Format("<a class=\"action-txtimportBlack btn btn-info btn-xs \" href=\"javascript:;\" data-id=\"{0}\" data-name=\"{1}\">", infoVo.PoolID, infoVo.PoolName);
+                    responseHtml += string.Format("<a class=\"action-txtimportBlack btn btn-info btn-xs \" href=\"javascript:;\" data-id=\"{0}\" data-name=\"{1}\">", infoVo.PoolID, HttpUtility.HtmlEncode(infoVo.PoolName));
                     responseHtml += "&nbsp;黑名单导入</a>&nbsp;";
                     if (infoVo.PoolID > 0)
                     {
@@ -233,9 +233,9 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             {
                 foreach (GwBlackPool infoVo in list)
                 {
-                    responseHtml += "<tr ><td>" + infoVo.Mobile + "</td><td>" + infoVo.PoolName + "</td><td>" + infoVo.ModifyTime + "</td>";
+                    responseHtml += "<tr ><td>" + HttpUtility.HtmlEncode(infoVo.Mobile) + "</td><td>" + HttpUtility.HtmlEncode(infoVo.PoolName) + "</td><td>" + infoVo.ModifyTime + "</td>";
                     responseHtml += "<td>";
-                    responseHtml += string.Format("<a class=\"action-mobile-delete btnbtn btn btn-default btn-xs\" href=\"javascript:;\" data-id=\"{0}\" data-moblie=\"{1}\">", infoVo.BlackPoolID, infoVo.Mobile);
+                    responseHtml += string.Format("<a class=\"action-mobile-delete btnbtn btn btn-default btn-xs\" href=\"javascript:;\" data-id=\"{0}\" data-moblie=\"{1}\">", infoVo.BlackPoolID, HttpUtility.HtmlEncode(infoVo.Mobile));
                     responseHtml += "<i class='fa fa-trash'></i>&nbsp;删除";
                     responseHtml += "</a>";
                     responseHtml += "</td>";

@@ -60,31 +60,31 @@ public class GwClientHandler : PageHandler<SysUser>
                 {
 
                     sbHtml += "<tr >" +
-                     "<td>" + item.ClientID + "</td>" +
-                     "<td>" + item.ClientName + "</td>" +
-                     "<td>" + item.Telephone + "</td>" +
+                     "<td>" + HttpUtility.HtmlEncode(item.ClientID) + "</td>" +
+                     "<td>" + HttpUtility.HtmlEncode(item.ClientName) + "</td>" +
+                     "<td>" + HttpUtility.HtmlEncode(item.Telephone) + "</td>" +
                      "<td>" + item.TotalAmount / 1000 + "元/" + item.Balance / 1000 + "元</td>" +//充值额度
-                     "<td>" + item.Agent + "</td>" +//代理商
-                     "<td>" + item.Remark + "</td>" +//备注
+                     "<td>" + HttpUtility.HtmlEncode(item.Agent) + "</td>" +//代理商
+                     "<td>" + HttpUtility.HtmlEncode(item.Remark) + "</td>" +//备注
 
                      "<td>";
                     string startUrl = "http://" + serverIp + ":" + clientPort + "/Attachedlogin.aspx?action=Attachedlogin&account=" + item.Account + "&password=" + item.Password + "";
-                    sbHtml += string.Format("<a class=\"action-modal-login btn btn-success btn-xs \" href=\"{0}\" data-id=\"{1}\" target=\"_blank\">", startUrl, item.ClientID);
+                    sbHtml += string.Format("<a class=\"action-modal-login btn btn-success btn-xs \" href=\"{0}\" data-id=\"{1}\" target=\"_blank\">", HttpUtility.HtmlEncode(startUrl), HttpUtility.HtmlEncode(item.ClientID));
                     sbHtml += "&nbsp;登录</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-edit btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", item.ClientID);
+                    sbHtml += string.Format("<a class=\"action-modal-edit btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
                     sbHtml += "编辑";
                     sbHtml += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-white btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", item.ClientID);
+                    sbHtml += string.Format("<a class=\"action-modal-white btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
                     sbHtml += "白名单";
                     sbHtml += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-black btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", item.ClientID);
+                    sbHtml += string.Format("<a class=\"action-modal-black btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
                     sbHtml += "黑名单";
                     sbHtml += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-delete btn btn-xs btn-default\" href=\"javascript:;\" data-id=\"{0}\">", item.ClientID);
+                    sbHtml += string.Format("<a class=\"action-delete btn btn-xs btn-default\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
                     sbHtml += "删除";
                     sbHtml += "</a>";
 
@@ -119,11 +119,11 @@ public class GwClientHandler : PageHandler<SysUser>
 
                     if (Convert.ToString(980001) == item.SpID)
                     {
-                        sbHtml.AppendFormat("<option value=\"{0}\" selected>{1}-{2}</option>", item.SpID, item.ClientID, item.SpID);
+                        sbHtml.AppendFormat("<option value=\"{0}\" selected>{1}-{2}</option>", item.SpID, HttpUtility.HtmlEncode(item.ClientID), item.SpID);
                     }
                     else
                     {
-                        sbHtml.AppendFormat("<option value=\"{0}\">{1}-{2}</option>", item.SpID, item.ClientID, item.SpID);
+                        sbHtml.AppendFormat("<option value=\"{0}\">{1}-{2}</option>", item.SpID, HttpUtility.HtmlEncode(item.ClientID), item.SpID);
                     }
 
                 }
@@ -206,7 +206,7 @@ public class GwClientHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("客户账号不能为空，且必须为公司名称！");
         }
-        if (string.IsNullOrEmpty(password) || (Regex.IsMatch(password, "[a-zA-Z0-9]{4,10}")) == false)
+        if (string.IsNullOrEmpty(password) || (Regex.IsMatch(password, "^[a-zA-Z0-9]{4,10}$")) == false)
         {
             throw new ArgumentException("客户密码不能为空，且必须为4-10位英文或数字字符组合！");
         }
@@ -247,7 +247,7 @@ public class GwClientHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("客户账号不能为空，且必须为公司名称！");
         }
-        if (string.IsNullOrEmpty(password) || (Regex.IsMatch(password, "[a-zA-Z0-9]{4,10}")) == false)
+        if (string.IsNullOrEmpty(password) || (Regex.IsMatch(password, "^[a-zA-Z0-9]{4,10}$")) == false)
         {
             throw new ArgumentException("客户密码不能为空，且必须为4-10位英文或数字字符组合！");
         }

@@ -57,7 +57,7 @@ public class GwDm : PageHandler<SysUser>
                 builder += "<td>" + dm.DeliverTime + "</td>";
                 builder += "</tr>";
                 builder += "<tr>";
-                builder += "<td colspan=\"12\" height=\"25\" align=\"right\" style=\"text-align:right;\">" + dm.MsgContent + "</td>";
+                builder += "<td colspan=\"12\" height=\"25\" align=\"right\" style=\"text-align:right;\">" + HttpUtility.HtmlEncode(dm.MsgContent) + "</td>";
                 builder += "</tr>";
             }
         }

@@ -52,7 +52,7 @@ public class GwMoRouteHandler : PageHandler<SysUser>
                 foreach (GwMoRoute item in list)
                 {
                     string PriorityName = item.PriorityName;
-                    strHtml += "<tr ><td>" + item.OpID + "</td><td>" + item.AccessCode + "</td><td>" + PriorityName + "</td><td>" + item.SpID + "</td>";
+                    strHtml += "<tr ><td>" + item.OpID + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.AccessCode) + "</td><td>" + PriorityName + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.SpID) + "</td>";
                     strHtml += "<td>";
                     if (item.IsManual == 1)
                     {

@@ -44,7 +44,8 @@ public class GwOpGroupHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("通道组名称不能为空！");         
         }
-        var opitems = JsonConvert.DeserializeObject<JArray>(groupData);
+        JArray opitems = null;
+        try { opitems = JsonConvert.DeserializeObject<JArray>(groupData); } catch (JsonException) { }
         if (string.IsNullOrEmpty(groupData)||opitems==null)
         {
             throw new ArgumentException("通道数据异常，请重新设置！");

@@ -68,12 +68,12 @@ public class GwOpHandler : PageHandler<SysUser>
                 {
                     strTr += "<tr>";
                     strTr += "<td>" + item.OpID + "</td>";
-                    strTr += "<td>" + item.OpName + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.OpName) + "</td>";
                     strTr += "<td>" + item.Threshold + "</td>";
                     strTr += string.Format("<td rate-id=\"{0}\">{1}</td>", item.OpID, item.CurrentRate);
                     strTr += "<td>" + GwOp.ToClassNameText(item.ClassName) + "</td>";
-                    strTr += "<td>" + item.AccessCode + "</td>";
-                    strTr += "<td>" + item.ServerIp + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.AccessCode) + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.ServerIp) + "</td>";
                     strTr += "<td>" + item.ServerPort + "</td>";
                     strTr += "<td>" + item.LocalPort + "</td>";
                     strTr += "<td>" + item.MaxConn + "</td>";
@@ -143,12 +143,12 @@ public class GwOpHandler : PageHandler<SysUser>
                 {
                     strTr += "<tr>";
                     strTr += "<td>" + item.OpID + "</td>";
-                    strTr += "<td>" + item.OpName + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.OpName) + "</td>";
                     strTr += "<td>" + item.Threshold + "</td>";
                     strTr += string.Format("<td rate-id=\"{0}\">{1}</td>", item.OpID, item.CurrentRate);
                     strTr += "<td>" + GwOp.ToClassNameText(item.ClassName) + "</td>";
-                    strTr += "<td>" + item.AccessCode + "</td>";
-                    strTr += "<td>" + item.ServerIp + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.AccessCode) + "</td>";
+                    strTr += "<td>" + System.Web.HttpUtility.HtmlEncode(item.ServerIp) + "</td>";
                     strTr += "<td>" + item.ServerPort + "</td>";
                     strTr += "<td>" + item.LocalPort + "</td>";
                     strTr += "<td>" + item.MaxConn + "</td>";
@@ -268,7 +268,7 @@ public class GwOpHandler : PageHandler<SysUser>
         var extParams = context.GetString("extParams");
         var testClientID = "230001";
 
-        if (!Regex.IsMatch(mobile, @"1\d{10}"))
+        if (!Regex.IsMatch(mobile, @"^1\d{10}$"))
         {
             throw new ArgumentException("手机号码格式不正确，请重新输入！");
         }

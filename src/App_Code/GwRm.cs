@@ -73,7 +73,7 @@ using System.Text;
             {
                 message = "重推" + totalCount + "个报告成功！";
             }
-            return new JsonPageResult(true, message);
+            return new JsonPageResult(state > 0, message);
         }
 
         private JsonPageResult LoadGwRmSendPageList(PageContext<SysUser> context)

@@ -86,7 +86,7 @@ public class GwSm : PageHandler<Model.SysUser>
                 dt.AppendFormat("<tr>");
                 dt.AppendFormat("<td>{0}</td>", item.APMID);
                 dt.AppendFormat("<td>{0}-{1}</td>", item.ClientID, item.SPID);
-                dt.AppendFormat("<td>{0} - {1}</td>", InterfaceName, item.OpName);
+                dt.AppendFormat("<td>{0} - {1}</td>", InterfaceName, HttpUtility.HtmlEncode(item.OpName));
                 dt.AppendFormat("<td><span>{0}</span><span class=\"text-danger\">{1}</span></td>", Common.StringHelper.TrimEnd(item.AccessCode, item.ExtNo), item.ExtNo);
 
                 dt.AppendFormat("<td>{0}</td>", item.Mobile);
@@ -99,7 +99,7 @@ public class GwSm : PageHandler<Model.SysUser>
                 dt.AppendFormat("<tr>");
                 dt.AppendFormat("<td>{0}</td>", item.OPMID);
                 dt.AppendFormat("<td><span class=\"label {0}\">{1}</span></td>", css, status);
-                dt.AppendFormat("<td colspan=\"7\" class=\"text-right\">{0}</td>", item.MsgContent);
+                dt.AppendFormat("<td colspan=\"7\" class=\"text-right\">{0}</td>", HttpUtility.HtmlEncode(item.MsgContent));
                 dt.AppendFormat("<td class=\"text-right text-info\">{0}</td>", item.OpDeliverTime == DateTime.MinValue ? string.Empty : item.OpDeliverTime.ToString("yy-MM-dd HH:mm:ss"));
                 dt.AppendFormat("</tr>");
             }

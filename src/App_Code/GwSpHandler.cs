@@ -229,7 +229,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 htmlBui.Append("<tr class=\"row-" + (i % 2) + "\" >");
                 htmlBui.Append("<td>" + item.ChargeID + "</td>");
                 htmlBui.Append("<td>" + item.ClientID + "</td>");
-                htmlBui.Append("<td>" + item.ClientName + "</td>");
+                htmlBui.Append("<td>" + System.Web.HttpUtility.HtmlEncode(item.ClientName) + "</td>");
                 htmlBui.Append("<td>" + item.SpID + "</td>");
                 htmlBui.Append("<td>" + item.OccurTime + "</td>");
                 htmlBui.Append("<td>" + item.Amount / 1000d + "元</td>");
@@ -470,7 +470,7 @@ public class GwSpHandler : PageHandler<SysUser>
         var op = OpList.Find(delegate(GwOp op1) { return op1.OpID == opID; });
         if (op != null)
         {
-            return string.Format("{0}-{1}", op.OpID, op.OpName);
+            return string.Format("{0}-{1}", op.OpID, System.Web.HttpUtility.HtmlEncode(op.OpName));
         }
         return string.Empty;
     }
@@ -498,7 +498,7 @@ public class GwSpHandler : PageHandler<SysUser>
         var client = ClientList.Find(delegate(GwClient client1) { return client1.ClientID == clientID; });
         if (client != null)
         {
-            return string.Format("{0}<div class=\"text-muted\">{1}</div>", client.ClientID, client.ClientName);
+            return string.Format("{0}<div class=\"text-muted\">{1}</div>", System.Web.HttpUtility.HtmlEncode(client.ClientID), System.Web.HttpUtility.HtmlEncode(client.ClientName));
         }
         return string.Format("{0}", clientID);
     }
@@ -546,7 +546,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             return "未设置导流";
         }
-        return "【" + diverter.DiverterName + "】导流策略";
+        return "【" + System.Web.HttpUtility.HtmlEncode(diverter.DiverterName) + "】导流策略";
     }
 
     JsonPageResult LoadGwSpPageList(PageContext<SysUser> context)
@@ -571,7 +571,7 @@ public class GwSpHandler : PageHandler<SysUser>
                     var ctPattern = this.GetPattern(patternList, item.SpID);
                     htmlBui.AppendFormat(@"<tr><td></td><td>{1}</td><td>
                     <a href=""javascript:;"" data-id=""{0}"" class=""action-modal-pattern btn-xs btn btn-primary"">{2}</a>
-                    </td></tr>", item.SpID, ctPattern.Pattern, ctPattern.Enabled == 1 ? "免审内容启用" : "免审内容未启用");
+                    </td></tr>", item.SpID, System.Web.HttpUtility.HtmlEncode(ctPattern.Pattern), ctPattern.Enabled == 1 ? "免审内容启用" : "免审内容未启用");
                 }
             }
             else
@@ -763,17 +763,21 @@ public class GwSpHandler : PageHandler<SysUser>
         entity.FeeShortLength = context.GetInt("FeeShortLength", 67);
         entity.FeeLongLength = context.GetInt("FeeLongLength", 67);
         entity.BlackMode = context.GetInt("BlackMode", 1);
+        entity.AccessCodeMode = context.GetInt("accessCodeMode", 0);
+        entity.ExtnoExtensionMode = context.GetInt("extnoExtensionMode", 0);
+        entity.BalanceThreshold = context.GetInt("BalanceThreshold") * 1000;
+        entity.AlarmMobile = context.GetString("AlarmMobile");
         entity.MCPM = 10;
         //多个参数
-        string ExtraList = context.GetString("MCPM1") + ";" +
-                context.GetString("MCPM2") + ";" +
-                context.GetString("MCPM3") + ";" +
-                context.GetString("MCPM4") + ";" +
-                context.GetString("MCPM5") + ";" +
-                context.GetString("MCPM6") + ";" +
-                context.GetString("MCPM7") + ";" +
-                context.GetString("MCPM8") + ";" +
-                context.GetString("MCPM9");
+        string ExtraList = context.GetInt("MCPM1") + ";" +
+                context.GetInt("MCPM2") + ";" +
+                context.GetInt("MCPM3") + ";" +
+                context.GetInt("MCPM4") + ";" +
+                context.GetInt("MCPM5") + ";" +
+                context.GetInt("MCPM6") + ";" +
+                context.GetInt("MCPM7") + ";" +
+                context.GetInt("MCPM8") + ";" +
+                context.GetInt("MCPM9");
         entity.McExpression = ExtraList;
         //导流
         entity.DiverterID = context.GetInt("DiverterID");
@@ -942,7 +946,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 htmlBui.AppendFormat(@"   <td><input type='checkbox' name='checkbox' value=" + item.PatternID + " /></td>");
                 htmlBui.AppendFormat(@"   <td>" + item.ClientID + "</td>");
                 htmlBui.AppendFormat(@"   <td>" + item.SpID + "</td>");
-                htmlBui.Append(@"   <td>" + item.PatternContent + "</td>");
+                htmlBui.Append(@"   <td>" + System.Web.HttpUtility.HtmlEncode(item.PatternContent) + "</td>");
                 htmlBui.AppendFormat(@"   <td>" + item.CreateTime + "</td>");
                 htmlBui.AppendFormat(@"   <td><span class='label " + _className + "'>" + _statusName + "</span></td>");
                 htmlBui.AppendFormat(@"   <td>" + (item.AuditTime.ToString() == "0001/1/1 0:00:00" ? "" : item.AuditTime.ToString()) + "</td>");

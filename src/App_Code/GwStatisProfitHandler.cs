@@ -94,7 +94,7 @@ public class GwStatisProfitHandler : PageHandler<SysUser>
             return string.Empty;
         GwOp item = oplist.Find(delegate(GwOp op) { return op.OpID == opID; });
         if (item != null)
-            return string.Format("{0}-{1}", item.OpID, item.OpName);
+            return string.Format("{0}-{1}", item.OpID, System.Web.HttpUtility.HtmlEncode(item.OpName));
         return string.Empty;
     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
@@ -81,16 +82,13 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
                     DateTime v_starttime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", ""));
                     DateTime v_endtime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", "")).AddMonths(+1);
                     DataTable dtRefund = this._Dao.GetMothStatisData(r.SpID, v_starttime, v_endtime);
+                    v_H2 += v_refund_M2;
+                    v_H0 += v_refund_R3;
+                    v_H3 += v_refund_X5;
                     if (dtRefund.Rows.Count > 0)
                     {
                         v_refundold = System.Convert.ToInt32(dtRefund.Rows[0]["AP_REFUND"].ToString());
                         v_fund += v_refundold;
-                        v_H2 += v_refund_M2;
-                        v_H0 += v_refund_R3;
-
-                        v_H3 += v_refund_X5;
-
-
                     }
                 }
                 
@@ -185,15 +183,12 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
 
         var v_spid = context.GetString("spid").Split(',');
 
-        var v_aptotal = context.GetString("aptotal").Split(',');
-
-        var v_refund = context.GetString("refund").Split(',');
-
         var v_txtfund = context.GetString("txtfund").Split(',');
 
-        var v_price = context.GetString("price").Split(',');
-
         string createUser = context.OperatorID;
+
+        //先核对全部所选行，再逐行记录返还；需返还量、已返还量和单价以库中数据为准
+        var updates = new List<Action>();
 
         for (int i = 0; i < v_title.Length; i++)
         {
@@ -202,12 +197,14 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
 
             string v_clientid = v_spid[i].ToString();
 
-            int v_total = Convert.ToInt32(v_aptotal[i].ToString());
+            var r = _Dao.Query(v_starttime, v_starttime.AddMonths(1), v_clientid, "", StatisOption.Account).Last();
+            int v_total = r.APStatus3 + r.APStatus2 + r.APStatus5 + r.APStatus0;
 
-            int v_refundold = Convert.ToInt32(v_refund[i].ToString());
+            int v_refundold = Convert.ToInt32(_Dao.GetMothStatisData(v_clientid, v_starttime, v_starttime.AddMonths(1)).Rows[0]["AP_REFUND"]);
 
             int v_retired = Convert.ToInt32(v_txtfund[i].ToString());
-            int v_countfee = Convert.ToInt32((Convert.ToDouble(v_price[i].ToString())) * 1000);
+            DataTable dtPrice = _Dao.GetClientPrice(v_clientid);
+            int v_countfee = dtPrice.Rows.Count > 0 ? Convert.ToInt32(dtPrice.Rows[0]["PRICE"]) : 0;
 
             if (v_countfee <= 0)
             {
@@ -220,12 +217,13 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
             if (v_retired > 0)
             {
 
-              this._Dao.RetiredUpdate(v_clientid, v_starttime, v_endtime, v_refundold, v_retired,v_countfee, createUser);
+              updates.Add(() => this._Dao.RetiredUpdate(v_clientid, v_starttime, v_endtime, v_refundold, v_retired,v_countfee, createUser));
 
             }
 
 
         }
+        updates.ForEach(u => u());
         return new JsonPageResult(true, "操作成功");
     }
 }

@@ -71,7 +71,7 @@ public class GwStrategyTestHandler : IHttpHandler
         }
 
         sw.Stop();
-        resultStr += "；耗时" + sw.ElapsedTicks / 100 / 1000 + "ms";
+        resultStr += "；耗时" + sw.ElapsedMilliseconds + "ms";
 
         context.Response.ContentType = "application/json";
         context.Response.Write(JsonConvert.SerializeObject(new {
@@ -148,6 +148,7 @@ public class GwStrategyTestHandler : IHttpHandler
             pattern = pattern.Replace("?", "\\?");
             pattern = pattern.Replace("-", "\\-");
             pattern = pattern.Replace(",", "\\,");
+            pattern = pattern.Replace("+", "\\+");
             string wordExpression = Regex.Replace(pattern, "(\\*+)", MATCH_EVALUATOR);
             result.Add(new PatternStruct(wordExpression, text));
         }

@@ -53,8 +53,8 @@ public class GwTransfer : PageHandler<Model.SysUser>
                 {
                     jsonString +=
                          "<tr >" +
-                             "<td>" + item.Mobile + "</td>" +
-                             "<td>" + item.Operator + "</td>"
+                             "<td>" + HttpUtility.HtmlEncode(item.Mobile) + "</td>" +
+                             "<td>" + HttpUtility.HtmlEncode(item.Operator) + "</td>"
                              ;
                     jsonString += "<td>";
                     jsonString += string.Format("<a class=\"action-delete btnbtn btn btn-default btn-xs\" href=\"javascript:;\" data-id=\"{0}\">", item.Id);
@@ -73,6 +73,7 @@ public class GwTransfer : PageHandler<Model.SysUser>
 
     private JsonPageResult Save(PageContext<Model.SysUser> context)
     {
+        context.CheckRight("108");
         string mobile = context.GetString("telphone");
         string selectId = context.GetString("selectId");
         if (string.IsNullOrEmpty(mobile))
@@ -92,6 +93,7 @@ public class GwTransfer : PageHandler<Model.SysUser>
 
     private JsonPageResult DeleteMobile(PageContext<Model.SysUser> context)
     {
+        context.CheckRight("108");
         int mobileId = context.GetInt("mobileId");
 
         _dao.Delete(mobileId);

@@ -151,7 +151,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
             {
                 i++;
                 html += "<tr>" + "<td>" + item.DiverterID + "</td>";
-                html += "<td>" + item.DiverterName + "</td>";
+                html += "<td>" + HttpUtility.HtmlEncode(item.DiverterName) + "</td>";
                 html += "<td>" + FormatContent(item.Content) + "</td>";
                 html += "<td nowrap=\"true\">";
                 html += "<a href='javascript:;' data-id='" + item.DiverterID + "' class='action-edit btn btn-xs btn-success operator'><i class=\"fa fa-edit\"></i>&nbsp;编辑</a>&nbsp;";
@@ -243,7 +243,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
 
         if (op != null)
         {
-            return string.Format("{0}-{1}", op.OpID, op.OpName);
+            return string.Format("{0}-{1}", op.OpID, HttpUtility.HtmlEncode(op.OpName));
         }
         return "未设置通道";
     }

@@ -68,7 +68,7 @@ public partial class _GwStatisProfit : PageBase<SysUser>, IRequiresSessionState
             sb.Append("<option value=\"\">所有通道信息</option>");
             foreach (GwOp op in OpList)
                 if (AppContext.ContainsTargetID("502", op.OpID.ToString()))
-                    sb.AppendFormat("<option value=\"{0}\" {2}>{0}-{1}</option>", op.OpID, op.OpName, op.OpID.ToString() == SelectedOPID ? "selected" : "");
+                    sb.AppendFormat("<option value=\"{0}\" {2}>{0}-{1}</option>", op.OpID, HttpUtility.HtmlEncode(op.OpName), op.OpID.ToString() == SelectedOPID ? "selected" : "");
         }
         return sb.ToString();
     }

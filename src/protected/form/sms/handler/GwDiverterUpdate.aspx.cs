@@ -119,11 +119,11 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
                     }
                     if (opId == gw.OpID)
                     {
-                        sb.AppendFormat("<option value=\"{0}\" selected>{0}-{1}</option>", gw.OpID, gw.OpName);
+                        sb.AppendFormat("<option value=\"{0}\" selected>{0}-{1}</option>", gw.OpID, HttpUtility.HtmlEncode(gw.OpName));
                     }
                     else
                     {
-                        sb.AppendFormat("<option value=\"{0}\">{0}-{1}</option>", gw.OpID, gw.OpName);
+                        sb.AppendFormat("<option value=\"{0}\">{0}-{1}</option>", gw.OpID, HttpUtility.HtmlEncode(gw.OpName));
                     }
                 }
             }
