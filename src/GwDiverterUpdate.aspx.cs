@@ -79,8 +79,8 @@ public partial class GwDiverterUpdate : PageBase<SysUser>
             if (opId != 0)
             {
                 string itemIds = ";" + string.Join(";", itemOpList.Select(i => i.OpID.ToString()).ToArray()) + ";";
-                if (opId.ToString().Trim() == itemKey.ToString().Trim() || (";" + opId.ToString() + ";").IndexOf(itemKey.ToString().Trim()) > -1 ||
-                    itemIds.IndexOf(opId.ToString()) > -1)
+                if (opId.ToString().Trim() == itemKey.ToString().Trim() || (";" + opId.ToString() + ";").IndexOf(";" + itemKey.ToString().Trim() + ";") > -1 ||
+                    itemIds.IndexOf(";" + opId.ToString() + ";") > -1)
                 {
                     sbText.AppendFormat("<option value=\"{0}\" selected>{1}</option>", itemKey, opGroupDao.GetGroupInfo(itemKey).GroupName);
                     continue;

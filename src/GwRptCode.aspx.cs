@@ -10,6 +10,7 @@ public partial class GwRptCode : PageBase<Model.SysUser>
 {
     protected void Page_Load(object sender, EventArgs e)
     {
+        CheckRight("103", Common.FailedOperation.WarnAndStop);
         StringBuilder sb = new StringBuilder();
         sb.Append("<form method='post' action='GwRptCodeUpdate.aspx'><input type='hidden' name='action' value='delSelect' />");
         sb.Append("<table><tr><th></th><th>旧代码</th><th>新代码</th><th>备注</th><th>操作</th></tr>");

@@ -50,6 +50,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        CheckRight("3023", FailedOperation.WarnAndStop);
         // 加载AP列表
         using (GwApDao apDao = new GwApDao())
         {

@@ -190,6 +190,11 @@ public class AccountTests
         Assert.Contains($"value=\"{sp}\" readonly", edit);
         Assert.Contains($"<option value=\"{client}\" selected>", edit);
         Assert.Contains("name=\"signatureMode\"", admin.Get("GwSpSendRate.aspx"));
-        Assert.DoesNotContain("signatureMode", Site.Login(Site.User(3023), "secret1").Get("GwSpSendRate.aspx"));
+        var editor = Site.Login(Site.User(3023), "secret1");
+        Assert.DoesNotContain("signatureMode", editor.Get("GwSpSendRate.aspx"));
+        Assert.Contains("创建新账户", editor.Get("GwSpUpdate.aspx"));
+        string refused = Site.Login(Site.User(305), "secret1").Get("GwSpUpdate.aspx?spid=" + sp);
+        Assert.Contains("alert('您没有该操作权限！')", refused);
+        Assert.DoesNotContain(sp, refused);
     }
 }

@@ -19,11 +19,14 @@ public class RptCodeTests
     {
         string code = Code();
         Insert(code, "1069123", "透传说明");
-        string page = new Client().Get("GwRptCode.aspx");
+        string page = Site.Login().Get("GwRptCode.aspx");
         Assert.Contains($"<td>{code}</td><td>1069123</td><td>透传说明</td>", page);
         Assert.Contains($"GwRptCodeUpdate.aspx?action=edit&amp;OldCode={code}", page);
         Assert.Contains($"GwRptCodeUpdate.aspx?action=del&amp;OldCode={code}", page);
         Assert.Contains("value='delSelect'", page);
+        page = Site.Login(Site.User(1031, 1032, 1034), "secret1").Get("GwRptCode.aspx");
+        Assert.Contains("alert('您没有该操作权限！')", page);
+        Assert.DoesNotContain(code, page);
     }
 
     [Fact]

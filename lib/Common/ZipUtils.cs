@@ -10,7 +10,7 @@ namespace Common
     public static class ZipUtils
     {
         /// <summary>
-        /// 解压：把压缩包中的每个文件读入内存流，加入 streams
+        /// 解压：把压缩包中的每个文件读入内存流（位置在开头），加入 streams
         /// </summary>
         public static void Decompression(Stream zip, ref List<Stream> streams)
         {
@@ -23,6 +23,7 @@ namespace Common
                     MemoryStream ms = new MemoryStream();
                     using (Stream s = entry.Open())
                         s.CopyTo(ms);
+                    ms.Position = 0;
                     streams.Add(ms);
                 }
             }

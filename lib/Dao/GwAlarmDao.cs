@@ -32,8 +32,8 @@ namespace Dao
         /// </summary>
         public DataTable GetTopAlarmLog(int top, out int count, int pageIndex, int pageSize)
         {
-            return QueryPage("SELECT * FROM (SELECT " + Columns + " FROM GW_ALARM ORDER BY ALARM_TIME DESC, ALARM_ID DESC LIMIT @p0) a",
-                "ALARM_TIME DESC, ALARM_ID DESC", pageSize, pageIndex, out count, top);
+            return Upper(QueryPage("SELECT * FROM (SELECT " + Columns + " FROM GW_ALARM ORDER BY ALARM_TIME DESC, ALARM_ID DESC LIMIT @p0) a",
+                "ALARM_TIME DESC, ALARM_ID DESC", pageSize, pageIndex, out count, top));
         }
 
         /// <summary>
