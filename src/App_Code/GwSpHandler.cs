@@ -194,8 +194,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 (Convert.ToInt32(expr[6]) == 0 ? "" : expr[6] + "条/6小时;") +
                 (Convert.ToInt32(expr[7]) == 0 ? "" : expr[7] + "条/12小时;") +
                 (Convert.ToInt32(expr[8]) == 0 ? "" : expr[8] + "条/24小时;");
-            var result = new q<GwSp, string>(spmodel, mc);
-            return new JsonPageResult(true, result);
+            return new JsonPageResult(true, new Tuple<GwSp, string>(spmodel, mc));
         }
     }
 
@@ -254,8 +253,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             htmlBui.Append("<tr><td colspan=\"10\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
         }
-        var result = new b<string, int>(htmlBui.ToString(), rows);
-        return new JsonPageResult(true, result);
+        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
     }
 
     private JsonPageResult UpdatePattern(PageContext<SysUser> context)
@@ -405,8 +403,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             htmlBui.Append("<tr><td colspan=\"14\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
         }
-        var result = new b<string, int>(htmlBui.ToString(), rows);
-        return new JsonPageResult(true, result);
+        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
     }
 
     private string GwSPAuditingName(int auditingMode)
@@ -579,8 +576,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 htmlBui.AppendFormat(@"<tr><td colspan=""8"" style=""text-align: center;"">暂时无数据</td></tr>");
             }
         }
-        var _result = new b<string, int>(htmlBui.ToString(), rows);
-        return new JsonPageResult(true, _result);
+        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
     }
 
     private SpCTPatternInfo GetPattern(List<SpCTPatternInfo> patternList, string spid)
@@ -855,7 +851,7 @@ public class GwSpHandler : PageHandler<SysUser>
         using (GwChargeLogDao dao = new GwChargeLogDao())
         {
             List<GwChargeLog> list = dao.GetChargeLog(spID, payLogID, out rows, pageSize, pageIndex);
-            return new JsonPageResult(true, new b<List<GwChargeLog>, int>(list, rows));
+            return new JsonPageResult(true, new Tuple<List<GwChargeLog>, int>(list, rows));
         }
     }
 
@@ -965,8 +961,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             htmlBui.AppendFormat("<td colspan='10' style='text-align: center;'>暂无数据</td>");
         }
-        var result = new b<string, int>(htmlBui.ToString(), rows);
-        return new JsonPageResult(true, result);
+        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
     }
 
     JsonPageResult UpdatePrePatternStatus(PageContext<SysUser> context)
