@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/jalsalor_web_new/v3/GwMobileArea.aspx.cs" Inherits="GwMobileArea" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="GwMobileArea.aspx.cs" Inherits="GwMobileArea" %>
 
 <!DOCTYPE html>
 <html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" CodeFile="~/webroot/_GwStatisProfit.aspx.cs" Inherits="_GwStatisProfit" %>
+<%@ Page Language="C#" AutoEventWireup="true" CodeFile="_GwStatisProfit.aspx.cs" Inherits="_GwStatisProfit" %>
 <%@ Import Namespace="Model" %>
 
 <!DOCTYPE html PUBLIC "-//W3C//DTD XHTML 1.0 Transitional//EN" "http://www.w3.org/TR/xhtml1/DTD/xhtml1-transitional.dtd">
