@@ -28,7 +28,7 @@ public partial class SysOperationLog : PageBase<SysUser>
         StringBuilder sb = new StringBuilder();
         using (UserDao dao = new UserDao())
         {
-            List<SysMenu> opList = dao.LoadSysMenuIDList(0,1);
+            List<SysMenu> opList = dao.LoadSysMenuList(0,1);
             if (opList.Count == 0)
             {
                 sb.Append("<option value=\"\">暂无编号</option>");

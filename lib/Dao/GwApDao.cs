@@ -53,7 +53,7 @@ namespace Dao
         /// <summary>
         /// 名称是否已被其他接入点使用
         /// </summary>
-        public bool IsNameEixsts(string apName, int apID)
+        public bool IsNameExists(string apName, int apID)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_AP WHERE AP_NAME = @p0 AND AP_ID <> @p1", apName, apID)) > 0;
         }
@@ -61,7 +61,7 @@ namespace Dao
         /// <summary>
         /// 监听端口是否已被其他接入点使用
         /// </summary>
-        public bool IsPortExits(int apPort, int apID)
+        public bool IsPortExists(int apPort, int apID)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_AP WHERE AP_PORT = @p0 AND AP_ID <> @p1", apPort, apID)) > 0;
         }

@@ -49,15 +49,15 @@ namespace Dao
             return list.Count == 0 ? null : list[0];
         }
 
-        public bool IsExitsPoolName(string poolName)
+        public bool IsPoolNameExists(string poolName)
         {
-            return IsExitsPoolName(poolName, -1);
+            return IsPoolNameExists(poolName, -1);
         }
 
         /// <summary>
         /// 名称是否已被其他黑名单池使用
         /// </summary>
-        public bool IsExitsPoolName(string poolName, int poolID)
+        public bool IsPoolNameExists(string poolName, int poolID)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_BLACKPOOL WHERE POOL_NAME = @p0 AND BLACKPOOL_ID <> @p1", poolName, poolID)) > 0;
         }
@@ -72,7 +72,7 @@ namespace Dao
             Execute("UPDATE GW_BLACKPOOL SET POOL_NAME = @p1 WHERE BLACKPOOL_ID = @p0", pool.PoolID, pool.PoolName);
         }
 
-        public bool UpMobileSegMentdate(GwBlackPool pool)
+        public bool UpdateMobileSegment(GwBlackPool pool)
         {
             return Execute("UPDATE GW_BLACKPOOL SET MOBILE_SEGMENT = @p1 WHERE BLACKPOOL_ID = @p0", pool.PoolID, pool.MobileSegMent) > 0;
         }
@@ -80,7 +80,7 @@ namespace Dao
         /// <summary>
         /// 是否有通道使用该黑名单池
         /// </summary>
-        public bool IsGwOpPortExits(int poolID)
+        public bool IsUsedByGwOp(int poolID)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_OP WHERE BLACKPOOL_ID = @p0", poolID)) > 0;
         }
@@ -88,7 +88,7 @@ namespace Dao
         /// <summary>
         /// 删除黑名单池及其号码
         /// </summary>
-        public void DeleteMobile(int poolID)
+        public void DeletePool(int poolID)
         {
             Execute("DELETE FROM GW_BLACKPOOL_MOBILE WHERE BLACKPOOL_ID = @p0; DELETE FROM GW_BLACKPOOL WHERE BLACKPOOL_ID = @p0", poolID);
         }
@@ -96,7 +96,7 @@ namespace Dao
         /// <summary>
         /// 号码可以加入该池（池中尚无该号码）时为 true
         /// </summary>
-        public bool IsPortExits(int poolID, string mobile)
+        public bool CanAddMobile(int poolID, string mobile)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_BLACKPOOL_MOBILE WHERE BLACKPOOL_ID = @p0 AND MOBILE = @p1", poolID, mobile)) == 0;
         }
@@ -114,7 +114,7 @@ namespace Dao
         /// <summary>
         /// 清除全部黑名单号码
         /// </summary>
-        public void truntateBlackMobile()
+        public void TruncateBlackMobile()
         {
             Execute("TRUNCATE GW_BLACKPOOL_MOBILE");
         }
@@ -163,14 +163,14 @@ namespace Dao
         public int Import(DataTable dt, DateTime time)
         {
             Import(dt);
-            Add_EventLog(time);
+            AddEventLog(time);
             return dt.Rows.Count;
         }
 
         /// <summary>
         /// 记录黑名单导入事件，网关据此重新加载黑名单
         /// </summary>
-        public void Add_EventLog(DateTime time)
+        public void AddEventLog(DateTime time)
         {
             Execute("INSERT INTO GW_EVENT_LOG (EVENT_TYPE, EVENT_TIME) VALUES ('BLACKPOOL_IMPORT', @p0)", time);
         }

@@ -61,7 +61,7 @@ namespace Dao
         /// <summary>
         /// 按客户名称取客户，没有时为 null
         /// </summary>
-        public GwClient GetClientName(string clientName)
+        public GwClient GetClientByName(string clientName)
         {
             return First(ToList(Query(Select + " WHERE c.CLIENT_NAME = @p0 ORDER BY c.ID", clientName)));
         }

@@ -13,7 +13,7 @@ namespace Dao
         /// <summary>
         /// 分页查询：号段按前缀，城市、省份、卡类型按包含匹配，为空时不过滤
         /// </summary>
-        public List<GwMobileArea> MobilAreaPageList(string segment, string city, string province, string cardType, out int total, int pageSize, int pageIndex)
+        public List<GwMobileArea> MobileAreaPageList(string segment, string city, string province, string cardType, out int total, int pageSize, int pageIndex)
         {
             string sql = "SELECT ID, MOBILE_SEGMENT, PROVINCE, CITY, CARD_TYPE FROM GW_MOBILE_AREA WHERE MOBILE_SEGMENT LIKE @p0 || '%'"
                 + " AND (@p1 = '' OR CITY LIKE '%' || @p1 || '%') AND (@p2 = '' OR PROVINCE LIKE '%' || @p2 || '%') AND (@p3 = '' OR CARD_TYPE LIKE '%' || @p3 || '%')";
@@ -29,7 +29,7 @@ namespace Dao
         /// <summary>
         /// 号段中出现的省份，每省一项
         /// </summary>
-        public List<GwMobileArea> GetMobilAreaList()
+        public List<GwMobileArea> GetMobileAreaList()
         {
             List<GwMobileArea> list = new List<GwMobileArea>();
             foreach (DataRow row in Query("SELECT PROVINCE FROM GW_MOBILE_AREA GROUP BY PROVINCE ORDER BY PROVINCE").Rows)

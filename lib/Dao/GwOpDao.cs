@@ -104,7 +104,7 @@ namespace Dao
         /// <summary>
         /// 名称是否已被其他通道使用
         /// </summary>
-        public bool IsNameEixsts(string opName, int opID)
+        public bool IsNameExists(string opName, int opID)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_OP WHERE OP_NAME = @p0 AND OP_ID <> @p1", opName, opID)) > 0;
         }

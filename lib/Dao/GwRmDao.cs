@@ -74,7 +74,7 @@ namespace Dao
         /// <summary>
         /// 把符合条件的报告放入重推队列，由网关重新推送；返回放入的数量
         /// </summary>
-        public int loadGwRmPushList(string queryDate, string starttime, string endtime, string apid, string opid, string spid, string clientId, string mobile, out int totalCount)
+        public int AddGwRmResendList(string queryDate, string starttime, string endtime, string apid, string opid, string spid, string clientId, string mobile, out int totalCount)
         {
             SqlWhere where = Where(queryDate, starttime, endtime, apid, opid, spid, clientId, mobile);
             totalCount = Execute("INSERT INTO GW_RM_RESEND (RM_ID) SELECT RM_ID FROM GW_RM WHERE 1 = 1" + where.Sql, where.Args.ToArray());

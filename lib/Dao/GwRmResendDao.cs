@@ -13,7 +13,7 @@ namespace Dao
         /// <summary>
         /// 报告提交日期为 queryDate 的重推记录，分页
         /// </summary>
-        public List<GwRm> LoadGwRmSendList(string queryDate, out int totalCount, int pageSize, int pageIndex)
+        public List<GwRm> LoadGwRmResendList(string queryDate, out int totalCount, int pageSize, int pageIndex)
         {
             DateTime day = DateTime.Parse(queryDate).Date;
             List<GwRm> list = new List<GwRm>();

@@ -43,7 +43,7 @@ namespace Dao
         /// <summary>
         /// 账号在 [startTime, endTime) 内开始的月份已返还的条数（AP_REFUND）
         /// </summary>
-        public DataTable GetMothStatisData(string spID, DateTime startTime, DateTime endTime)
+        public DataTable GetMonthStatisData(string spID, DateTime startTime, DateTime endTime)
         {
             return Query("SELECT COALESCE(SUM(AP_REFUND), 0) AS AP_REFUND FROM GW_STATIS_REFUND WHERE SP_ID = @p0 AND START_TIME >= @p1 AND START_TIME < @p2", spID, startTime, endTime);
         }

@@ -20,7 +20,7 @@ namespace Dao
             return list;
         }
 
-        public bool IsExitsMobile(string mobile)
+        public bool IsMobileExists(string mobile)
         {
             return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM GW_TRANSFER WHERE MOBILE = @p0", mobile)) > 0;
         }

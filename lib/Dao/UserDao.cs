@@ -127,7 +127,7 @@ namespace Dao
         /// <summary>
         /// 按编号取菜单；没有该菜单时名称为空串
         /// </summary>
-        public SysMenu GetMenuID(int menuId)
+        public SysMenu GetMenu(int menuId)
         {
             return new SysMenu { MenuID = menuId, MenuName = Scalar("SELECT MENU_NAME FROM SYS_MENU WHERE MENU_ID = @p0", menuId) as string ?? "" };
         }
@@ -135,7 +135,7 @@ namespace Dao
         /// <summary>
         /// parentId 之下 levels 层内的菜单，按编号排序
         /// </summary>
-        public List<SysMenu> LoadSysMenuIDList(int parentId, int levels)
+        public List<SysMenu> LoadSysMenuList(int parentId, int levels)
         {
             List<SysMenu> list = new List<SysMenu>();
             foreach (DataRow row in Query("WITH RECURSIVE m AS (SELECT MENU_ID, MENU_NAME, 1 AS LV FROM SYS_MENU WHERE PARENT_ID = @p0"

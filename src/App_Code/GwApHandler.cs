@@ -105,11 +105,11 @@ using System.Text;
             {
                 throw new ArgumentException("APID参数异常！");
             }
-            if (_Dao.IsNameEixsts(newApName, apid))
+            if (_Dao.IsNameExists(newApName, apid))
             {
                 throw new Exception("接入点名称重复，请重新输入！");
             }
-            if (_Dao.IsPortExits(port, apid))
+            if (_Dao.IsPortExists(port, apid))
             {
                 throw new Exception("接入点监听端口重复，请重新输入！");
             }

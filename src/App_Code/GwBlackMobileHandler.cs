@@ -37,7 +37,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             case "save":
                 return Save(context);
             case "truntateBlackMobile":
-                return truntateBlackMobile(context);
+                return TruncateBlackMobile(context);
             case "update":
                 return Update(context);
             case "deletePool":
@@ -72,7 +72,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("请填写号段");
         }
-        if (new GwBlackPoolDao().UpMobileSegMentdate(new GwBlackPool() { PoolID = pid, MobileSegMent = SegmentHelper.Filrate(mobileData) }))
+        if (new GwBlackPoolDao().UpdateMobileSegment(new GwBlackPool() { PoolID = pid, MobileSegMent = SegmentHelper.Filter(mobileData) }))
         {
             return new JsonPageResult(true, "号段修改成功");
         }
@@ -149,7 +149,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("黑名单池名称不能为空！");
         }
-        if (_GwBlackPoolDao.IsExitsPoolName(poolName))
+        if (_GwBlackPoolDao.IsPoolNameExists(poolName))
         {
             throw new ArgumentException("黑名单池名称已存在！");
         }
@@ -168,7 +168,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("黑名单池名称不能为空！");
         }
-        if (_GwBlackPoolDao.IsExitsPoolName(poolName, poolID))
+        if (_GwBlackPoolDao.IsPoolNameExists(poolName, poolID))
         {
             throw new ArgumentException("黑名单池名称已存在！");
         }
@@ -182,11 +182,11 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
     private JsonPageResult DeletePool(PageContext<SysUser> context)
     {
         int poolID = context.GetInt("poolID");
-        if (_GwBlackPoolDao.IsGwOpPortExits(poolID))
+        if (_GwBlackPoolDao.IsUsedByGwOp(poolID))
         {
             throw new Exception("通道信息配置中正在使用该黑名单池，不能删除！");
         }
-        _GwBlackPoolDao.DeleteMobile(poolID);
+        _GwBlackPoolDao.DeletePool(poolID);
         return new JsonPageResult(true, "删除黑名单池成功！");
     }
 
@@ -195,9 +195,9 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
     /// </summary>
     /// <param name="context"></param>
     /// <returns></returns>
-    private JsonPageResult truntateBlackMobile(PageContext<SysUser> context)
+    private JsonPageResult TruncateBlackMobile(PageContext<SysUser> context)
     {
-        _GwBlackPoolDao.truntateBlackMobile();
+        _GwBlackPoolDao.TruncateBlackMobile();
         return new JsonPageResult(true, "清除全部黑名单号码成功！");
     }
 
@@ -264,7 +264,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         }
         else
         {
-            if (!_GwBlackPoolDao.IsPortExits(Convert.ToInt32(blackpool), mobile))
+            if (!_GwBlackPoolDao.CanAddMobile(Convert.ToInt32(blackpool), mobile))
                 throw new Exception("黑名单号码已存在！");
         }
         _GwBlackPoolDao.AddMobile(Convert.ToInt32(blackpool), mobile);
@@ -348,7 +348,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             try
             {
                 _GwBlackPoolDao.Import(dt);
-                _GwBlackPoolDao.Add_EventLog(dtime);
+                _GwBlackPoolDao.AddEventLog(dtime);
                 count += dt.Rows.Count;
             }
             catch (Exception ex)

@@ -62,7 +62,7 @@ public class GwMobileAreaHandler : PageHandler<SysUser>
 
         StringBuilder htmlBuilder = new StringBuilder();
 
-        List<GwMobileArea> dataList = mobileAreaDao.MobilAreaPageList(segment, "", province, cardtype, out totalRecordCount, pageSize, pageIndex);
+        List<GwMobileArea> dataList = mobileAreaDao.MobileAreaPageList(segment, "", province, cardtype, out totalRecordCount, pageSize, pageIndex);
 
         if (totalRecordCount != 0)
         {

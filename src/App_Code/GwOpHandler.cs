@@ -377,7 +377,7 @@ public class GwOpHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("通道名称不能为空！");
         }
-        if (_Dao.IsNameEixsts(opName, opID))
+        if (_Dao.IsNameExists(opName, opID))
         {
             throw new ArgumentException("通道名称已经存在，请重新输入！");
         }
@@ -461,7 +461,7 @@ public class GwOpHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("通道名称不能为空！");
         }
-        if (_Dao.IsNameEixsts(opName, opID))
+        if (_Dao.IsNameExists(opName, opID))
         {
             throw new ArgumentException("通道名称已经存在，请重新输入！");
         }

@@ -66,7 +66,7 @@ using System.Text;
             int totalCount = 0;
             var dao = new GwRmDao();
             var resendDao = new GwRmResendDao();
-            var state = dao.loadGwRmPushList(queryDate, starttime, endtime, apid, opid, spid, clientId, mobile,
+            var state = dao.AddGwRmResendList(queryDate, starttime, endtime, apid, opid, spid, clientId, mobile,
                 out totalCount);
             var message = "重推报告失败";
             if (state > 0)
@@ -87,7 +87,7 @@ using System.Text;
             int pageSize = context.GetInt("pageSize", 20);
             int pageIndex = context.GetInt("pageIndex", 1);
             GwRmResendDao dao = new GwRmResendDao();
-            var list = dao.LoadGwRmSendList(queryDate, out totalCount, pageSize, pageIndex);
+            var list = dao.LoadGwRmResendList(queryDate, out totalCount, pageSize, pageIndex);
             string sb = "";
             if (list != null && list.Count > 0)
             {

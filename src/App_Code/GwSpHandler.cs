@@ -321,7 +321,7 @@ public class GwSpHandler : PageHandler<SysUser>
         if (string.IsNullOrEmpty(clientID) && !string.IsNullOrEmpty(clientName))
         {
             var clientDao = new GwClientDao();
-            clientID = clientDao.GetClientName(clientName).ClientID;
+            clientID = clientDao.GetClientByName(clientName).ClientID;
         }
         List<GwSp> spList = dao.LoadInfoList(spID, _apID, clientID, routerType, opID, chargeType, pageIndex, pageSize, out rows);
         StringBuilder htmlBui = new StringBuilder();

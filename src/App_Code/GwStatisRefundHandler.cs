@@ -81,7 +81,7 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
                 {
                     DateTime v_starttime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", ""));
                     DateTime v_endtime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", "")).AddMonths(+1);
-                    DataTable dtRefund = this._Dao.GetMothStatisData(r.SpID, v_starttime, v_endtime);
+                    DataTable dtRefund = this._Dao.GetMonthStatisData(r.SpID, v_starttime, v_endtime);
                     v_H2 += v_refund_M2;
                     v_H0 += v_refund_R3;
                     v_H3 += v_refund_X5;
@@ -200,7 +200,7 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
             var r = _Dao.Query(v_starttime, v_starttime.AddMonths(1), v_clientid, "", StatisOption.Account).Last();
             int v_total = r.APStatus3 + r.APStatus2 + r.APStatus5 + r.APStatus0;
 
-            int v_refundold = Convert.ToInt32(_Dao.GetMothStatisData(v_clientid, v_starttime, v_starttime.AddMonths(1)).Rows[0]["AP_REFUND"]);
+            int v_refundold = Convert.ToInt32(_Dao.GetMonthStatisData(v_clientid, v_starttime, v_starttime.AddMonths(1)).Rows[0]["AP_REFUND"]);
 
             int v_retired = Convert.ToInt32(v_txtfund[i].ToString());
             DataTable dtPrice = _Dao.GetClientPrice(v_clientid);

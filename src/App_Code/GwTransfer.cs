@@ -81,7 +81,7 @@ public class GwTransfer : PageHandler<Model.SysUser>
             throw new ArgumentException("手机号码称不能为空！");
         }
 
-        if (_dao.IsExitsMobile(mobile))
+        if (_dao.IsMobileExists(mobile))
         {
             throw new ArgumentException("手机号码已存在！");
         }

@@ -70,7 +70,7 @@ public class SysOperationLogHandler : PageHandler<SysUser>
         string menuName = "";
         using (UserDao udao = new UserDao())
         {
-            SysMenu menu = udao.GetMenuID(id);
+            SysMenu menu = udao.GetMenu(id);
             if (menu != null)
                 menuName = string.IsNullOrEmpty(menu.MenuName) ? strSysName(id) : menu.MenuName;
             return menuName;

@@ -102,7 +102,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
                 Keywords = item.Keywords,
                 SmMaxLength = item.SmMaxLength,
                 SmMinLength = item.SmMinLength,
-                Segments = SegmentHelper.Filrate(item.Segments),
+                Segments = SegmentHelper.Filter(item.Segments),
 
                 Province = item.Province,
                 ExtNoMode = item.ExtNoMode,

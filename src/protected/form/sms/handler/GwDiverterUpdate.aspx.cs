@@ -134,7 +134,7 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
     {
         using (var gwOpMobileArea = new GwMobileAreaDao())
         {
-            List<GwMobileArea> gwAreaList = gwOpMobileArea.GetMobilAreaList();
+            List<GwMobileArea> gwAreaList = gwOpMobileArea.GetMobileAreaList();
             StringBuilder sb = new StringBuilder();
             if (gwAreaList.Count == 0)
             {
