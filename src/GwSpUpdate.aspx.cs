@@ -69,13 +69,12 @@ public partial class _GwSpUpdate : PageBase<SysUser>
         }
 
         // 加载端口
-        using (GwSpDao spGwDao = new GwSpDao())
+        using (GwSpDao spDao = new GwSpDao())
         {
             if (!string.IsNullOrEmpty(SpID))
             {
                 // 编辑端口
-                GwSp = spGwDao.Get(SpID);
-                var combinationMode = GwSp.CombinationMode ?? 0;
+                GwSp = spDao.Get(SpID);
             }
             else
             {
@@ -92,7 +91,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
                 GwSp.BlackMode = 1;
                 GwSp.DiverterID = 0;
                 GwSp.Password = "123456";
-                GwSp.AccessCode = spGwDao.GetNextAccessCode();
+                GwSp.AccessCode = spDao.GetNextAccessCode();
                 GwSp.ClientIp = "0.0.0.0";
                 GwSp.ForceSignFlag = 0;
                 GwSp.ForceSign = "";
@@ -105,12 +104,12 @@ public partial class _GwSpUpdate : PageBase<SysUser>
 
     public string McCount(int i, string mcExpression)
     {
-        string McCount = "";
+        string count = "";
         if (!string.IsNullOrEmpty(mcExpression))
         {
-            McCount = mcExpression.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)[i];
+            count = mcExpression.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)[i];
         }
-        return McCount;
+        return count;
     }
 
     /// <summary>
@@ -151,7 +150,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
     /// <returns></returns>
     public string GetAPOptions(int apId)
     {
-        string jsonString = "";
+        string html = "";
 
         if (ApList.Count == 0)
         {
@@ -163,17 +162,17 @@ public partial class _GwSpUpdate : PageBase<SysUser>
 
             if (apId == item.ApID)
             {
-                jsonString +=
+                html +=
                String.Format("<option value=\"{0}\" selected>{1}</option>", item.ApID, item.ApName);
             }
             else
             {
-                jsonString +=
+                html +=
                     String.Format("<option value=\"{0}\" >{1}</option>", item.ApID, item.ApName);
             }
         }
 
-        return jsonString;
+        return html;
     }
 
     /// <summary>
@@ -191,7 +190,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
         sbText.AppendFormat("<option value=\"{0}\" selected>{1}</option>", 0, "NA");
         foreach (GwOp opItem in OpList)
         {
-            if (opItem.OpStatus != 0)
+            if (opItem.OpStatus != (int)opSetEnum.disable)
             {
                 if (opId == opItem.OpID)
                 {
@@ -216,7 +215,7 @@ public partial class _GwSpUpdate : PageBase<SysUser>
     public string GetStrategyOptions(int strategyID)
     {
         GwStrategyDao dao = new GwStrategyDao();
-        string jsonString = "";
+        string html = "";
         int totalRec = 0;
 
         List<GwStrategy> Infos = dao.LoadInfoList("", "", out totalRec, 9999, 1);
@@ -230,17 +229,17 @@ public partial class _GwSpUpdate : PageBase<SysUser>
         {
             if (strategyID == item.StrategyId)
             {
-                jsonString +=
+                html +=
                     "<option value=\"" + item.StrategyId + "\" selected>" + item.StrategyName + "</option>";
             }
             else
             {
-                jsonString +=
+                html +=
                    "<option value=\"" + item.StrategyId + "\">" + item.StrategyName + "</option>";
             }
         }
 
-        return jsonString;
+        return html;
     }
 
     /// <summary>
@@ -250,13 +249,13 @@ public partial class _GwSpUpdate : PageBase<SysUser>
     /// <returns></returns>
     public string GetClientOptions(string clientId)
     {
-        string jsonString = "";
+        string html = "";
         using (GwClientDao dao = new GwClientDao())
         {
             List<GwClient> infoList = dao.LoadInfoList("", "", "", "");
             if (infoList.Count == 0)
             {
-                jsonString += string.Format("<option value=\"\">尚未创建客户信息</option>");
+                html += "<option value=\"\">尚未创建客户信息</option>";
             }
             else
             {
@@ -264,18 +263,18 @@ public partial class _GwSpUpdate : PageBase<SysUser>
                 {
                     if (clientId == item.ClientID)
                     {
-                        jsonString +=
+                        html +=
                      string.Format("<option value=\"{0}\" selected>{0}-{1}</option>", HttpUtility.HtmlEncode(item.ClientID), HttpUtility.HtmlEncode(item.ClientName));
                     }
                     else
                     {
-                        jsonString +=
+                        html +=
                      string.Format("<option value=\"{0}\">{0}-{1}</option>", HttpUtility.HtmlEncode(item.ClientID), HttpUtility.HtmlEncode(item.ClientName));
                     }
                 }
             }
         }
-        return jsonString;
+        return html;
     }
 
     /// <summary>
@@ -286,11 +285,11 @@ public partial class _GwSpUpdate : PageBase<SysUser>
     {
         using (GwSpDao dao = new GwSpDao())
         {
-            SpCTPatternInfo patterinfo = dao.GetPattern(spid);
+            SpCTPatternInfo patternInfo = dao.GetPattern(spid);
             string pattern = "";
-            if (patterinfo != null)
+            if (patternInfo != null)
             {
-                pattern = patterinfo.Pattern;
+                pattern = patternInfo.Pattern;
             }
             return pattern;
         }
@@ -305,11 +304,11 @@ public partial class _GwSpUpdate : PageBase<SysUser>
     {
         using (GwSpDao dao = new GwSpDao())
         {
-            SpCTPatternInfo patterinfo = dao.GetPattern(spid);
+            SpCTPatternInfo patternInfo = dao.GetPattern(spid);
             int enabled = 0;
-            if (patterinfo != null)
+            if (patternInfo != null)
             {
-                enabled = patterinfo.Enabled;
+                enabled = patternInfo.Enabled;
             }
             return enabled;
         }

@@ -14,31 +14,31 @@ using System.Text;
     public class GwApHandler : PageHandler<SysUser>
     {
         private GwApDao _Dao = new GwApDao();
-        private string GetAlarmExpressionText(GwAp i)
+        private string GetAlarmExpressionText(GwAp ap)
         {
-            var sb = "未启用告警";
-            if (!string.IsNullOrEmpty(i.AlarmData))
+            var text = "未启用告警";
+            if (!string.IsNullOrEmpty(ap.AlarmData))
             {
-                var jObject = JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JToken>(i.AlarmData);
+                var jObject = JsonConvert.DeserializeObject<Newtonsoft.Json.Linq.JToken>(ap.AlarmData);
                 if (jObject != null)
                 {
                     var apInThreshold = jObject.Value<int>("apInThreshold");
                     var apPendingThreshold = jObject.Value<int>("apPendingThreshold");
                     if (apInThreshold > 0 || apPendingThreshold > 0)
                     {
-                        sb = string.Empty;
+                        text = string.Empty;
                     }
                 }
                 if (jObject.Value<int>("apInThreshold") > 0)
                 {
-                    sb = sb + "当入口流量小于 <span class='label label-success'>" + jObject.Value<string>("apInThreshold") + "条/5分钟</span> 时告警；";
+                    text = text + "当入口流量小于 <span class='label label-success'>" + jObject.Value<string>("apInThreshold") + "条/5分钟</span> 时告警；";
                 }
                 if (jObject.Value<int>("apPendingThreshold") > 0)
                 {
-                    sb = sb + "当入口流量阻塞大于<span class='label label-success'>" + jObject.Value<string>("apPendingThreshold") + "条</span> 时告警";
+                    text = text + "当入口流量阻塞大于<span class='label label-success'>" + jObject.Value<string>("apPendingThreshold") + "条</span> 时告警";
                 }
             }
-            return sb;
+            return text;
         }
         private JsonPageResult GetAp(PageContext<SysUser> context)
         {
@@ -51,27 +51,27 @@ using System.Text;
             int pageSize = context.GetInt("pageSize", 20);
             int pageIndex = context.GetInt("pageIndex", 1);
             var list = _Dao.LoadInfoList(out totalCount, pageSize, pageIndex);
-            string sb = "";
+            string html = "";
             if (list != null && list.Count > 0)
             {
                 foreach (var item in list)
                 {
-                    sb += "<tr >";
-                    sb += "<td>" + item.ApID + "</td><td>" + HttpUtility.HtmlEncode(item.ApName) + "</td><td>" + item.ApPort + "</td>";
-                    sb += "<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">" + HttpUtility.HtmlEncode(item.AccessCode) + "</td>";
-                    sb += "<td> <div class=\"text-muted\">" + GetAlarmExpressionText(item) + "</div></td>";
-                    sb += "<td>";
-                    sb += string.Format(" <a href=\"javascript:;\" data-id=\"{0}\" class=\"action-modal-edit btn btn-success btn-xs \"><i class=\"fa fa-edit\"></i> 编辑</a> ", item.ApID);
-                    sb += "</td>";
-                    sb += "</tr>";
+                    html += "<tr >";
+                    html += "<td>" + item.ApID + "</td><td>" + HttpUtility.HtmlEncode(item.ApName) + "</td><td>" + item.ApPort + "</td>";
+                    html += "<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">" + HttpUtility.HtmlEncode(item.AccessCode) + "</td>";
+                    html += "<td> <div class=\"text-muted\">" + GetAlarmExpressionText(item) + "</div></td>";
+                    html += "<td>";
+                    html += string.Format(" <a href=\"javascript:;\" data-id=\"{0}\" class=\"action-modal-edit btn btn-success btn-xs \"><i class=\"fa fa-edit\"></i> 编辑</a> ", item.ApID);
+                    html += "</td>";
+                    html += "</tr>";
                 }
             }
             else
             {
-                sb += "<tr><td colspan=\"8\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
+                html += "<tr><td colspan=\"8\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
 
             }
-            return new JsonPageResult(true, new { html = sb.ToString(), count = totalCount });
+            return new JsonPageResult(true, new { html = html, count = totalCount });
         }
 
         public override JsonPageResult ProcessRequestInternal(PageContext<SysUser> context)

@@ -27,7 +27,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         switch (action)
         {
             case "saveMobileSegMent":
-                return SaveMobileSegMent(context);
+                return SaveMobileSegment(context);
             case "getMobileSegment":
                 return GetMobileSegment(context);
             case "loadGwBlackPool":
@@ -60,7 +60,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
     /// </summary>
     /// <param name="context"></param>
     /// <returns></returns>
-    private JsonPageResult SaveMobileSegMent(PageContext<SysUser> context)
+    private JsonPageResult SaveMobileSegment(PageContext<SysUser> context)
     {
         int pid = context.GetInt("pid");
         string mobileData = context.GetString("mobileData");
@@ -96,12 +96,12 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
     {
         string poolName = context.GetString("poolName");
         int count = 0;
-        int refid = context.GetInt("pageIndex", 1);
-        int num = context.GetInt("pageSize", 20);
+        int pageIndex = context.GetInt("pageIndex", 1);
+        int pageSize = context.GetInt("pageSize", 20);
         string responseHtml = "";
         using (GwBlackPoolDao dao = new GwBlackPoolDao())
         {
-            List<GwBlackPool> list = dao.LoadInfoList(poolName, out count, refid, num);
+            List<GwBlackPool> list = dao.LoadInfoList(poolName, out count, pageIndex, pageSize);
             if (list != null && list.Count > 0)
             {
                 foreach (GwBlackPool infoVo in list)
@@ -135,7 +135,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             }
         }
 
-        return new JsonPageResult(true, new Tuple<string, int>(responseHtml.ToString(), count));
+        return new JsonPageResult(true, new Tuple<string, int>(responseHtml, count));
     }
     /// <summary>
     /// 新增 黑名单库
@@ -247,7 +247,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
                 responseHtml += "<tr><td colspan=\"4\" style=\"text-align: center;\">暂无信息</td></tr>";
             }
         }
-        return new JsonPageResult(true, new { html = responseHtml.ToString() });
+        return new JsonPageResult(true, new { html = responseHtml });
     }
 
     private JsonPageResult AddGwBlackMobile(PageContext<SysUser> context)
@@ -310,7 +310,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             ZipUtils.Decompression(file.InputStream, ref stream_List);
         }
         //已经存在的黑名单，千万级捽量大概100M
-        HashSet<string> existsSet = _GwBlackPoolDao.GetBlackPoolMobile(Convert.ToInt32(blackpool.ToString()));
+        HashSet<string> existsSet = _GwBlackPoolDao.GetBlackPoolMobile(Convert.ToInt32(blackpool));
         //临时出现的黑名单
         HashSet<string> tempSet = new HashSet<string>();
         DataTable dt = new DataTable("GW_BLACKPOOL_MOBILE");
@@ -362,16 +362,16 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
     private int ProcessStream(HashSet<string> existsSet, HashSet<string> tempSet, DataTable dt, StringBuilder errorBuilder, Stream stream)
     {
         int count = 0;
-        using (StreamReader fileStream = new StreamReader(stream, Encoding.Default))
+        using (StreamReader reader = new StreamReader(stream, Encoding.Default))
         {
             Regex regex = new Regex(@"^1[34578]\d{9}$");
             int num = 0;
-            while (!fileStream.EndOfStream)
+            while (!reader.EndOfStream)
             {
                 string line;
                 try
                 {
-                    line = fileStream.ReadLine();
+                    line = reader.ReadLine();
                 }
                 catch (Exception)
                 {
@@ -379,16 +379,16 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
                 }
                 if (!string.IsNullOrEmpty(line))
                 {
-                    string[] nums;
+                    string[] mobiles;
                     try
                     {
-                        nums = line.Split(new char[] { '\r', '\n', ',', ';', ' ', '|', '；', '，' }, StringSplitOptions.RemoveEmptyEntries);
+                        mobiles = line.Split(new char[] { '\r', '\n', ',', ';', ' ', '|', '；', '，' }, StringSplitOptions.RemoveEmptyEntries);
                     }
                     catch (Exception)
                     {
                         throw new Exception("分割手机号码出错！");
                     }
-                    foreach (string n in nums)
+                    foreach (string n in mobiles)
                     {
                         string trimStr = n.Trim();
                         if (!regex.IsMatch(trimStr))
@@ -438,7 +438,7 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
             throw new Exception("请选择黑名单池！");
         }
         //已经存在的黑名单，千万级捽量大概100M
-        HashSet<string> existsSet = _GwBlackPoolDao.GetBlackPoolMobile(Convert.ToInt32(blackpool.ToString()));
+        HashSet<string> existsSet = _GwBlackPoolDao.GetBlackPoolMobile(Convert.ToInt32(blackpool));
         //临时出现的黑名单
         HashSet<string> tempSet = new HashSet<string>();
         DataTable dt = new DataTable("GW_BLACKPOOL_MOBILE");
@@ -456,15 +456,15 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         dt.Columns.Add(modifytimecol);
         dt.Columns.Add(isDeletedcol);
         StringBuilder errorBuilder = new StringBuilder();
-        using (StreamReader fileStream = new StreamReader(file.InputStream, Encoding.Default))
+        using (StreamReader reader = new StreamReader(file.InputStream, Encoding.Default))
         {
             Regex regex = new Regex(@"^1[34578]\d{9}$");
-            string fileContent = fileStream.ReadToEnd();
+            string fileContent = reader.ReadToEnd();
             if (!string.IsNullOrEmpty(fileContent))
             {
-                string[] nums = fileContent.Split(new char[] { '\r', '\n', ',', ';', ' ', '|' },
+                string[] mobiles = fileContent.Split(new char[] { '\r', '\n', ',', ';', ' ', '|' },
                     StringSplitOptions.RemoveEmptyEntries);
-                foreach (string n in nums)
+                foreach (string n in mobiles)
                 {
                     string trimStr = n.Trim();
                     if (!regex.IsMatch(trimStr))
@@ -498,8 +498,6 @@ public class GwBlackMobileHandler : PageHandler<SysUser>
         string _msg = "数量：" + count + "个，耗时：" + sw.ElapsedMilliseconds + "ms";
         if (errorBuilder.Length > 0)
             _msg += ",错误号码包含：" + errorBuilder.ToString();
-        string result = string.Empty;
-        result.TrimEnd(',');
         return new JsonPageResult(true, new { status = "全局黑名单导入成功！", html = _msg });
     }
 

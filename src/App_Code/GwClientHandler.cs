@@ -50,7 +50,7 @@ public class GwClientHandler : PageHandler<SysUser>
         string serverIp = ConfigurationManager.AppSettings["serverIp"];
         string clientPort = ConfigurationManager.AppSettings["clientPort"];
 
-        string sbHtml = "";
+        string html = "";
         using (GwClientDao dao = new GwClientDao())
         {
             var list = dao.LoadInfoList(out totalCount, pageIndex, pagesize, clientID, clientName, telephone, agent);
@@ -59,7 +59,7 @@ public class GwClientHandler : PageHandler<SysUser>
                 foreach (var item in list)
                 {
 
-                    sbHtml += "<tr >" +
+                    html += "<tr >" +
                      "<td>" + HttpUtility.HtmlEncode(item.ClientID) + "</td>" +
                      "<td>" + HttpUtility.HtmlEncode(item.ClientName) + "</td>" +
                      "<td>" + HttpUtility.HtmlEncode(item.Telephone) + "</td>" +
@@ -69,35 +69,35 @@ public class GwClientHandler : PageHandler<SysUser>
 
                      "<td>";
                     string startUrl = "http://" + serverIp + ":" + clientPort + "/Attachedlogin.aspx?action=Attachedlogin&account=" + item.Account + "&password=" + item.Password + "";
-                    sbHtml += string.Format("<a class=\"action-modal-login btn btn-success btn-xs \" href=\"{0}\" data-id=\"{1}\" target=\"_blank\">", HttpUtility.HtmlEncode(startUrl), HttpUtility.HtmlEncode(item.ClientID));
-                    sbHtml += "&nbsp;登录</a>&nbsp;";
+                    html += string.Format("<a class=\"action-modal-login btn btn-success btn-xs \" href=\"{0}\" data-id=\"{1}\" target=\"_blank\">", HttpUtility.HtmlEncode(startUrl), HttpUtility.HtmlEncode(item.ClientID));
+                    html += "&nbsp;登录</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-edit btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
-                    sbHtml += "编辑";
-                    sbHtml += "</a>&nbsp;";
+                    html += string.Format("<a class=\"action-modal-edit btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
+                    html += "编辑";
+                    html += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-white btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
-                    sbHtml += "白名单";
-                    sbHtml += "</a>&nbsp;";
+                    html += string.Format("<a class=\"action-modal-white btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
+                    html += "白名单";
+                    html += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-modal-black btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
-                    sbHtml += "黑名单";
-                    sbHtml += "</a>&nbsp;";
+                    html += string.Format("<a class=\"action-modal-black btn btn-xs btn-primary\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
+                    html += "黑名单";
+                    html += "</a>&nbsp;";
 
-                    sbHtml += string.Format("<a class=\"action-delete btn btn-xs btn-default\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
-                    sbHtml += "删除";
-                    sbHtml += "</a>";
+                    html += string.Format("<a class=\"action-delete btn btn-xs btn-default\" href=\"javascript:;\" data-id=\"{0}\">", HttpUtility.HtmlEncode(item.ClientID));
+                    html += "删除";
+                    html += "</a>";
 
-                    sbHtml += "</td>";
-                    sbHtml += "</tr>";
+                    html += "</td>";
+                    html += "</tr>";
                 }
             }
             else
             {
-                sbHtml += "<tr><td colspan=\"8\">暂无信息</td></tr>";
+                html += "<tr><td colspan=\"8\">暂无信息</td></tr>";
             }
         }
-        return new JsonPageResult(true, new { dataList = sbHtml.ToString(), totalCount = totalCount });
+        return new JsonPageResult(true, new { dataList = html, totalCount = totalCount });
     }
     #endregion
     //客户账号
@@ -117,7 +117,7 @@ public class GwClientHandler : PageHandler<SysUser>
                 foreach (var item in list)
                 {
 
-                    if (Convert.ToString(980001) == item.SpID)
+                    if ("980001" == item.SpID)
                     {
                         sbHtml.AppendFormat("<option value=\"{0}\" selected>{1}-{2}</option>", item.SpID, HttpUtility.HtmlEncode(item.ClientID), item.SpID);
                     }
@@ -138,20 +138,20 @@ public class GwClientHandler : PageHandler<SysUser>
     private JsonPageResult UpdateWhite(PageContext<SysUser> context)
     {
 
-        string m_clientid = context.GetString("clientID");
-        string m_mobilelist = context.GetString("mobileData");
+        string clientID = context.GetString("clientID");
+        string mobileList = context.GetString("mobileData");
 
-        _Dao.UpdateWhiteList(m_clientid, m_mobilelist);
+        _Dao.UpdateWhiteList(clientID, mobileList);
 
         return new JsonPageResult(true, "客户白名单保存成功！");
     }
     private JsonPageResult UpdateBlack(PageContext<SysUser> context)
     {
 
-        string m_clientid = context.GetString("clientID");
-        string m_mobilelist = context.GetString("mobileData");
+        string clientID = context.GetString("clientID");
+        string mobileList = context.GetString("mobileData");
 
-        _Dao.UpdateBlackList(m_clientid, m_mobilelist);
+        _Dao.UpdateBlackList(clientID, mobileList);
 
         return new JsonPageResult(true, "客户黑名单保存成功！");
     }

@@ -35,38 +35,38 @@ public class GwDm : PageHandler<SysUser>
 
         List<Model.GwDm> list = dao.LoadInfoList(strApID, strOpID, strSpID, strDestnationID, strSelectedDate, ref totalCount, pageSize, currentPageNo);
 
-        string builder = "";
+        string html = "";
         if (list != null && list.Count > 0)
         {
             int index = 0;
             foreach (Model.GwDm dm in list)
             {
                 index++;
-                builder += "<tr class=\"row-" + (index % 2) + "\" >";
-                builder += "<td>" + dm.OPMID + "</td>";
-                builder += "<td>" + dm.ClientID + "</td>";
-                builder += "<td>" + dm.SPID + "</td>";
-                builder += "<td>" + dm.ApID + "</td>";
-                builder += "<td>" + dm.OpID + "</td>";
-                builder += "<td>" + dm.Mobile + "</td>";
-                builder += "<td>" + dm.AccessCode + "</td>";
-                builder += "<td>" + dm.ExtNo + "</td>";
-                builder += "<td>" + dm.RDFlag + "</td>";
-                builder += "<td>" + dm.MsgFormat + "</td>";
-                builder += "<td>" + dm.MsgLength + "</td>";
-                builder += "<td>" + dm.DeliverTime + "</td>";
-                builder += "</tr>";
-                builder += "<tr>";
-                builder += "<td colspan=\"12\" height=\"25\" align=\"right\" style=\"text-align:right;\">" + HttpUtility.HtmlEncode(dm.MsgContent) + "</td>";
-                builder += "</tr>";
+                html += "<tr class=\"row-" + (index % 2) + "\" >";
+                html += "<td>" + dm.OPMID + "</td>";
+                html += "<td>" + dm.ClientID + "</td>";
+                html += "<td>" + dm.SPID + "</td>";
+                html += "<td>" + dm.ApID + "</td>";
+                html += "<td>" + dm.OpID + "</td>";
+                html += "<td>" + dm.Mobile + "</td>";
+                html += "<td>" + dm.AccessCode + "</td>";
+                html += "<td>" + dm.ExtNo + "</td>";
+                html += "<td>" + dm.RDFlag + "</td>";
+                html += "<td>" + dm.MsgFormat + "</td>";
+                html += "<td>" + dm.MsgLength + "</td>";
+                html += "<td>" + dm.DeliverTime + "</td>";
+                html += "</tr>";
+                html += "<tr>";
+                html += "<td colspan=\"12\" height=\"25\" align=\"right\" style=\"text-align:right;\">" + HttpUtility.HtmlEncode(dm.MsgContent) + "</td>";
+                html += "</tr>";
             }
         }
         else
         {
-            builder += "<tr><td colspan=\"12\" style=\"padding-left:5px;\">暂无信息</td></tr>";
+            html += "<tr><td colspan=\"12\" style=\"padding-left:5px;\">暂无信息</td></tr>";
         }
 
-        return new JsonPageResult(true, new { htmlContent = builder.ToString(), totalCount = totalCount });
+        return new JsonPageResult(true, new { htmlContent = html, totalCount = totalCount });
     }
 
 }

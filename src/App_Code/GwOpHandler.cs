@@ -53,14 +53,14 @@ public class GwOpHandler : PageHandler<SysUser>
         var total = 0;
         int pageSize = context.GetInt("pageSize", 50);
         int pageIndex = context.GetInt("pageIndex", 1);
-        using (var op = new GwOpDao())
+        using (var dao = new GwOpDao())
         {
-            string cityc = "0";
+            string opIDFilter = "0";
             if (IsInt(opID))
             {
-                cityc = opID;
+                opIDFilter = opID;
             }
-            var list = op.LoadInfoList(cityc, opName, opstatus, pageSize, pageIndex, out total);
+            var list = dao.LoadInfoList(opIDFilter, opName, opstatus, pageSize, pageIndex, out total);
             var strTr = "";
             if (list != null && list.Count > 0)
             {
@@ -82,7 +82,7 @@ public class GwOpHandler : PageHandler<SysUser>
                     strTr += "<td remark-id=\"" + item.OpID + "\">" + FormatOpError(item.OpStatus, item.OpError, item.Remark) + "</td>";
                     strTr += "<td  class=\"text-right\">";
 
-                    if (item.OpStatus != 0)
+                    if (item.OpStatus != (int)opSetEnum.disable)
                     {
                         strTr += string.Format("<a href=\"javascript:;\" data-id=\"{0}\" data-status=\"0\" class=\"action-update-status btn btn-primary btn-xs\"><i class=\"fa fa-toggle-off\"></i>&nbsp;停用</a> ", item.OpID);
                     }
@@ -100,14 +100,14 @@ public class GwOpHandler : PageHandler<SysUser>
                     strTr += "</tr>";
                     if (!string.IsNullOrEmpty(item.AlarmSetting))
                     {
-                        JToken accountObj = JsonConvert.DeserializeObject<JToken>(item.AlarmSetting);
-                        if (accountObj.Value<int>("opOutThreshold") > 0 || accountObj.Value<int>("opReportRatioThreshold") > 0 || accountObj.Value<int>("opSuccessRatioThreshold") > 0)
+                        JToken alarmSetting = JsonConvert.DeserializeObject<JToken>(item.AlarmSetting);
+                        if (alarmSetting.Value<int>("opOutThreshold") > 0 || alarmSetting.Value<int>("opReportRatioThreshold") > 0 || alarmSetting.Value<int>("opSuccessRatioThreshold") > 0)
                         {
-                            string rowRate = string.Format(" <div class=\"text-muted \">告警条件：通道流出速度门限低于 <span class='label label-success'>{0}条/5分钟</span>；5分钟内报告率低于 <span class='label label-success'>{1}%</span>；5分钟内成功率门限低于 <span class='label label-success'>{2}%</span>；</div>",
-                                accountObj.Value<int>("opOutThreshold"),
-                                accountObj.Value<int>("opReportRatioThreshold"),
-                                accountObj.Value<int>("opSuccessRatioThreshold"));
-                            strTr += "<tr><td colspan=\"12\">" + rowRate + "</td><td></td></tr>";
+                            string alarmText = string.Format(" <div class=\"text-muted \">告警条件：通道流出速度门限低于 <span class='label label-success'>{0}条/5分钟</span>；5分钟内报告率低于 <span class='label label-success'>{1}%</span>；5分钟内成功率门限低于 <span class='label label-success'>{2}%</span>；</div>",
+                                alarmSetting.Value<int>("opOutThreshold"),
+                                alarmSetting.Value<int>("opReportRatioThreshold"),
+                                alarmSetting.Value<int>("opSuccessRatioThreshold"));
+                            strTr += "<tr><td colspan=\"12\">" + alarmText + "</td><td></td></tr>";
                         }
                     }
                 }
@@ -116,7 +116,7 @@ public class GwOpHandler : PageHandler<SysUser>
             {
                 strTr += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
             }
-            return new JsonPageResult(true, new { html = strTr.ToString(), total = total });
+            return new JsonPageResult(true, new { html = strTr, total = total });
         }
     }
     private JsonPageResult LoadToGwOpPageListStop(PageContext<SysUser> context)
@@ -128,14 +128,14 @@ public class GwOpHandler : PageHandler<SysUser>
         var total = 0;
         int pageSize = context.GetInt("pageSize", 50);
         int pageIndex = context.GetInt("pageIndex", 1);
-        using (var op = new GwOpDao())
+        using (var dao = new GwOpDao())
         {
-            string cityc = "0";
+            string opIDFilter = "0";
             if (IsInt(opID))
             {
-                cityc = opID;
+                opIDFilter = opID;
             }
-            var list = op.LoadInfoListStop(cityc, opName, opstatus, pageSize, pageIndex, out total);
+            var list = dao.LoadInfoListStop(opIDFilter, opName, opstatus, pageSize, pageIndex, out total);
             var strTr = "";
             if (list != null && list.Count > 0)
             {
@@ -157,7 +157,7 @@ public class GwOpHandler : PageHandler<SysUser>
                     strTr += "<td remark-id=\"" + item.OpID + "\">" + FormatOpError(item.OpStatus, item.OpError, item.Remark) + "</td>";
                     strTr += "<td  class=\"text-right\">";
 
-                    if (item.OpStatus != 0)
+                    if (item.OpStatus != (int)opSetEnum.disable)
                     {
                         strTr += string.Format("<a href=\"javascript:;\" data-id=\"{0}\" data-status=\"0\" class=\"action-update-status btn btn-primary btn-xs\"><i class=\"fa fa-toggle-off\"></i>&nbsp;停用</a> ", item.OpID);
                     }
@@ -175,14 +175,14 @@ public class GwOpHandler : PageHandler<SysUser>
                     strTr += "</tr>";
                     if (!string.IsNullOrEmpty(item.AlarmSetting))
                     {
-                        JToken accountObj = JsonConvert.DeserializeObject<JToken>(item.AlarmSetting);
-                        if (accountObj.Value<int>("opOutThreshold") > 0 || accountObj.Value<int>("opReportRatioThreshold") > 0 || accountObj.Value<int>("opSuccessRatioThreshold") > 0)
+                        JToken alarmSetting = JsonConvert.DeserializeObject<JToken>(item.AlarmSetting);
+                        if (alarmSetting.Value<int>("opOutThreshold") > 0 || alarmSetting.Value<int>("opReportRatioThreshold") > 0 || alarmSetting.Value<int>("opSuccessRatioThreshold") > 0)
                         {
-                            string rowRate = string.Format(" <div class=\"text-muted \">告警条件：通道流出速度门限低于 <span class='label label-success'>{0}条/5分钟</span>；5分钟内报告率低于 <span class='label label-success'>{1}%</span>；5分钟内成功率门限低于 <span class='label label-success'>{2}%</span>；</div>",
-                                accountObj.Value<int>("opOutThreshold"),
-                                accountObj.Value<int>("opReportRatioThreshold"),
-                                accountObj.Value<int>("opSuccessRatioThreshold"));
-                            strTr += "<tr><td colspan=\"12\">" + rowRate + "</td><td></td></tr>";
+                            string alarmText = string.Format(" <div class=\"text-muted \">告警条件：通道流出速度门限低于 <span class='label label-success'>{0}条/5分钟</span>；5分钟内报告率低于 <span class='label label-success'>{1}%</span>；5分钟内成功率门限低于 <span class='label label-success'>{2}%</span>；</div>",
+                                alarmSetting.Value<int>("opOutThreshold"),
+                                alarmSetting.Value<int>("opReportRatioThreshold"),
+                                alarmSetting.Value<int>("opSuccessRatioThreshold"));
+                            strTr += "<tr><td colspan=\"12\">" + alarmText + "</td><td></td></tr>";
                         }
                     }
                 }
@@ -191,7 +191,7 @@ public class GwOpHandler : PageHandler<SysUser>
             {
                 strTr += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
             }
-            return new JsonPageResult(true, new { html = strTr.ToString(), total = total });
+            return new JsonPageResult(true, new { html = strTr, total = total });
         }
     }
 

@@ -65,7 +65,6 @@ using System.Text;
             }
             int totalCount = 0;
             var dao = new GwRmDao();
-            var resendDao = new GwRmResendDao();
             var state = dao.AddGwRmResendList(queryDate, starttime, endtime, apid, opid, spid, clientId, mobile,
                 out totalCount);
             var message = "重推报告失败";
@@ -88,43 +87,43 @@ using System.Text;
             int pageIndex = context.GetInt("pageIndex", 1);
             GwRmResendDao dao = new GwRmResendDao();
             var list = dao.LoadGwRmResendList(queryDate, out totalCount, pageSize, pageIndex);
-            string sb = "";
+            string html = "";
             if (list != null && list.Count > 0)
             {
                 int index = 0;
                 foreach (var item in list)
                 {
                     index += 1;
-                    sb += "<tr class=\"row-" + index % 2 + "\" >";
-                    sb += "<td>" + Html(item.APMID) + "</td>";
-                    sb += "<td>" + Html(item.OPMID) + "</td>";
-                    sb += "<td>" + Html(item.ClientID) + "</td>";
-                    sb += "<td>" + Html(item.SPID) + "</td>";
-                    sb += "<td>" + Html(item.ApID) + "</td>";
-                    sb += "<td>" + Html(item.OpID) + "</td>";
-                    sb += "<td>" + Html(item.AccessCode) + "</td>";
-                    sb += "<td>" + Html(item.Mobile) + "</td>";
-                    sb += "<td>" + Html(item.Stat) + "</td>";
-                    sb += "<td>" + item.SubmitTime + "</td>";
-                    sb += "<td>" + item.DoneTime + "</td>";
+                    html += "<tr class=\"row-" + index % 2 + "\" >";
+                    html += "<td>" + Html(item.APMID) + "</td>";
+                    html += "<td>" + Html(item.OPMID) + "</td>";
+                    html += "<td>" + Html(item.ClientID) + "</td>";
+                    html += "<td>" + Html(item.SPID) + "</td>";
+                    html += "<td>" + Html(item.ApID) + "</td>";
+                    html += "<td>" + Html(item.OpID) + "</td>";
+                    html += "<td>" + Html(item.AccessCode) + "</td>";
+                    html += "<td>" + Html(item.Mobile) + "</td>";
+                    html += "<td>" + Html(item.Stat) + "</td>";
+                    html += "<td>" + item.SubmitTime + "</td>";
+                    html += "<td>" + item.DoneTime + "</td>";
                     if (item.ReportTime == DateTime.MinValue)
                     {
-                        sb += "<td></td>";
+                        html += "<td></td>";
                     }
                     else
                     {
-                        sb += "<td>" + item.ReportTime + "</td>";
+                        html += "<td>" + item.ReportTime + "</td>";
                     }
 
-                    sb += "<td>正在处理...</td>";
-                    sb += "</tr>";
+                    html += "<td>正在处理...</td>";
+                    html += "</tr>";
                 }
             }
             else
             {
-                sb += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
+                html += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
             }
-            return new JsonPageResult(true, new { html = sb.ToString(), count = totalCount });
+            return new JsonPageResult(true, new { html = html, count = totalCount });
         }
 
         private JsonPageResult LoadGwRmPageList(PageContext<SysUser> context)
@@ -157,43 +156,43 @@ using System.Text;
             var dao = new GwRmDao();
             var list = dao.LoadInfoList(apid, clientId, opid, spid, mobile, queryDate, starttime, endtime, out totalCount,
                 pageSize, pageIndex);
-            string sb = "";
+            string html = "";
             if (list != null && list.Count > 0)
             {
                 int index = 0;
                 foreach (var item in list)
                 {
                     index += 1;
-                    sb += "<tr class=\"row-" + index % 2 + "\" >";
-                    sb += "<td>" + Html(item.APMID) + "</td>";
-                    sb += "<td>" + Html(item.OPMID) + "</td>";
-                    sb += "<td>" + Html(item.ClientID) + "</td>";
-                    sb += "<td>" + Html(item.SPID) + "</td>";
-                    sb += "<td>" + Html(item.ApID) + "</td>";
-                    sb += "<td>" + Html(item.OpID) + "</td>";
-                    sb += "<td>" + Html(item.AccessCode) + "</td>";
-                    sb += "<td>" + Html(item.Mobile) + "</td>";
-                    sb += "<td>" + Html(item.Stat) + "</td>";
-                    sb += "<td>" + item.SubmitTime + "</td>";
-                    sb += "<td>" + item.DoneTime + "</td>";
+                    html += "<tr class=\"row-" + index % 2 + "\" >";
+                    html += "<td>" + Html(item.APMID) + "</td>";
+                    html += "<td>" + Html(item.OPMID) + "</td>";
+                    html += "<td>" + Html(item.ClientID) + "</td>";
+                    html += "<td>" + Html(item.SPID) + "</td>";
+                    html += "<td>" + Html(item.ApID) + "</td>";
+                    html += "<td>" + Html(item.OpID) + "</td>";
+                    html += "<td>" + Html(item.AccessCode) + "</td>";
+                    html += "<td>" + Html(item.Mobile) + "</td>";
+                    html += "<td>" + Html(item.Stat) + "</td>";
+                    html += "<td>" + item.SubmitTime + "</td>";
+                    html += "<td>" + item.DoneTime + "</td>";
                     if (item.ReportTime == DateTime.MinValue)
                     {
-                        sb += "<td></td>";
+                        html += "<td></td>";
                     }
                     else
                     {
-                        sb += "<td>" + item.ReportTime + "</td>";
+                        html += "<td>" + item.ReportTime + "</td>";
                     }
 
-                    sb += "<td>" + Html(item.ExtMsg) + "</td>";
-                    sb += "</tr>";
+                    html += "<td>" + Html(item.ExtMsg) + "</td>";
+                    html += "</tr>";
                 }
             }
             else
             {
-                sb += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
+                html += "<tr><td colspan=\"13\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
             }
-            return new JsonPageResult(true, new { html = sb.ToString(), count = totalCount });
+            return new JsonPageResult(true, new { html = html, count = totalCount });
         }
 
         private JsonPageResult LoadGwRmPushPageList(PageContext<SysUser> context)
@@ -283,8 +282,8 @@ using System.Text;
             string queryDate = context.GetString("queryDate");
             string starttime = context.GetString("beginTime");
             string endtime = context.GetString("endTime");
-            GwRmDao gwRm = new GwRmDao();
-            gwRm.Add(Newtonsoft.Json.JsonConvert.SerializeObject(new { apid,opid,spid,mobile,queryDate,starttime,endtime }));
+            GwRmDao dao = new GwRmDao();
+            dao.Add(Newtonsoft.Json.JsonConvert.SerializeObject(new { apid,opid,spid,mobile,queryDate,starttime,endtime }));
             return new JsonPageResult(true, "状态报告推动成功！");
         }
     }

@@ -67,14 +67,12 @@ public class GwSm : PageHandler<Model.SysUser>
         List<Model.GwSm> infoList = dao.LoadInfoList(apmid, opname, clientid, spid, destnationid, date, beginTime, endTime, content, stat, Tstatus, ref count, pagesize, pageindex);
 
 
-        StringBuilder dt = new StringBuilder();
+        StringBuilder html = new StringBuilder();
         if (infoList != null && infoList.Count > 0)
         {
 
-            int j = 0;
             foreach (Model.GwSm item in infoList)
             {
-                j++;
 
                 string css = string.Empty;
                 string status = string.Empty;
@@ -83,34 +81,34 @@ public class GwSm : PageHandler<Model.SysUser>
 
                 GetInterface(item.ApID.ToString (), out InterfaceName);
 
-                dt.AppendFormat("<tr>");
-                dt.AppendFormat("<td>{0}</td>", item.APMID);
-                dt.AppendFormat("<td>{0}-{1}</td>", item.ClientID, item.SPID);
-                dt.AppendFormat("<td>{0} - {1}</td>", InterfaceName, HttpUtility.HtmlEncode(item.OpName));
-                dt.AppendFormat("<td><span>{0}</span><span class=\"text-danger\">{1}</span></td>", Common.StringHelper.TrimEnd(item.AccessCode, item.ExtNo), item.ExtNo);
+                html.AppendFormat("<tr>");
+                html.AppendFormat("<td>{0}</td>", item.APMID);
+                html.AppendFormat("<td>{0}-{1}</td>", item.ClientID, item.SPID);
+                html.AppendFormat("<td>{0} - {1}</td>", InterfaceName, HttpUtility.HtmlEncode(item.OpName));
+                html.AppendFormat("<td><span>{0}</span><span class=\"text-danger\">{1}</span></td>", Common.StringHelper.TrimEnd(item.AccessCode, item.ExtNo), item.ExtNo);
 
-                dt.AppendFormat("<td>{0}</td>", item.Mobile);
-                dt.AppendFormat("<td>{0}/{1}/{2}/{3}/{4}</td>", item.PkNumber, item.PkTotal, item.Tpudhi, item.MsgFormat, item.MsgLength);
-                dt.AppendFormat("<td>{0}/{1}</td>", item.APFeeCount, item.OPFeeCount);
-                dt.AppendFormat("<td>{0}/{1}</td>", item.APResult, item.OPResult);
-                dt.AppendFormat("<td class=\"text-right\">{0}</td>", item.SubmitTime == DateTime.MinValue ? string.Empty : item.SubmitTime.ToString("yy-MM-dd HH:mm:ss"));
-                dt.AppendFormat("<td  class=\"text-right\">{0}</td>", item.OpSubmitTime == DateTime.MinValue ? string.Empty : item.OpSubmitTime.ToString("yy-MM-dd HH:mm:ss"));
-                dt.AppendFormat("</tr>");
-                dt.AppendFormat("<tr>");
-                dt.AppendFormat("<td>{0}</td>", item.OPMID);
-                dt.AppendFormat("<td><span class=\"label {0}\">{1}</span></td>", css, status);
-                dt.AppendFormat("<td colspan=\"7\" class=\"text-right\">{0}</td>", HttpUtility.HtmlEncode(item.MsgContent));
-                dt.AppendFormat("<td class=\"text-right text-info\">{0}</td>", item.OpDeliverTime == DateTime.MinValue ? string.Empty : item.OpDeliverTime.ToString("yy-MM-dd HH:mm:ss"));
-                dt.AppendFormat("</tr>");
+                html.AppendFormat("<td>{0}</td>", item.Mobile);
+                html.AppendFormat("<td>{0}/{1}/{2}/{3}/{4}</td>", item.PkNumber, item.PkTotal, item.Tpudhi, item.MsgFormat, item.MsgLength);
+                html.AppendFormat("<td>{0}/{1}</td>", item.APFeeCount, item.OPFeeCount);
+                html.AppendFormat("<td>{0}/{1}</td>", item.APResult, item.OPResult);
+                html.AppendFormat("<td class=\"text-right\">{0}</td>", item.SubmitTime == DateTime.MinValue ? string.Empty : item.SubmitTime.ToString("yy-MM-dd HH:mm:ss"));
+                html.AppendFormat("<td  class=\"text-right\">{0}</td>", item.OpSubmitTime == DateTime.MinValue ? string.Empty : item.OpSubmitTime.ToString("yy-MM-dd HH:mm:ss"));
+                html.AppendFormat("</tr>");
+                html.AppendFormat("<tr>");
+                html.AppendFormat("<td>{0}</td>", item.OPMID);
+                html.AppendFormat("<td><span class=\"label {0}\">{1}</span></td>", css, status);
+                html.AppendFormat("<td colspan=\"7\" class=\"text-right\">{0}</td>", HttpUtility.HtmlEncode(item.MsgContent));
+                html.AppendFormat("<td class=\"text-right text-info\">{0}</td>", item.OpDeliverTime == DateTime.MinValue ? string.Empty : item.OpDeliverTime.ToString("yy-MM-dd HH:mm:ss"));
+                html.AppendFormat("</tr>");
             }
         }
         else
         {
-            dt.Append("<tr><td colspan=\"22\" style=\"padding-left:5px;\">暂无信息</td></tr>");
+            html.Append("<tr><td colspan=\"22\" style=\"padding-left:5px;\">暂无信息</td></tr>");
         }
         return new JsonPageResult(true, new
         {
-            Html = dt.ToString (),
+            Html = html.ToString (),
             Count= count
         }); ;
     }
@@ -167,7 +165,7 @@ public class GwSm : PageHandler<Model.SysUser>
         else if (opStatus == 0 && apStatus == 0 && stat == "")
         {
             css = "label";
-            errMsg = string.Format("未知");
+            errMsg = "未知";
         }
         else if (stat != "DELIVRD")
         {

@@ -180,9 +180,9 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("获取SPID错误");
         }
-        using (var _spgwDao = new GwSpDao())
+        using (var spDao = new GwSpDao())
         {
-            var spmodel = _spgwDao.Get(spid);
+            var spmodel = spDao.Get(spid);
             var expr = spmodel.McExpression.Split(new char[] { ';' },
                 StringSplitOptions.RemoveEmptyEntries);
             string mc = (Convert.ToInt32(expr[0]) == 0 ? "" : expr[0] + "条/1分钟;") +
@@ -217,43 +217,42 @@ public class GwSpHandler : PageHandler<SysUser>
             endTime = DateTime.Now.ToString("yyyy-MM-dd");
         }
         var list = new GwChargeLogDao().LoadInfoList(clientID, clientName, spID, System.Convert.ToDateTime(sDate), System.Convert.ToDateTime(endTime).AddDays(1), out rows, pageSize, pageIndex);
-        StringBuilder htmlBui = new StringBuilder();
+        StringBuilder html = new StringBuilder();
         if (list != null && list.Count > 0)
         {
             int i = 0;
-            var userDao = new UserDao();
             foreach (var item in list)
             {
                 i++;
-                htmlBui.Append("<tr class=\"row-" + (i % 2) + "\" >");
-                htmlBui.Append("<td>" + item.ChargeID + "</td>");
-                htmlBui.Append("<td>" + item.ClientID + "</td>");
-                htmlBui.Append("<td>" + System.Web.HttpUtility.HtmlEncode(item.ClientName) + "</td>");
-                htmlBui.Append("<td>" + item.SpID + "</td>");
-                htmlBui.Append("<td>" + item.OccurTime + "</td>");
-                htmlBui.Append("<td>" + item.Amount / 1000d + "元</td>");
-                htmlBui.Append("<td>" + item.OperatorID + "</td>");
+                html.Append("<tr class=\"row-" + (i % 2) + "\" >");
+                html.Append("<td>" + item.ChargeID + "</td>");
+                html.Append("<td>" + item.ClientID + "</td>");
+                html.Append("<td>" + System.Web.HttpUtility.HtmlEncode(item.ClientName) + "</td>");
+                html.Append("<td>" + item.SpID + "</td>");
+                html.Append("<td>" + item.OccurTime + "</td>");
+                html.Append("<td>" + item.Amount / 1000d + "元</td>");
+                html.Append("<td>" + item.OperatorID + "</td>");
                 var flag = "<font color='red'>待处理</font>";
                 if (item.Flag == 1)
                 {
                     flag = "已处理";
                 }
-                htmlBui.Append("<td>" + flag + "</td>");
+                html.Append("<td>" + flag + "</td>");
                 var flushTime = item.FlushTime.ToString("yyyy-MM-dd HH:mm:ss");
                 if (flushTime.IndexOf("0001") >= 0)
                 {
                     flushTime = "";
                 }
-                htmlBui.Append("<td>" + flushTime + "</td>");
-                htmlBui.Append("<td>" + item.Remark + "</td>");
-                htmlBui.Append("</tr>");
+                html.Append("<td>" + flushTime + "</td>");
+                html.Append("<td>" + item.Remark + "</td>");
+                html.Append("</tr>");
             }
         }
         else
         {
-            htmlBui.Append("<tr><td colspan=\"10\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
+            html.Append("<tr><td colspan=\"10\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
         }
-        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
+        return new JsonPageResult(true, new Tuple<string, int>(html.ToString(), rows));
     }
 
     private JsonPageResult UpdatePattern(PageContext<SysUser> context)
@@ -324,30 +323,30 @@ public class GwSpHandler : PageHandler<SysUser>
             clientID = clientDao.GetClientByName(clientName).ClientID;
         }
         List<GwSp> spList = dao.LoadInfoList(spID, _apID, clientID, routerType, opID, chargeType, pageIndex, pageSize, out rows);
-        StringBuilder htmlBui = new StringBuilder();
+        StringBuilder html = new StringBuilder();
         if (spList != null && spList.Count > 0)
         {
             foreach (var item in spList)
             {
-                htmlBui.Append("<tr><td  rowspan=\"1\" >"
+                html.Append("<tr><td  rowspan=\"1\" >"
                     + "<input type=\"checkbox\"name=\"checkbox\" value=\"" + item.SpID + "\"/>"
                     + "</td>");
-                htmlBui.Append("<td rowspan=\"1\">" + item.SpID + "<div class=\"text-muted\">" + GetAPName(item.ApID) + "</div>"
+                html.Append("<td rowspan=\"1\">" + item.SpID + "<div class=\"text-muted\">" + GetAPName(item.ApID) + "</div>"
                     + "<div class=\"text-muted\">" + GetClientName(item.ClientID) + "</div>");
-                htmlBui.Append("</td>");
+                html.Append("</td>");
                 if (item.RouterType == 1)
                 {
-                    htmlBui.Append("<td rowspan=\"1\"><div class=\"btn  btn-primary btn-xs\">"
+                    html.Append("<td rowspan=\"1\"><div class=\"btn  btn-primary btn-xs\">"
                         + "点路由</div>");
-                    htmlBui.Append("<div>移动：" + GetOpName(item.CMOPID) + "</div>"
+                    html.Append("<div>移动：" + GetOpName(item.CMOPID) + "</div>"
                         + "<div>电信：" + GetOpName(item.CTOPID) + "</div>"
                         + "<div>联通：" + GetOpName(item.UNOPID) + "</div>");
                 }
                 else if (item.RouterType == 3)
                 {
-                    htmlBui.Append("<td rowspan=\"1\"><div class=\"btn  btn-success  btn-xs\">"
+                    html.Append("<td rowspan=\"1\"><div class=\"btn  btn-success  btn-xs\">"
                         + "组路由</div>");
-                    htmlBui.Append("<div>移动：" + GetGroupName(item.CMGroupID) + "</div>"
+                    html.Append("<div>移动：" + GetGroupName(item.CMGroupID) + "</div>"
                         + "<div>电信：" + GetGroupName(item.CTGroupID) + "</div>"
                         + "<div>联通：" + GetGroupName(item.CUGroupID) + "</div>");
                 }
@@ -356,54 +355,54 @@ public class GwSpHandler : PageHandler<SysUser>
                 {
                     chargeTypeText = "<div  style=\"color:red\">" + item.ChargerTypeText + "</div>";
                 }
-                htmlBui.Append("<td>"
+                html.Append("<td>"
                     + "<div class=\"text-muted\">" + (int)(item.Balance / item.Price) + "条/" + item.Balance / 1000d + "元</div>"
                     + chargeTypeText
                     + "<div class=\"text-muted\">" + item.Price / 1000d + "元/条</div>");
                 if (context.HasRight("3021"))
                 {
-                    htmlBui.AppendFormat(" <a class=\"btn btn-xs btn-success action-modal-charge\"  data-id=\"{0}\"><i class=\"fa fa-cny\"></i> 充值</a>", item.SpID);//账户充值
+                    html.AppendFormat(" <a class=\"btn btn-xs btn-success action-modal-charge\"  data-id=\"{0}\"><i class=\"fa fa-cny\"></i> 充值</a>", item.SpID);//账户充值
                 }
 
                 if (context.HasRight("3022"))
                 {
-                    htmlBui.AppendFormat(" <a class=\" btn btn-success btn-xs action-modal-Acctunchargelog\"  data-id=\"{0}\"><i class=\"fa fa-list-alt\"></i> 充值日志</a>", item.SpID);//账户充值日志
+                    html.AppendFormat(" <a class=\" btn btn-success btn-xs action-modal-Acctunchargelog\"  data-id=\"{0}\"><i class=\"fa fa-list-alt\"></i> 充值日志</a>", item.SpID);//账户充值日志
                 }
                 if (item.BalanceThreshold > 0 && !string.IsNullOrEmpty(item.AlarmMobile))
                 {
-                    htmlBui.Append("<div class=\"text-danger\">" + item.BalanceThreshold / 1000 + "元(" + item.AlarmMobile + ")</div>");
+                    html.Append("<div class=\"text-danger\">" + item.BalanceThreshold / 1000 + "元(" + item.AlarmMobile + ")</div>");
                 }
-                htmlBui.Append("</td>");
-                htmlBui.Append("<td>" + GetDiverterName(item.DiverterID));
-                htmlBui.Append("<div class=\"text-muted\">" + this.GetStratedyName(item.StrategyID) + "</div>");
-                htmlBui.Append("<div class=\"text-muted\"><font color=\"red\">" + GwSPAuditingName(item.AuditingMode) + "</font></div>");
-                htmlBui.Append("<div class=\"text-muted\">全局黑名单" + item.BlackModeText + "</div>");
-                htmlBui.Append("</td>");
-                htmlBui.Append("<td>" + item.AccessCode);
-                htmlBui.Append("<div class=\"text-muted\">" + (item.ExtnoExtensionMode == 1 ? "禁止客户扩展" : "允许客户扩展") + "</div>");
-                htmlBui.Append("<div>" + (item.AccessCodeMode == 1 ? "通道直连模式" : "虚拟接入模式") + "</div></td>");
-                htmlBui.Append("<td>" + this.FormatIpHtml(item.ClientIp) + "</td>");
-                htmlBui.Append("<td>" + this.GetStatusText(item.Status, item.SpID));
-                htmlBui.Append("</td>");
-                htmlBui.Append("<td rowspan=\"1\" class=\"text-right\">");
+                html.Append("</td>");
+                html.Append("<td>" + GetDiverterName(item.DiverterID));
+                html.Append("<div class=\"text-muted\">" + this.GetStrategyName(item.StrategyID) + "</div>");
+                html.Append("<div class=\"text-muted\"><font color=\"red\">" + GwSPAuditingName(item.AuditingMode) + "</font></div>");
+                html.Append("<div class=\"text-muted\">全局黑名单" + item.BlackModeText + "</div>");
+                html.Append("</td>");
+                html.Append("<td>" + item.AccessCode);
+                html.Append("<div class=\"text-muted\">" + (item.ExtnoExtensionMode == 1 ? "禁止客户扩展" : "允许客户扩展") + "</div>");
+                html.Append("<div>" + (item.AccessCodeMode == 1 ? "通道直连模式" : "虚拟接入模式") + "</div></td>");
+                html.Append("<td>" + this.FormatIpHtml(item.ClientIp) + "</td>");
+                html.Append("<td>" + this.GetStatusText(item.Status, item.SpID));
+                html.Append("</td>");
+                html.Append("<td rowspan=\"1\" class=\"text-right\">");
                 if (context.HasRight("3023"))
                 {
-                    htmlBui.AppendFormat(" <a class=\"btn-block btn btn-primary btn-xs action-modal-edit\" data-id=\"{0}\"><i class=\"fa fa-edit\"></i>  编辑</a>", item.SpID);//编辑账户
+                    html.AppendFormat(" <a class=\"btn-block btn btn-primary btn-xs action-modal-edit\" data-id=\"{0}\"><i class=\"fa fa-edit\"></i>  编辑</a>", item.SpID);//编辑账户
                 }
-                htmlBui.AppendFormat(" <a class=\"btn-block btn btn-success btn-xs action-create-summary\" data-id=\"{0}\">账号摘要</a>", item.SpID);//账户摘要
+                html.AppendFormat(" <a class=\"btn-block btn btn-success btn-xs action-create-summary\" data-id=\"{0}\">账号摘要</a>", item.SpID);//账户摘要
                 if (context.HasRight("3024"))
                 {
-                    htmlBui.AppendFormat(" <a class=\"btn-block btn btn-xs btn-default action-delete\"  data-id=\"{0}\"><i class=\"fa fa-trash\"></i> 删除</a>", item.SpID);//删除账户
+                    html.AppendFormat(" <a class=\"btn-block btn btn-xs btn-default action-delete\"  data-id=\"{0}\"><i class=\"fa fa-trash\"></i> 删除</a>", item.SpID);//删除账户
                 }
-                htmlBui.Append("</td>");
-                htmlBui.Append("</tr>");
+                html.Append("</td>");
+                html.Append("</tr>");
             }
         }
         else
         {
-            htmlBui.Append("<tr><td colspan=\"14\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
+            html.Append("<tr><td colspan=\"14\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>");
         }
-        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
+        return new JsonPageResult(true, new Tuple<string, int>(html.ToString(), rows));
     }
 
     private string GwSPAuditingName(int auditingMode)
@@ -450,7 +449,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             return string.Empty;
         }
-        var ap = APList.Find(delegate(GwAp op) { return op.ApID == apID; });
+        var ap = APList.Find(delegate(GwAp item) { return item.ApID == apID; });
         if (ap != null)
         {
             return string.Format("{0}-{1}", ap.ApID, ap.ApName);
@@ -500,10 +499,10 @@ public class GwSpHandler : PageHandler<SysUser>
         return string.Format("{0}", clientID);
     }
 
-    string FormatIpHtml(string p)
+    string FormatIpHtml(string ip)
     {
-        if (string.IsNullOrEmpty(p)) return string.Empty;
-        return p.Replace("|", "<br/>");
+        if (string.IsNullOrEmpty(ip)) return string.Empty;
+        return ip.Replace("|", "<br/>");
     }
 
     /// <summary>
@@ -526,14 +525,14 @@ public class GwSpHandler : PageHandler<SysUser>
     /// </summary>
     /// <param name="strategyID">拦截策略ID</param>
     /// <returns>拦截策略名称</returns>
-    private string GetStratedyName(int strategyID)
+    private string GetStrategyName(int strategyID)
     {
-        GwStrategy _strategy = this.StrategyList.Find((GwStrategy dv) => dv.StrategyId == strategyID);
-        if (_strategy == null)
+        GwStrategy strategy = this.StrategyList.Find((GwStrategy item) => item.StrategyId == strategyID);
+        if (strategy == null)
         {
             return "未设置拦截策略";
         }
-        return "【" + _strategy.StrategyName + "】拦截策略";
+        return "【" + strategy.StrategyName + "】拦截策略";
     }
 
     protected string GetDiverterName(int diverterID)
@@ -553,7 +552,7 @@ public class GwSpHandler : PageHandler<SysUser>
         int rows = 0;
         int pageSize = context.GetInt("pageSize", 20);
         int pageIndex = context.GetInt("pageIndex", 1);
-        StringBuilder htmlBui = new StringBuilder();
+        StringBuilder html = new StringBuilder();
         using (var dao = new GwSpDao())
         {
             var result = dao.GetSignatureInfoList(clientid, spid, out rows, pageIndex, pageSize);
@@ -562,21 +561,21 @@ public class GwSpHandler : PageHandler<SysUser>
             {
                 foreach (var item in result)
                 {
-                    htmlBui.AppendFormat(@"<tr><td>{0}({1})</td><td>{3}</td><td>
+                    html.AppendFormat(@"<tr><td>{0}({1})</td><td>{3}</td><td>
                     <a href=""javascript:;"" data-id=""{0}"" class=""action-modal-signature btn-xs btn btn-warning"">{2}</a>
                     </td></tr>", item.SpID, item.ClientID, SpSignatureInfo.GetSignatureModeText(item.SignatureMode), item.Signatures);
                     var ctPattern = this.GetPattern(patternList, item.SpID);
-                    htmlBui.AppendFormat(@"<tr><td></td><td>{1}</td><td>
+                    html.AppendFormat(@"<tr><td></td><td>{1}</td><td>
                     <a href=""javascript:;"" data-id=""{0}"" class=""action-modal-pattern btn-xs btn btn-primary"">{2}</a>
                     </td></tr>", item.SpID, System.Web.HttpUtility.HtmlEncode(ctPattern.Pattern), ctPattern.Enabled == 1 ? "免审内容启用" : "免审内容未启用");
                 }
             }
             else
             {
-                htmlBui.AppendFormat(@"<tr><td colspan=""8"" style=""text-align: center;"">暂时无数据</td></tr>");
+                html.AppendFormat(@"<tr><td colspan=""8"" style=""text-align: center;"">暂时无数据</td></tr>");
             }
         }
-        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
+        return new JsonPageResult(true, new Tuple<string, int>(html.ToString(), rows));
     }
 
     private SpCTPatternInfo GetPattern(List<SpCTPatternInfo> patternList, string spid)
@@ -641,7 +640,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("单号码当前设置不能大于后面一个设置的数值");
         }
-        string ExtraList = context.GetInt("MCPM1") + ";" +
+        string mcExpression = context.GetInt("MCPM1") + ";" +
                context.GetInt("MCPM2") + ";" +
                context.GetInt("MCPM3") + ";" +
                context.GetInt("MCPM4") + ";" +
@@ -650,7 +649,7 @@ public class GwSpHandler : PageHandler<SysUser>
                context.GetInt("MCPM7") + ";" +
                context.GetInt("MCPM8") + ";" +
                context.GetInt("MCPM9");
-        entity.McExpression = ExtraList;
+        entity.McExpression = mcExpression;
         //导流
 
         entity.DiverterID = context.GetInt("DiverterID");
@@ -765,7 +764,7 @@ public class GwSpHandler : PageHandler<SysUser>
         entity.AlarmMobile = context.GetString("AlarmMobile");
         entity.MCPM = 10;
         //多个参数
-        string ExtraList = context.GetInt("MCPM1") + ";" +
+        string mcExpression = context.GetInt("MCPM1") + ";" +
                 context.GetInt("MCPM2") + ";" +
                 context.GetInt("MCPM3") + ";" +
                 context.GetInt("MCPM4") + ";" +
@@ -774,7 +773,7 @@ public class GwSpHandler : PageHandler<SysUser>
                 context.GetInt("MCPM7") + ";" +
                 context.GetInt("MCPM8") + ";" +
                 context.GetInt("MCPM9");
-        entity.McExpression = ExtraList;
+        entity.McExpression = mcExpression;
         //导流
         entity.DiverterID = context.GetInt("DiverterID");
         entity.CMGroupID = context.GetInt("CMGroupID");
@@ -882,7 +881,7 @@ public class GwSpHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("SPID不存在");
         }
-        GwClient client = new GwClient();
+        GwClient client;
         using (GwClientDao clientDao = new GwClientDao())
         {
             client = clientDao.Get(sp.ClientID);
@@ -916,9 +915,9 @@ public class GwSpHandler : PageHandler<SysUser>
         var cuGroupID = context.GetInt("cuGroupID");
         var ctGroupID = context.GetInt("ctGroupID");
         var idArray = JsonConvert.DeserializeObject<string[]>(context.GetString("idArray"));
-        foreach (var itme in idArray)
+        foreach (var spID in idArray)
         {
-            _Dao.UpdateSingleOP(itme, cmopID, ctopID, unopID, cmGroupID, cuGroupID, ctGroupID);
+            _Dao.UpdateSingleOP(spID, cmopID, ctopID, unopID, cmGroupID, cuGroupID, ctGroupID);
         }
         return new JsonPageResult(true, "批量修改通道成功！");
     }
@@ -930,38 +929,38 @@ public class GwSpHandler : PageHandler<SysUser>
         int rows = 0;
         int pageIndex = context.GetInt("pageIndex", 1);
         int pagesize = context.GetInt("pageSize", 20);
-        StringBuilder htmlBui = new StringBuilder();
+        StringBuilder html = new StringBuilder();
         List<GwSpPrePattern> list = new GwSpPrePatternDao().GetSpPrePatternList(spID, -1, clientID, out rows, pagesize, pageIndex);
         if (list.Count > 0)
         {
             foreach (var item in list)
             {
-                string _className = item.AuditStatus == 0 ? "label-default" : (item.AuditStatus == 1 ? "label-primary" : (item.AuditStatus == 2 ? "label-warning" : "label-success"));
-                string _statusName = item.AuditStatus == 0 ? "待审核" : (item.AuditStatus == 1 ? "已通过" : (item.AuditStatus == 2 ? "未通过" : "待重新审核"));
-                htmlBui.AppendFormat("<tr>");
-                htmlBui.AppendFormat(@"   <td><input type='checkbox' name='checkbox' value=" + item.PatternID + " /></td>");
-                htmlBui.AppendFormat(@"   <td>" + item.ClientID + "</td>");
-                htmlBui.AppendFormat(@"   <td>" + item.SpID + "</td>");
-                htmlBui.Append(@"   <td>" + System.Web.HttpUtility.HtmlEncode(item.PatternContent) + "</td>");
-                htmlBui.AppendFormat(@"   <td>" + item.CreateTime + "</td>");
-                htmlBui.AppendFormat(@"   <td><span class='label " + _className + "'>" + _statusName + "</span></td>");
-                htmlBui.AppendFormat(@"   <td>" + (item.AuditTime.ToString() == "0001/1/1 0:00:00" ? "" : item.AuditTime.ToString()) + "</td>");
-                htmlBui.Append(@"   <td>" + item.AuditRemark + "</td>");
-                htmlBui.AppendFormat(@"   <td>" + item.OperateAccount + "</td>");
-                htmlBui.AppendFormat(@"   <td>");
+                string labelClass = item.AuditStatus == 0 ? "label-default" : (item.AuditStatus == 1 ? "label-primary" : (item.AuditStatus == 2 ? "label-warning" : "label-success"));
+                string statusName = item.AuditStatus == 0 ? "待审核" : (item.AuditStatus == 1 ? "已通过" : (item.AuditStatus == 2 ? "未通过" : "待重新审核"));
+                html.AppendFormat("<tr>");
+                html.AppendFormat(@"   <td><input type='checkbox' name='checkbox' value=" + item.PatternID + " /></td>");
+                html.AppendFormat(@"   <td>" + item.ClientID + "</td>");
+                html.AppendFormat(@"   <td>" + item.SpID + "</td>");
+                html.Append(@"   <td>" + System.Web.HttpUtility.HtmlEncode(item.PatternContent) + "</td>");
+                html.AppendFormat(@"   <td>" + item.CreateTime + "</td>");
+                html.AppendFormat(@"   <td><span class='label " + labelClass + "'>" + statusName + "</span></td>");
+                html.AppendFormat(@"   <td>" + (item.AuditTime.ToString() == "0001/1/1 0:00:00" ? "" : item.AuditTime.ToString()) + "</td>");
+                html.Append(@"   <td>" + item.AuditRemark + "</td>");
+                html.AppendFormat(@"   <td>" + item.OperateAccount + "</td>");
+                html.AppendFormat(@"   <td>");
                 if (item.AuditStatus == 0 || item.AuditStatus == 3)
                 {
-                    htmlBui.AppendFormat(@"         <a href=""javascript:;"" data-id='" + item.PatternID + "' class='action-update-status btn-xs btn btn-primary'><li class='fa fa-gavel'></li>&nbsp;审核</a>");
+                    html.AppendFormat(@"         <a href=""javascript:;"" data-id='" + item.PatternID + "' class='action-update-status btn-xs btn btn-primary'><li class='fa fa-gavel'></li>&nbsp;审核</a>");
                 }
-                htmlBui.AppendFormat(@"   </td>");
-                htmlBui.AppendFormat("</tr>");
+                html.AppendFormat(@"   </td>");
+                html.AppendFormat("</tr>");
             }
         }
         else
         {
-            htmlBui.AppendFormat("<td colspan='10' style='text-align: center;'>暂无数据</td>");
+            html.AppendFormat("<td colspan='10' style='text-align: center;'>暂无数据</td>");
         }
-        return new JsonPageResult(true, new Tuple<string, int>(htmlBui.ToString(), rows));
+        return new JsonPageResult(true, new Tuple<string, int>(html.ToString(), rows));
     }
 
     JsonPageResult UpdatePrePatternStatus(PageContext<SysUser> context)
@@ -970,19 +969,19 @@ public class GwSpHandler : PageHandler<SysUser>
         var auditStatus = context.GetInt("auditStatus");
         var auditRemark = context.GetString("auditRemark");
         var idArray = JsonConvert.DeserializeObject<string[]>(context.GetString("idArray"));
-        GwSpPrePatternDao _patternDao = new GwSpPrePatternDao();
+        GwSpPrePatternDao patternDao = new GwSpPrePatternDao();
         foreach (var item in idArray)
         {
-            var _status = _patternDao.Get(item.ToString());
-            if (_status.AuditStatus == 0 || _status.AuditStatus == 3)
+            var pattern = patternDao.Get(item);
+            if (pattern.AuditStatus == 0 || pattern.AuditStatus == 3)
             {
-                result = _patternDao.UpdateSpPrePatternStatus(TypeConvert.ToInt32(item), auditStatus, auditRemark, context.OperatorID);
+                result = patternDao.UpdateSpPrePatternStatus(TypeConvert.ToInt32(item), auditStatus, auditRemark, context.OperatorID);
             }
-            var model = _patternDao.Get(item.ToString());
+            var model = patternDao.Get(item);
             if (result && model.AuditStatus == 1)
             {
-                SpCTPatternInfo _patternInfo = this._Dao.GetPattern(model.SpID);
-                _Dao.UpdatePattern(_patternInfo.SpID, _patternInfo.Enabled, _patternInfo.Pattern + "\r\n" + model.PatternContent, context.OperatorID);
+                SpCTPatternInfo patternInfo = this._Dao.GetPattern(model.SpID);
+                _Dao.UpdatePattern(patternInfo.SpID, patternInfo.Enabled, patternInfo.Pattern + "\r\n" + model.PatternContent, context.OperatorID);
             }
             result = false;
         }

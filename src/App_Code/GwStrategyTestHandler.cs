@@ -129,10 +129,10 @@ public class GwStrategyTestHandler : IHttpHandler
     private IEnumerable<PatternStruct> ToWordExpressions(string source)
     {
         List<PatternStruct> result = new List<PatternStruct>();
-        string[] array = source.Split(";,；，\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-        foreach (string text in array)
+        string[] words = source.Split(";,；，\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+        foreach (string word in words)
         {
-            string pattern = text;
+            string pattern = word;
             pattern = pattern.Replace("\\", "\\\\");
             pattern = pattern.Replace("|", "\\|");
             pattern = pattern.Replace("^", "\\^");
@@ -150,7 +150,7 @@ public class GwStrategyTestHandler : IHttpHandler
             pattern = pattern.Replace(",", "\\,");
             pattern = pattern.Replace("+", "\\+");
             string wordExpression = Regex.Replace(pattern, "(\\*+)", MATCH_EVALUATOR);
-            result.Add(new PatternStruct(wordExpression, text));
+            result.Add(new PatternStruct(wordExpression, word));
         }
         return result;
     } 

@@ -41,7 +41,7 @@ public class GwTransfer : PageHandler<Model.SysUser>
         int totalRecord = 0;
         int pageIndex = context.GetInt("pageIndex", 1);
         int pageSize = context.GetInt("pageSize", 20);
-        string jsonString = "";
+        string html = "";
 
         using (GwTransferDao dao = new GwTransferDao())
         {
@@ -51,24 +51,24 @@ public class GwTransfer : PageHandler<Model.SysUser>
             {
                 foreach (Model.GwTransfer item in infoList)
                 {
-                    jsonString +=
+                    html +=
                          "<tr >" +
                              "<td>" + HttpUtility.HtmlEncode(item.Mobile) + "</td>" +
                              "<td>" + HttpUtility.HtmlEncode(item.Operator) + "</td>"
                              ;
-                    jsonString += "<td>";
-                    jsonString += string.Format("<a class=\"action-delete btnbtn btn btn-default btn-xs\" href=\"javascript:;\" data-id=\"{0}\">", item.Id);
-                    jsonString += "<i class='fa fa-trash'></i>&nbsp;删除 </a>";
-                    jsonString += "</td>";
-                    jsonString += "</tr>";
+                    html += "<td>";
+                    html += string.Format("<a class=\"action-delete btnbtn btn btn-default btn-xs\" href=\"javascript:;\" data-id=\"{0}\">", item.Id);
+                    html += "<i class='fa fa-trash'></i>&nbsp;删除 </a>";
+                    html += "</td>";
+                    html += "</tr>";
                 }
             }
             else
             {
-                jsonString += "<tr><td colspan=\"3\" style=\"text-align: center;\">暂无信息</td></tr>";
+                html += "<tr><td colspan=\"3\" style=\"text-align: center;\">暂无信息</td></tr>";
             }
         }
-        return new JsonPageResult(true, new { jsonString = jsonString.ToString(), totalRec = totalRecord });
+        return new JsonPageResult(true, new { jsonString = html, totalRec = totalRecord });
     }
 
     private JsonPageResult Save(PageContext<Model.SysUser> context)
