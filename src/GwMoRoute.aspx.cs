@@ -10,7 +10,7 @@ public partial class _GwMoRoute : PageBase<SysUser>
 
     public string SpID
     {
-        get { return ((HandlerContext)AppContext).GetString("spid"); }
+        get { return AppContext.GetString("spid"); }
     }
 
     private List<Model.GwOp> OpList;
@@ -89,7 +89,6 @@ public partial class _GwMoRoute : PageBase<SysUser>
     protected string GenerateSpIDOptions()
     {
         StringBuilder options = new StringBuilder();
-        string result;
         using (GwSpDao dao = new GwSpDao())
         {
             List<Model.GwSp> spList = dao.LoadInfoList("", "", "");
@@ -108,8 +107,7 @@ public partial class _GwMoRoute : PageBase<SysUser>
                     }
                 }
             }
-            result = options.ToString();
+            return options.ToString();
         }
-        return result;
     }
 }

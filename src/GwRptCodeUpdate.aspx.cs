@@ -35,7 +35,7 @@ public partial class GwRptCodeUpdate : PageBase<Model.SysUser>
 
             using (GwRptCodeDao dao = new GwRptCodeDao())
             {
-                string code = Convert.ToString(Request["OldCode"]);
+                string code = Request["OldCode"];
                 //当前代码
                 this.CurrentCode = dao.GetRptCode(code);
             }
@@ -45,8 +45,8 @@ public partial class GwRptCodeUpdate : PageBase<Model.SysUser>
             CheckRight("1034", Common.FailedOperation.WarnAndStop);
             using (GwRptCodeDao dao = new GwRptCodeDao())
             {
-                string idc =Convert.ToString(Request["OldCode"]);
-                if (dao.DeleteCode(idc))
+                string code = Request["OldCode"];
+                if (dao.DeleteCode(code))
                 {
                     Response.Write("<script type='text/javascript'>alert('删除成功！');location.href='GwRptCode.aspx';</script>");
                     Response.End();
@@ -63,11 +63,11 @@ public partial class GwRptCodeUpdate : PageBase<Model.SysUser>
             CheckRight("1034", Common.FailedOperation.WarnAndStop);
             using (GwRptCodeDao dao = new GwRptCodeDao())
             {
-                string[] strIdc =Convert.ToString(Request["OldCode"]).Split(",".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
+                string[] codes = Request["OldCode"].Split(",".ToCharArray(),StringSplitOptions.RemoveEmptyEntries);
                 bool isSuc = true;
-                foreach(string strId in strIdc)
+                foreach(string code in codes)
                 {
-                    if (!dao.DeleteCode(strId))
+                    if (!dao.DeleteCode(code))
                     {
                         isSuc = false;
                     }

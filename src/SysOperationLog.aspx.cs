@@ -20,7 +20,7 @@ public partial class SysOperationLog : PageBase<SysUser>
 
         CheckRight("404", Common.FailedOperation.Warn);
 
-        IP = ((HandlerContext)AppContext).ClientIP;
+        IP = AppContext.ClientIP;
         IP1 = Request.UserHostAddress;
     }
     protected string MenuOptions()
@@ -28,15 +28,15 @@ public partial class SysOperationLog : PageBase<SysUser>
         StringBuilder sb = new StringBuilder();
         using (UserDao dao = new UserDao())
         {
-            List<SysMenu> opList = dao.LoadSysMenuList(0,1);
-            if (opList.Count == 0)
+            List<SysMenu> menuList = dao.LoadSysMenuList(0,1);
+            if (menuList.Count == 0)
             {
                 sb.Append("<option value=\"\">暂无编号</option>");
             }
             else
             {
                 sb.Append("<option value=\"\">类型</option>");
-                foreach (SysMenu menu in opList)
+                foreach (SysMenu menu in menuList)
                 {
                     sb.AppendFormat("<option value=\"{0}\">{1}-{2}</option>", menu.MenuID, menu.MenuID, menu.MenuName);
                 }

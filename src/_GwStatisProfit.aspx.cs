@@ -76,9 +76,9 @@ public partial class _GwStatisProfit : PageBase<SysUser>, IRequiresSessionState
     protected string GenerateSpIDOptions()
     {
         StringBuilder sb = new StringBuilder();
-        using (GwSpDao op = new GwSpDao())
+        using (GwSpDao spDao = new GwSpDao())
         {
-            List<GwSp> spList = op.LoadInfoList("","","");
+            List<GwSp> spList = spDao.LoadInfoList("","","");
             if (spList.Count == 0)
             {
                 sb.Append("<option value=\"\">暂无帐号信息</option>");

@@ -38,19 +38,19 @@ public class AlarmLogHandler : PageHandler<SysUser>
         {
             StringBuilder builder = new StringBuilder();
             DataTable dt = dao.GetTopAlarmLog(1000, out count, pageIndex, pageRows);
-            foreach (DataRow read in dt.Rows)
+            foreach (DataRow row in dt.Rows)
             {
-                DataRowReader dr = new DataRowReader(read);
+                DataRowReader reader = new DataRowReader(row);
                 builder.Append("<tr>");
-                builder.AppendFormat("<td>{0}</td>", dr.GetString("ALARM_ID"));
-                builder.AppendFormat("<td>{0}</td>", dr.GetString("ALARM_TYPE"));
-                builder.AppendFormat("<td>{0}</td>", dr.GetString("ALARM_CONTENT"));
-                builder.AppendFormat("<td>{0}</td>", dr.GetDateTime("ALARM_TIME").ToString("yy-MM-dd HH:mm:ss"));
-                if (dr.GetInt("RESTORE_FLAG") == 1)
+                builder.AppendFormat("<td>{0}</td>", reader.GetString("ALARM_ID"));
+                builder.AppendFormat("<td>{0}</td>", reader.GetString("ALARM_TYPE"));
+                builder.AppendFormat("<td>{0}</td>", reader.GetString("ALARM_CONTENT"));
+                builder.AppendFormat("<td>{0}</td>", reader.GetDateTime("ALARM_TIME").ToString("yy-MM-dd HH:mm:ss"));
+                if (reader.GetInt("RESTORE_FLAG") == 1)
                 {
                     builder.AppendFormat("<td>{0}</td>", "<span class='label label-primary'>已经恢复</span>");
-                    builder.AppendFormat("<td>{0}</td>", dr.GetDateTime("RESTORE_TIME").ToString("yy-MM-dd HH:mm:ss"));
-                    builder.AppendFormat("<td>{0}</td>", dr.GetString("RESTORE_CONTENT"));
+                    builder.AppendFormat("<td>{0}</td>", reader.GetDateTime("RESTORE_TIME").ToString("yy-MM-dd HH:mm:ss"));
+                    builder.AppendFormat("<td>{0}</td>", reader.GetString("RESTORE_CONTENT"));
                 }
                 else
                 {

@@ -51,8 +51,7 @@ public class GwMoRouteHandler : PageHandler<SysUser>
             {
                 foreach (GwMoRoute item in list)
                 {
-                    string PriorityName = item.PriorityName;
-                    strHtml += "<tr ><td>" + item.OpID + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.AccessCode) + "</td><td>" + PriorityName + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.SpID) + "</td>";
+                    strHtml += "<tr ><td>" + item.OpID + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.AccessCode) + "</td><td>" + item.PriorityName + "</td><td>" + System.Web.HttpUtility.HtmlEncode(item.SpID) + "</td>";
                     strHtml += "<td>";
                     if (item.IsManual == 1)
                     {
@@ -78,7 +77,7 @@ public class GwMoRouteHandler : PageHandler<SysUser>
         }
         return new JsonPageResult(true, new
         {
-            Html = strHtml.ToString(),
+            Html = strHtml,
             Count = count
         });
     }

@@ -31,59 +31,59 @@ public class GwStatisProfitHandler : PageHandler<SysUser>
 
 
         List<GwOp> oplist;
-        using (GwOpDao optdao = new GwOpDao())
+        using (GwOpDao opDao = new GwOpDao())
         {
-            oplist = optdao.LoadInfoList();
+            oplist = opDao.LoadInfoList();
         }
 
         List<GwStatisProfitItem> list = _Dao.Query(beginTime, endTime, spId, opId, statisType, opt);
 
-        StringBuilder dt = new StringBuilder();
+        StringBuilder html = new StringBuilder();
 
-        dt.Append("<tr class=\"header\">");
-        dt.Append("<th >时间</th>");
+        html.Append("<tr class=\"header\">");
+        html.Append("<th >时间</th>");
         if ((opt & StatisOption.ByOp) == StatisOption.ByOp)
         {
-            dt.Append("<th >通道</th>");
+            html.Append("<th >通道</th>");
         }
         if ((opt & StatisOption.BySp) == StatisOption.BySp)
         {
-            dt.Append("<th >账户</th>");
+            html.Append("<th >账户</th>");
         }
-        dt.Append("<th style='text-align: right;'>AP接收总费用(元)</th>");
-        dt.Append("<th style='text-align: right;'>AP成功费用(元)</th>");
-        dt.Append("<th style='text-align: right;'>OP提交总费用(元)</th>");
-        dt.Append("<th style='text-align: right;'>OP成功费用(元)</th>");
-        dt.Append("<th style='text-align: right;'>毛利润(元)</th>");
-        dt.Append("<th style='text-align: right;'>净利润(元)</th>");
-        dt.Append("</tr>");
+        html.Append("<th style='text-align: right;'>AP接收总费用(元)</th>");
+        html.Append("<th style='text-align: right;'>AP成功费用(元)</th>");
+        html.Append("<th style='text-align: right;'>OP提交总费用(元)</th>");
+        html.Append("<th style='text-align: right;'>OP成功费用(元)</th>");
+        html.Append("<th style='text-align: right;'>毛利润(元)</th>");
+        html.Append("<th style='text-align: right;'>净利润(元)</th>");
+        html.Append("</tr>");
         foreach (GwStatisProfitItem item in list)
         {
-            dt.AppendFormat("<tr>");
-            dt.AppendFormat("<td>{0}</td>", item.Title);
+            html.AppendFormat("<tr>");
+            html.AppendFormat("<td>{0}</td>", item.Title);
             if ((opt & StatisOption.ByOp) == StatisOption.ByOp)
             {
-                dt.AppendFormat("<td>{0}</td>", GetOpName(oplist, item.OPID));
+                html.AppendFormat("<td>{0}</td>", GetOpName(oplist, item.OPID));
             }
             if ((opt & StatisOption.BySp) == StatisOption.BySp)
             {
-                dt.AppendFormat("<td>{0}</td>", item.SpID);
+                html.AppendFormat("<td>{0}</td>", item.SpID);
             }
             int apTotalFee = item.APFee0 + item.APFee1 + item.APFee2 + item.APFee3 + item.APFee4 + item.APFee5;
             int opTotalFee = item.OPFee0 + item.OPFee1 + item.OPFee2 + item.OPFee3 + item.OPFee4 + item.OPFee5;
             int apSuccFee = apTotalFee - (item.APFee0 + item.APFee2 + item.APFee3 + item.APFee5);
 
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", (apTotalFee / 1000.0));
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", apSuccFee / 1000.0);
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", (opTotalFee / 1000.0));
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", (item.OPFee4 / 1000.0));
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", (apTotalFee - opTotalFee) / 1000.0);
-            dt.AppendFormat("<td style='text-align: right;'>{0}</td>", (apSuccFee - item.OPFee4) / 1000.0);
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", (apTotalFee / 1000.0));
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", apSuccFee / 1000.0);
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", (opTotalFee / 1000.0));
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", (item.OPFee4 / 1000.0));
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", (apTotalFee - opTotalFee) / 1000.0);
+            html.AppendFormat("<td style='text-align: right;'>{0}</td>", (apSuccFee - item.OPFee4) / 1000.0);
 
-            dt.AppendFormat("</tr>");
+            html.AppendFormat("</tr>");
         }
 
-        return new JsonPageResult(true, dt.ToString());
+        return new JsonPageResult(true, html.ToString());
 
     }
 

@@ -79,8 +79,8 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
                 int v_price = 0;
                 if (r.Title!="合计")
                 {
-                    DateTime v_starttime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", ""));
-                    DateTime v_endtime = Convert.ToDateTime(r.Title.ToString().Replace("年", "-").Replace("月", "")).AddMonths(+1);
+                    DateTime v_starttime = Convert.ToDateTime(r.Title.Replace("年", "-").Replace("月", ""));
+                    DateTime v_endtime = Convert.ToDateTime(r.Title.Replace("年", "-").Replace("月", "")).AddMonths(+1);
                     DataTable dtRefund = this._Dao.GetMonthStatisData(r.SpID, v_starttime, v_endtime);
                     v_H2 += v_refund_M2;
                     v_H0 += v_refund_R3;
@@ -192,23 +192,23 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
 
         for (int i = 0; i < v_title.Length; i++)
         {
-            DateTime v_starttime = Convert.ToDateTime(v_title[i].ToString().Replace("年", "-").Replace("月", ""));
-            DateTime v_endtime = (Convert.ToDateTime(v_title[i].ToString().Replace("年", "-").Replace("月", "")).AddMonths(+1)).AddDays(-1);
+            DateTime v_starttime = Convert.ToDateTime(v_title[i].Replace("年", "-").Replace("月", ""));
+            DateTime v_endtime = (Convert.ToDateTime(v_title[i].Replace("年", "-").Replace("月", "")).AddMonths(+1)).AddDays(-1);
 
-            string v_clientid = v_spid[i].ToString();
+            string spID = v_spid[i];
 
-            var r = _Dao.Query(v_starttime, v_starttime.AddMonths(1), v_clientid, "", StatisOption.Account).Last();
+            var r = _Dao.Query(v_starttime, v_starttime.AddMonths(1), spID, "", StatisOption.Account).Last();
             int v_total = r.APStatus3 + r.APStatus2 + r.APStatus5 + r.APStatus0;
 
-            int v_refundold = Convert.ToInt32(_Dao.GetMonthStatisData(v_clientid, v_starttime, v_starttime.AddMonths(1)).Rows[0]["AP_REFUND"]);
+            int v_refundold = Convert.ToInt32(_Dao.GetMonthStatisData(spID, v_starttime, v_starttime.AddMonths(1)).Rows[0]["AP_REFUND"]);
 
-            int v_retired = Convert.ToInt32(v_txtfund[i].ToString());
-            DataTable dtPrice = _Dao.GetClientPrice(v_clientid);
+            int v_retired = Convert.ToInt32(v_txtfund[i]);
+            DataTable dtPrice = _Dao.GetClientPrice(spID);
             int v_countfee = dtPrice.Rows.Count > 0 ? Convert.ToInt32(dtPrice.Rows[0]["PRICE"]) : 0;
 
             if (v_countfee <= 0)
             {
-                throw new Exception("请核对" + v_clientid + "帐户及单价");
+                throw new Exception("请核对" + spID + "帐户及单价");
             }
             if (v_retired > v_total - v_refundold)
             {
@@ -217,7 +217,7 @@ public class GwStatisRefundHandler : PageHandler<SysUser>
             if (v_retired > 0)
             {
 
-              updates.Add(() => this._Dao.RetiredUpdate(v_clientid, v_starttime, v_endtime, v_refundold, v_retired,v_countfee, createUser));
+              updates.Add(() => this._Dao.RetiredUpdate(spID, v_starttime, v_endtime, v_refundold, v_retired,v_countfee, createUser));
 
             }
 

@@ -87,9 +87,9 @@ public class GwStatisV3 : PageHandler<SysUser>
         StatisOption statisoption = (StatisOption)context.GetInt("statisoption");
 
         List<GwOp> oplist;
-        using (GwOpDao oddDao = new GwOpDao())
+        using (GwOpDao opDao = new GwOpDao())
         {
-            oplist = oddDao.LoadInfoList();
+            oplist = opDao.LoadInfoList();
         }
 
         List<GwClient> clientlist;
@@ -143,7 +143,7 @@ public class GwStatisV3 : PageHandler<SysUser>
         foreach (var item in items)
         {
             html.AppendFormat("<tr>");
-            html.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(Convert.ToString(item.Title)));
+            html.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(item.Title));
             if ((statisoption & StatisOption.FilterByAPID) == StatisOption.FilterByAPID)
             {
                 html.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(GetApName(aplist, item.APID)));
@@ -154,7 +154,7 @@ public class GwStatisV3 : PageHandler<SysUser>
             }
             if ((statisoption & StatisOption.FilterBySpID) == StatisOption.FilterBySpID)
             {
-                html.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(Convert.ToString(item.SpID)));
+                html.AppendFormat("<td>{0}</td>", HttpUtility.HtmlEncode(item.SpID));
             }
             if ((statisoption & StatisOption.FilterByClientID) == StatisOption.FilterByClientID)
             {

@@ -56,7 +56,7 @@ public class Session : PageHandler<SysUser>
             throw new ArgumentException("与账号绑定手机号码不符合！");
         }
 
-        int cade = NextSecureCode(100000, 999999);
+        int code = NextSecureCode(100000, 999999);
 
         string urlAddress = "";
 
@@ -72,9 +72,9 @@ public class Session : PageHandler<SysUser>
             throw new ArgumentException("未能找到短信下发地址！");
         }
 
-        new MessageCenter().SubmitMessage(urlAddress,mobile, cade.ToString());
+        new MessageCenter().SubmitMessage(urlAddress,mobile, code.ToString());
 
-        context.Session.Add("SmsCode", cade);
+        context.Session.Add("SmsCode", code);
         context.Session.Add("SmsMobile", mobile);
         context.Session.Add("SmsStatus", 1);
         context.Session.Add("SmsTries", 0);
@@ -162,15 +162,15 @@ public class Session : PageHandler<SysUser>
 
         SysUser user = dao.GetUserInfo(context.SessionObject.UserID);
 
-        string temp = DataHelper.CheckPassword(oldpassword, user.Password, user.IsEncryption) ? user.Password : null;
+        string checkedPassword = DataHelper.CheckPassword(oldpassword, user.Password, user.IsEncryption) ? user.Password : null;
 
-        if (!string.Equals(context.SessionObject.Password, temp))
+        if (!string.Equals(context.SessionObject.Password, checkedPassword))
         {
             throw new ArgumentException("原始密码不正确，请重新输入！");
         }
 
         string newPassword = DataHelper.HashPassword(password1);
-        if (dao.UpdatePassword(context.SessionObject.UserID, temp, newPassword))
+        if (dao.UpdatePassword(context.SessionObject.UserID, checkedPassword, newPassword))
         {
             context.SessionObject.Password = newPassword;
         }
@@ -207,35 +207,33 @@ public class Session : PageHandler<SysUser>
     {
         string RealCode = context.Session["Code"] as string;
         context.Session.Remove("Code");
-        string realcode = context.GetString("code");
-        string emp_ID = context.GetString("account"); ;
-        string pwd_Key = context.GetString("password"); ;
+        string inputCode = context.GetString("code");
+        string account = context.GetString("account"); ;
+        string password = context.GetString("password"); ;
         string message = "登录成功！";
         int HelpCode = 2;
-        if (string.IsNullOrEmpty(emp_ID))
+        if (string.IsNullOrEmpty(account))
         {
             return new JsonPageResult(false, new { Message = "请输入账号后再登录！", HelpCode = HelpCode });
         }
 
-        if (string.IsNullOrEmpty(pwd_Key))
+        if (string.IsNullOrEmpty(password))
         {
             return new JsonPageResult(false, new { Message = "请输入密码后再登录！", HelpCode = HelpCode });
         }
 
-        if (!string.Equals(RealCode, realcode, StringComparison.OrdinalIgnoreCase))
+        if (!string.Equals(RealCode, inputCode, StringComparison.OrdinalIgnoreCase))
         {
             return new JsonPageResult(false, new { Message = "验证码错误，请重新输入！", HelpCode = HelpCode });
         }
         SysUser user = new SysUser();
 
-        if (!dao.CheckLogin(emp_ID, pwd_Key, user))
+        if (!dao.CheckLogin(account, password, user))
         {
             return new JsonPageResult(false, new { Message = "用户名或密码错误！", HelpCode = HelpCode });
         }
 
-        string ClientIPCN = user.ClientIp;
-
-        if (user.IsVerification == 1 && !context.ClientIP.Equals(ClientIPCN))
+        if (user.IsVerification == 1 && !context.ClientIP.Equals(user.ClientIp))
         {
             //短信验证通过后才登录
             context.Session["SmsUser"] = user;

@@ -41,13 +41,13 @@ public class SysOperationLogHandler : PageHandler<SysUser>
             {
                 foreach (DataRow dr in dt.Rows)
                 {
-                    DataRowReader readerdt = new DataRowReader(dr);
+                    DataRowReader reader = new DataRowReader(dr);
                     builder.Append("<tr>");
-                    builder.AppendFormat("<td>{0}</td>", readerdt.GetDateTime("CREATE_TIME").ToString("yy-MM-dd HH:mm:ss"));
-                    builder.AppendFormat("<td>{0}</td>", System.Web.HttpUtility.HtmlEncode(readerdt.GetString("USER_NAME")));
-                    builder.AppendFormat("<td>{0}<div style=\"color:#9f9f9f;\">{1}</div></td>", strMenuName(readerdt.GetInt("REF_ID")), strMenuName(readerdt.GetInt("MENU_ID")));
-                    builder.AppendFormat("<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">{0}</td>", System.Web.HttpUtility.HtmlEncode(readerdt.GetString("RAMARK")));
-                    builder.AppendFormat("<td>{0}</td>", readerdt.GetString("IP"));
+                    builder.AppendFormat("<td>{0}</td>", reader.GetDateTime("CREATE_TIME").ToString("yy-MM-dd HH:mm:ss"));
+                    builder.AppendFormat("<td>{0}</td>", System.Web.HttpUtility.HtmlEncode(reader.GetString("USER_NAME")));
+                    builder.AppendFormat("<td>{0}<div style=\"color:#9f9f9f;\">{1}</div></td>", GetMenuName(reader.GetInt("REF_ID")), GetMenuName(reader.GetInt("MENU_ID")));
+                    builder.AppendFormat("<td style=\"word-wrap: break-word; word-break: break-all; overflow: hidden;\">{0}</td>", System.Web.HttpUtility.HtmlEncode(reader.GetString("RAMARK")));
+                    builder.AppendFormat("<td>{0}</td>", reader.GetString("IP"));
                     builder.Append("</tr>");
                 }
             }
@@ -65,14 +65,14 @@ public class SysOperationLogHandler : PageHandler<SysUser>
     /// </summary>
     /// <param name="id"></param>
     /// <returns></returns>
-    public string strMenuName(int id)
+    public string GetMenuName(int id)
     {
         string menuName = "";
         using (UserDao udao = new UserDao())
         {
             SysMenu menu = udao.GetMenu(id);
             if (menu != null)
-                menuName = string.IsNullOrEmpty(menu.MenuName) ? strSysName(id) : menu.MenuName;
+                menuName = string.IsNullOrEmpty(menu.MenuName) ? GetSysName(id) : menu.MenuName;
             return menuName;
         }
     }
@@ -82,7 +82,7 @@ public class SysOperationLogHandler : PageHandler<SysUser>
     /// </summary>
     /// <param name="id"></param>
     /// <returns></returns>
-    public string strSysName(int id)
+    public string GetSysName(int id)
     {
         string sysName = "";
         if (id == 10001)

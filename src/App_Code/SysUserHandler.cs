@@ -135,13 +135,13 @@ public class SysUserHandler : PageHandler<SysUser>
             {
                 throw new ArgumentException("IP地址不能为空，请输入！");
             }
-            if (string.IsNullOrEmpty(mobile.ToString()) || !Regex.IsMatch(mobile, @"^1\d{10}$"))
+            if (string.IsNullOrEmpty(mobile) || !Regex.IsMatch(mobile, @"^1\d{10}$"))
             {
                 throw new ArgumentException("手机号码无效，请重新输入！");
             }
         }
 
-        if (string.IsNullOrEmpty(mobile.ToString()) == false)
+        if (string.IsNullOrEmpty(mobile) == false)
         {
             if (Regex.IsMatch(mobile, @"^1\d{10}$") == false)
             {

@@ -76,14 +76,14 @@ public class gwdiverterHandler : PageHandler<SysUser>
             throw new ArgumentException("策略数据异常，请重试");
         }
         //创建列表，实际导流规则
-        List<GwDiverterItem> ListOther = new List<GwDiverterItem>();
+        List<GwDiverterItem> actualItems = new List<GwDiverterItem>();
         //临时导流规则，用于被序列化
-        List<GwDiverterItem> ListTemp = new List<GwDiverterItem>();
+        List<GwDiverterItem> contentItems = new List<GwDiverterItem>();
         //统一设定
         foreach (var item in list)
         {
             //用于保存的数据，清空关键字、号段和省份
-            GwDiverterItem temptest = new GwDiverterItem() 
+            GwDiverterItem contentItem = new GwDiverterItem() 
             { 
             Mode = item.Mode, 
             Keywords = "",
@@ -96,7 +96,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
                               
             };
             //实际导流规则，进行号段的过滤
-            GwDiverterItem temp = new GwDiverterItem()
+            GwDiverterItem actualItem = new GwDiverterItem()
             {
                 Mode = item.Mode,
                 Keywords = item.Keywords,
@@ -113,12 +113,12 @@ public class gwdiverterHandler : PageHandler<SysUser>
                 CMExtParams = item.CMExtParams, CTExtParams = item.CTExtParams, CUExtParams=item.CUExtParams
             };
             
-            ListTemp.Add(temptest);
-            ListOther.Add(temp);
+            contentItems.Add(contentItem);
+            actualItems.Add(actualItem);
         }
         #region 导流规则长度
 
-        string content = JsonConvert.SerializeObject(ListTemp);
+        string content = JsonConvert.SerializeObject(contentItems);
         if(content.Length>5000)
         {
             throw new ArgumentException("导流规则不能超过5000字符");
@@ -130,7 +130,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
         {
             throw new ArgumentException("该策略名称已经存在");
         }
-        _Dao.UpdateInfo(model, ListOther);
+        _Dao.UpdateInfo(model, actualItems);
         return new JsonPageResult(true, "导流策略保存成功");
     }
 
@@ -142,14 +142,12 @@ public class gwdiverterHandler : PageHandler<SysUser>
     /// <returns></returns>
     private JsonPageResult LoadGwDiverter(PageContext<SysUser> context)
     {
-        List<GwDiverter> LoadList = _Dao.LoadList();
+        List<GwDiverter> list = _Dao.LoadList();
         string html = "";
-        if (LoadList != null && LoadList.Count > 0)
+        if (list != null && list.Count > 0)
         {
-            int i = 0;
-            foreach (var item in LoadList)
+            foreach (var item in list)
             {
-                i++;
                 html += "<tr>" + "<td>" + item.DiverterID + "</td>";
                 html += "<td>" + HttpUtility.HtmlEncode(item.DiverterName) + "</td>";
                 html += "<td>" + FormatContent(item.Content) + "</td>";
@@ -164,7 +162,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
         {
             html += "<tr><td colspan=\"4\" style=\"padding-left:5px; text-align: center;\">暂无信息</td></tr>";
         }
-        return new JsonPageResult(true, new { HTML = html.ToString() });
+        return new JsonPageResult(true, new { HTML = html });
     }
     /// <summary>
     /// 格式化导流规则内容
@@ -173,20 +171,20 @@ public class gwdiverterHandler : PageHandler<SysUser>
     /// <returns></returns>
     private string FormatContent(string content)
     {
-        StringBuilder sbsb = new StringBuilder();
+        StringBuilder sb = new StringBuilder();
         //先反序列化为导流规则
         try
         {
-            List<GwDiverterItem> ja = JsonConvert.DeserializeObject<List<GwDiverterItem>>(content);
-            foreach (var item in ja)
+            List<GwDiverterItem> items = JsonConvert.DeserializeObject<List<GwDiverterItem>>(content);
+            foreach (var item in items)
             {
 
-                sbsb.AppendFormat("<div class=\"m-b\">");
+                sb.AppendFormat("<div class=\"m-b\">");
                 //设定模式
-                sbsb.AppendFormat("{0}", ModeStr(item.Mode));
-                sbsb.AppendFormat("短信将从 移动  <span class=\"label label-success\">{0}</span>  联通 <span class=\"label label-primary\">{1}</span>  电信 <span class=\"label label-warning\"> {2} </span>导流。", GetOpName(item.CMOPID), GetOpName(item.CUOPID), GetOpName(item.CTOPID));
+                sb.AppendFormat("{0}", ModeStr(item.Mode));
+                sb.AppendFormat("短信将从 移动  <span class=\"label label-success\">{0}</span>  联通 <span class=\"label label-primary\">{1}</span>  电信 <span class=\"label label-warning\"> {2} </span>导流。", GetOpName(item.CMOPID), GetOpName(item.CUOPID), GetOpName(item.CTOPID));
 
-                sbsb.AppendLine("</div>");
+                sb.AppendLine("</div>");
 
             }
             
@@ -196,7 +194,7 @@ public class gwdiverterHandler : PageHandler<SysUser>
             LogHelper.Error(e);
 
         }
-        return sbsb.ToString();
+        return sb.ToString();
 
 
     }
@@ -206,20 +204,19 @@ public class gwdiverterHandler : PageHandler<SysUser>
     /// </summary>
     public string ModeStr(int mode)
     {
-        string readilysb = "";
         switch (mode)
         {
             case 1:
-                return string.Format("当短信内容匹配【关键字】时，");
+                return "当短信内容匹配【关键字】时，";
 
             case 2:
-                return string.Format("当短信内容匹配 “字数” 时,");
+                return "当短信内容匹配 “字数” 时,";
             case 3:
-                return string.Format("当短信号码匹配 “号段” 时，");
+                return "当短信号码匹配 “号段” 时，";
             case 4:
-                return string.Format("当短信号码匹配 “省份” 时，");
+                return "当短信号码匹配 “省份” 时，";
             default:
-                return readilysb.ToString();
+                return "";
           }
     }
        

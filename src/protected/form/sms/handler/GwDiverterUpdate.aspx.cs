@@ -39,16 +39,16 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
         if (Action == "edit")
         {
             CheckRight("1062", FailedOperation.ThrowException);
-            using (var gwDiverter = new GwDiverterDao())
+            using (var diverterDao = new GwDiverterDao())
             {
                 var diverterID = Request["DiverterID"];
 
-                Diverter = gwDiverter.GetEntity(diverterID);
+                Diverter = diverterDao.GetEntity(diverterID);
 
                 DataDiverterItem = Diverter.Content;
 
 
-                List<GwDiverterItem> items = gwDiverter.LoadItemList(diverterID);
+                List<GwDiverterItem> items = diverterDao.LoadItemList(diverterID);
                 List<GwDiverterItem> itemNew = new List<GwDiverterItem>();
                 if (items == null || items.Count == 0)
                 {
@@ -80,13 +80,13 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
                 }
 
 
-                string DataDiverterItemTemp = JsonConvert.SerializeObject(itemNew);
+                string itemsJson = JsonConvert.SerializeObject(itemNew);
 
-                if (string.IsNullOrEmpty(DataDiverterItemTemp))
+                if (string.IsNullOrEmpty(itemsJson))
                 {
                     return;
                 }
-                DataDiverterItem = DataDiverterItemTemp;
+                DataDiverterItem = itemsJson;
             }
         }
         else
@@ -99,9 +99,9 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
     #region Controller
     public string GetOpOptions(int opId)
     {
-        using (var gwop = new GwOpDao())
+        using (var opDao = new GwOpDao())
         {
-            List<GwOp> gwOps = gwop.LoadInfoList();
+            List<GwOp> gwOps = opDao.LoadInfoList();
             StringBuilder sb = new StringBuilder();
             if (gwOps.Count == 0)
             {
@@ -113,7 +113,7 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
 
                 foreach (GwOp gw in gwOps)
                 {
-                    if (gw.OpStatus == 0)
+                    if (gw.OpStatus == (int)opSetEnum.disable)
                     {
                         continue;
                     }
@@ -132,9 +132,9 @@ public partial class GwDiverterUpdate : PageBase<SysUser>, IRequiresSessionState
     }
     public string GwtPrivnce()
     {
-        using (var gwOpMobileArea = new GwMobileAreaDao())
+        using (var mobileAreaDao = new GwMobileAreaDao())
         {
-            List<GwMobileArea> gwAreaList = gwOpMobileArea.GetMobileAreaList();
+            List<GwMobileArea> gwAreaList = mobileAreaDao.GetMobileAreaList();
             StringBuilder sb = new StringBuilder();
             if (gwAreaList.Count == 0)
             {
