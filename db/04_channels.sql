@@ -39,7 +39,7 @@ CREATE TABLE GW_OP_GROUP (
     GROUP_DATA TEXT NOT NULL
 );
 
--- 账号（账号管理补全其余列）
+-- 账号（其余列见 06_accounts.sql）
 CREATE TABLE GW_SP (
     SP_ID          VARCHAR(20) PRIMARY KEY,
     CM_OPID        INT NOT NULL DEFAULT 0,

@@ -10,7 +10,7 @@ public class MoRouteTests
 
     static string Digits() => (Math.Abs(Guid.NewGuid().GetHashCode()) % 100000000).ToString("D8");
 
-    /// <summary>An account row as the accounts issue defines it, on the given mobile channel.</summary>
+    /// <summary>An account row (db/06_accounts.sql) on the given mobile channel.</summary>
     static string NewSp(string accessCode, int cmOpID)
     {
         string sp = Digits().Substring(0, 6) + Site.Uid();
